@@ -1,0 +1,43 @@
+/// <summary>
+/// Identifiers for battle visual effects: hit, pop and shot variants for Knight, Hunter and Scholar
+/// in 1 to 9, ability hit, shot and cast effects in 10 to 16, and test entries from 1101 upward,
+/// banded by hundreds and tens so the test IDs never collide with the battle ones.
+/// </summary>
+public enum EffectIdEnum
+{
+	BATTLE_KNIGHT_HIT_DEFAULT 			= 1, 
+	BATTLE_KNIGHT_POP_DEFAULT 			= 2, 
+	BATTLE_KNIGHT_SHOT_DEFAULT		 	= 3, 
+	BATTLE_HUNTER_HIT_DEFAULT 			= 4, 
+	BATTLE_HUNTER_POP_DEFAULT 			= 5, 
+	BATTLE_HUNTER_SHOT_DEFAULT 			= 6, 
+	BATTLE_SCHOLAR_HIT_DEFAULT 			= 7, 
+	BATTLE_SCHOLAR_POP_DEFAULT 			= 8, 
+	BATTLE_SCHOLAR_SHOT_DEFAULT			= 9, 
+	BATTLE_ABILITY_HIT_LIGHTNING		= 10, 
+	BATTLE_ABILITY_SHOT_CURE			= 11, 
+	BATTLE_ABILITY_SHOT_LIGHTNING		= 12, 
+	BATTLE_ABILITY_CAST_ASSAULT			= 13,
+	BATTLE_ABILITY_CAST_COUNTER_ATTACK	= 14, 
+	BATTLE_ABILITY_CAST_CURE			= 15, 
+	BATTLE_ABILITY_CAST_LIGHTNING		= 16,
+	
+	TEST_ATTACK_SHOT01 = 1101, 
+	TEST_ATTACK_SHOT02 = 1102, 
+	TEST_ATTACK_SHOT03 = 1103, 
+
+	TEST_ATTACK_HIT01 = 1111, 
+	TEST_ATTACK_HIT02 = 1112, 
+	TEST_ATTACK_HIT03 = 1113, 
+
+	TEST_TARGET_POINT01 = 1201, 
+
+	TEST_ABILITY_CAST01 = 1211, 
+
+	TEST_LIGHTNING01 = 1221, 
+	TEST_LIGHTNING02 = 1222, 
+
+	TEST_ASSAULT = 1231, 
+	TEST_COUNTERATTACK = 1232, 
+	TEST_LIGHTNING = 1233, 
+} 

@@ -1,0 +1,19 @@
+using Module;
+using UnityEngine;
+using Packet2;
+using JsonFx.Json;
+using SceneTransition;
+
+public class MapIndexData
+{
+  public int pre = 0;
+  public int thisIndex = 0;
+  public int next = 0;
+
+  public MapIndexData(int thisIndex, int pre, int next)
+  {
+    this.thisIndex = thisIndex;
+    this.pre = pre;
+    this.next = next;
+  }
+}

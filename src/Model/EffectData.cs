@@ -1,0 +1,9 @@
+namespace Model
+{
+    public class EffectData
+    {
+        public int effect_index {get;set;}
+        public string name {get;set;}
+        public string text {get;set;}
+    }
+}

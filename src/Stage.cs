@@ -1,0 +1,9 @@
+using System.Collections;
+using UnityEngine;
+
+public class Stage
+{
+    public Hashtable stageGround = new Hashtable();
+    public Hashtable stagePlane = new Hashtable();
+	public Hashtable adventure = new Hashtable();
+}

@@ -1,0 +1,7 @@
+namespace cctalklib
+{
+    interface ICRC
+    {
+        byte[] ComputeChecksumBytes(byte[] arr);
+    }
+}

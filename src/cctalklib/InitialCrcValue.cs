@@ -1,0 +1,9 @@
+namespace cctalklib
+{
+    public enum InitialCrcValue 
+    {
+        Zeros = 0x0000,
+        NonZero1 = 0xffff,
+        NonZero2 = 0x1d0f
+    }
+}
