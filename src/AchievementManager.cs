@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using Packet2;
 using System;
 using System.Collections;

@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Json;
 using Model;
 using Packet2;
-using Encoder;
 
 public partial class AdventureManager : MonoBehaviour
 {

@@ -215,10 +215,10 @@ public partial class AdventureManager : MonoBehaviour
 
 				CardData itemData = ElhazData.inventory.GetCardData(deck.user_item_index);
 
-				CharacterDataSet dataSet = characterDataSet[EnumFunction.GetForcesPositionToTargetIndex((int)ForcesEnum.Relations.MINE, itemData.variableData.position)] as CharacterDataSet;
+				CharacterDataSet dataSet = characterDataSet[EnumFunction.GetForcesPositionToTargetIndex((int)ForcesEnum.ALLY, itemData.variableData.position)] as CharacterDataSet;
 
 				int currentHealth = dataSet.data.current_health;
-				dataSet.data = new Packet2.CharacterData(itemData, buildingLevelIndex, (int)ForcesEnum.Relations.MINE);
+				dataSet.data = new Packet2.CharacterData(itemData, buildingLevelIndex, (int)ForcesEnum.ALLY);
 
 				if ( characterBeforeLevel.ContainsKey(itemData.variableData.position) && (int)characterBeforeLevel[itemData.variableData.position] < itemData.variableData.level && false == dataSet.isDead) {
 				
@@ -297,10 +297,10 @@ public partial class AdventureManager : MonoBehaviour
 			foreach ( Packet2.TeamData deck in ElhazData.userDataRenewal.team1 ) {
 
 				CardData itemData = ElhazData.inventory.GetCardData(deck.user_item_index);
-				CharacterDataSet dataSet = characterDataSet[EnumFunction.GetForcesPositionToTargetIndex((int)ForcesEnum.Relations.MINE, itemData.variableData.position)] as CharacterDataSet;
+				CharacterDataSet dataSet = characterDataSet[EnumFunction.GetForcesPositionToTargetIndex((int)ForcesEnum.ALLY, itemData.variableData.position)] as CharacterDataSet;
 
 				int currentHealth = dataSet.data.current_health;
-				dataSet.data = new Packet2.CharacterData(itemData, buildingLevelIndex, (int)ForcesEnum.Relations.MINE);
+				dataSet.data = new Packet2.CharacterData(itemData, buildingLevelIndex, (int)ForcesEnum.ALLY);
 
 				// 레벨업을 한 경우에만 체크해서 레벨업이펙트 출력.
 				if ( characterBeforeLevel.ContainsKey(itemData.variableData.position) && (int)characterBeforeLevel[itemData.variableData.position] < itemData.variableData.level && false == dataSet.isDead ) {
@@ -382,10 +382,10 @@ public partial class AdventureManager : MonoBehaviour
 
 				CardData itemData = ElhazData.inventory.GetCardData(deck.user_item_index);
 
-				CharacterDataSet dataSet = characterDataSet[EnumFunction.GetForcesPositionToTargetIndex((int)ForcesEnum.Relations.MINE, itemData.variableData.position)] as CharacterDataSet;
+				CharacterDataSet dataSet = characterDataSet[EnumFunction.GetForcesPositionToTargetIndex((int)ForcesEnum.ALLY, itemData.variableData.position)] as CharacterDataSet;
 
 				int currentHealth = dataSet.data.current_health;
-				dataSet.data = new Packet2.CharacterData(itemData, buildingLevelIndex, (int)ForcesEnum.Relations.MINE);
+				dataSet.data = new Packet2.CharacterData(itemData, buildingLevelIndex, (int)ForcesEnum.ALLY);
 
 				if ( characterBeforeLevel.ContainsKey(itemData.variableData.position) && (int)characterBeforeLevel[itemData.variableData.position] < itemData.variableData.level && false == dataSet.isDead ) {
 				
@@ -465,10 +465,10 @@ public partial class AdventureManager : MonoBehaviour
 			foreach ( Packet2.TeamData deck in ElhazData.userDataRenewal.team1 ) {
 				
 				CardData itemData = ElhazData.inventory.GetCardData(deck.user_item_index);
-				CharacterDataSet dataSet = characterDataSet[EnumFunction.GetForcesPositionToTargetIndex((int)ForcesEnum.Relations.MINE, itemData.variableData.position)] as CharacterDataSet;
+				CharacterDataSet dataSet = characterDataSet[EnumFunction.GetForcesPositionToTargetIndex((int)ForcesEnum.ALLY, itemData.variableData.position)] as CharacterDataSet;
 				
 				int currentHealth = dataSet.data.current_health;
-				dataSet.data = new Packet2.CharacterData(itemData, buildingLevelIndex, (int)ForcesEnum.Relations.MINE);
+				dataSet.data = new Packet2.CharacterData(itemData, buildingLevelIndex, (int)ForcesEnum.ALLY);
 				
 				if ( characterBeforeLevel.ContainsKey(itemData.variableData.position) && (int)characterBeforeLevel[itemData.variableData.position] < itemData.variableData.level && false == dataSet.isDead ) {
 					
@@ -517,7 +517,7 @@ public partial class AdventureManager : MonoBehaviour
 		for ( int i = 0; i < teamList.Count; ++i ) {
 			Packet2.ItemData itemData = teamList[i];
 
-			Packet2.CharacterData characterData =  new Packet2.CharacterData(new CardData(itemData, true){variableData = { position = itemData.position }}, 0, (int)ForcesEnum.Relations.OTHER);
+			Packet2.CharacterData characterData =  new Packet2.CharacterData(new CardData(itemData, true){variableData = { position = itemData.position }}, 0, (int)ForcesEnum.ENEMY);
 			CharacterDataSet dataSet = new CharacterDataSet(characterData);
 
 		    TargetEnum targetIndex = EnumFunction.GetForcesPositionToTargetIndex(characterData.forces, characterData.position);
@@ -526,7 +526,7 @@ public partial class AdventureManager : MonoBehaviour
 			dataSet.characterHpGauge.gameObject.SetActive(false);
 			dataSet.character.transform.localRotation =  Quaternion.Euler(new Vector3(0, 180, 0));
 
-			if ( itemData.boss.Equals((int)ForcesEnum.OBJECT.BOSS) ) {
+			if ( itemData.boss.Equals(1) ) {
 				dataSet.character.transform.localScale =  new Vector3(-130, 130, 130);	
 			}else{
 				dataSet.character.transform.localScale =  new Vector3(-100, 100, 100);
@@ -644,7 +644,7 @@ public partial class AdventureManager : MonoBehaviour
 		// 전진편성 캐릭터 세팅
 		foreach ( CharacterDataSet dataSet in characterDataSet.Values ) {
 
-			if ( dataSet.data.forces == (int)ForcesEnum.Relations.MINE ) {	
+			if ( dataSet.data.forces == (int)ForcesEnum.ALLY ) {	
 			
 				dataSet.characterHpGauge.gameObject.SetActive(true);
 				dataSet.characterHpGauge.skillText.SetActive(false);
@@ -652,7 +652,7 @@ public partial class AdventureManager : MonoBehaviour
 				playerMaxHp += dataSet.data.max_health;
 				playerCurrHp += dataSet.data.current_health;
 				Function.ProgressBarNoneText(dataSet.characterHpGauge.hpProgressBar, dataSet.data.current_health, dataSet.data.max_health);
-			}else if ( dataSet.data.forces == (int)ForcesEnum.Relations.OTHER ) {
+			}else if ( dataSet.data.forces == (int)ForcesEnum.ENEMY ) {
 				
 				dataSet.characterHpGauge.gameObject.SetActive(true);
 				dataSet.characterHpGauge.skillText.SetActive(false);
@@ -735,14 +735,14 @@ public partial class AdventureManager : MonoBehaviour
 
 		foreach ( CharacterDataSet dataSet in characterDataSet.Values ) {
 			
-			if ( dataSet.data.forces == (int)ForcesEnum.Relations.MINE && false == dataSet.isDead ) {
+			if ( dataSet.data.forces == (int)ForcesEnum.ALLY && false == dataSet.isDead ) {
 				
 				playerMaxHp += dataSet.data.max_health;
 				Function.ProgressBarNoneText(dataSet.characterHpGauge.hpProgressBar, dataSet.data.current_health, dataSet.data.max_health);
 				dataSet.characterHpGauge.gameObject.SetActive(true);
 				dataSet.characterHpGauge.skillText.SetActive(false);
 				
-			}else if ( dataSet.data.forces == (int)ForcesEnum.Relations.OTHER ) {
+			}else if ( dataSet.data.forces == (int)ForcesEnum.ENEMY ) {
 				
 				dataSet.characterHpGauge.gameObject.SetActive(true);
 				dataSet.characterHpGauge.skillText.SetActive(false);

@@ -45,7 +45,7 @@ public partial class AdventureManager : MonoBehaviour
         {
             GameObject popEffect = Instantiate((Object)ElhazData.characterModel.effect[effectIndex]) as GameObject;
             
-            if ((int)ElhazData.characterEffectType[effectIndex] == (int)CharacterEffectEnum.PROJECTILE)
+            if ((int)ElhazData.characterEffectType[effectIndex] == (int)EffectTypeEnum.PROJECTILE)
             {
                 Function.AttachChild(shotEffects, popEffect, false);
                 effectList.Add(popEffect);

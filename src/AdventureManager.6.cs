@@ -11,7 +11,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 public partial class AdventureManager : MonoBehaviour
 {

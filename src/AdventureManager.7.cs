@@ -5,11 +5,8 @@ using System.Linq;
 
 using UnityEngine;
 
-using Battle;
 using Model;
 
-using MasterData;
-using UI;
 
 public partial class AdventureManager : MonoBehaviour
 {
@@ -58,7 +55,7 @@ public partial class AdventureManager : MonoBehaviour
 				// プロジェクション行列を通常通り設定しないと2Dカメラになってしまうのでリセットしておく
 				activeTargetDataSet.skillCamera.camera.ResetWorldToCameraMatrix();
 				activeTargetDataSet.skillCamera.camera.ResetProjectionMatrix();
-				if(activeTargetDataSet.data.forces == (int)ForcesEnum.TEAM2_CHARACTER)
+				if(activeTargetDataSet.data.forces == (int)ForcesEnum.ENEMY)
 				{
 					// ちゃんとやらなければ常に表面しか映ってくれませんので強制的に反転処理させます
 					GL.SetRevertBackfacing(true);
@@ -168,10 +165,10 @@ public partial class AdventureManager : MonoBehaviour
 				break;
 			}
 			// 対象を取得する効果を検索する
-			EffectSetDetailData targetDetailData = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.TARGET));
+			EffectSetDetailData targetDetailData = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.CHANGE_TARGET));
 			if(targetDetailData == null)
 			{
-				targetDetailData = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.REF_TARGET));
+				targetDetailData = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.CHANGE_TARGET_REFERENCE));
 				isReferenceTarget = true;
 			}
 			int targetTypeIndex = (int)targetDetailData.factor;
@@ -215,9 +212,9 @@ public partial class AdventureManager : MonoBehaviour
 				else {}
 
 				// 確率処理があるか
-				if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.APPLY_PROBABILITY)) != null)
+				if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.CHANCE)) != null)
 				{
-					int chance = Convert.ToInt32(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.APPLY_PROBABILITY)).factor);
+					int chance = Convert.ToInt32(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.CHANCE)).factor);
 					int randNum = UnityEngine.Random.Range(0, 100);
 					if(randNum >= chance)
 					{
@@ -235,23 +232,23 @@ public partial class AdventureManager : MonoBehaviour
 					// 被ダメージ 増減処理
 					int addDamageTarget = 0;
 					float addDamageValue = 0f;
-					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ADD_DAMAGE)) != null)
+					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_ADD_ATTACK)) != null)
 					{
-						addDamageValue = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ADD_DAMAGE)).factor * 0.01f;
-						addDamageTarget = (int)executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.REF_TARGET)).factor;
+						addDamageValue = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_ADD_ATTACK)).factor * 0.01f;
+						addDamageTarget = (int)executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.CHANGE_TARGET_REFERENCE)).factor;
 					}
 					else {}
-					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ADD_HEAL)) != null)
+					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_ADD_HEAL)) != null)
 					{
-						addDamageValue = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ADD_HEAL)).factor * 0.01f;
-						addDamageTarget = (int)executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.REF_TARGET)).factor;
+						addDamageValue = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_ADD_HEAL)).factor * 0.01f;
+						addDamageTarget = (int)executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.CHANGE_TARGET_REFERENCE)).factor;
 					}
 					else {}
 
 					// ダメージ系の確認
-					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.DAMAGE)) != null)
+					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_ATTACK)) != null)
 					{
-						float abilityValue = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.DAMAGE)).factor * 0.01f;
+						float abilityValue = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_ATTACK)).factor * 0.01f;
 						for(int i = 0 ; i < target.Count ; i ++)
 						{
 							DamageSet damageSet = new DamageSet();
@@ -274,9 +271,9 @@ public partial class AdventureManager : MonoBehaviour
 					else {}
 
 					// 回復系の確認
-					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.HEAL)) != null)
+					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_HEAL)) != null)
 					{
-						float abilityValue = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.HEAL)).factor * 0.01f;
+						float abilityValue = executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_HEAL)).factor * 0.01f;
 						for(int i = 0 ; i < target.Count ; i ++)
 						{
 							DamageSet damageSet = new DamageSet();
@@ -299,15 +296,15 @@ public partial class AdventureManager : MonoBehaviour
 					else {}
 
 					// 追加効果系の確認
-					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ADD_EFFECT_SET)) != null)
+					if(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.CAST_EFFECT_SET)) != null)
 					{
-						int addEffectSetIndex = Convert.ToInt32(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ADD_EFFECT_SET)).factor);
+						int addEffectSetIndex = Convert.ToInt32(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.CAST_EFFECT_SET)).factor);
 						int effectTurn = 0;
 
 						if(abilityLevelIndex > 0)
 						{
 							// 単純にターンは増えるだけではなく、固有ターンになる。
-							effectTurn = Convert.ToInt32(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.ADD_EFFECT_TURN)).factor);
+							effectTurn = Convert.ToInt32(executeEffectList.Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.SET_RETAIN_TURN_COUNT)).factor);
 						}
 						else
 						{
@@ -320,8 +317,8 @@ public partial class AdventureManager : MonoBehaviour
 						{
 							CharacterDataSet dataSet = (CharacterDataSet)characterDataSet[target[i]];
 
-							EffectSetDetailData damageDetailData = Cache.EffectSetDetail.GetList(addEffectSetIndex).Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.TURN_DAMAGE || efffectSetDetailData.effect_index == (int)EffectEnum.ADD_DAMAGE || efffectSetDetailData.effect_index == (int)EffectEnum.DAMAGE_LINK));
-							EffectSetDetailData cureDetailData = Cache.EffectSetDetail.GetList(addEffectSetIndex).Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.TURN_HEAL || efffectSetDetailData.effect_index == (int)EffectEnum.ADD_HEAL || efffectSetDetailData.effect_index == (int)EffectEnum.HEAL_LINK));
+							EffectSetDetailData damageDetailData = Cache.EffectSetDetail.GetList(addEffectSetIndex).Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.DAMAGE_OVER_TIME || efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_ADD_ATTACK || efffectSetDetailData.effect_index == (int)EffectEnum.DAMAGE_LINK));
+							EffectSetDetailData cureDetailData = Cache.EffectSetDetail.GetList(addEffectSetIndex).Find((EffectSetDetailData efffectSetDetailData) => (efffectSetDetailData.effect_index == (int)EffectEnum.HEAL_OVER_TIME || efffectSetDetailData.effect_index == (int)EffectEnum.ACTION_ADD_HEAL || efffectSetDetailData.effect_index == (int)EffectEnum.HEAL_LINK));
 
 							if(damageDetailData != null)
 							{
@@ -514,11 +511,11 @@ public partial class AdventureManager : MonoBehaviour
 				else
 				{
 					// 全体対象の場合は見た目のみ対応しています
-					if(activeTargetDataSet.data.forces == (int)ForcesEnum.TEAM1_CHARACTER)
+					if(activeTargetDataSet.data.forces == (int)ForcesEnum.ALLY)
 					{
 						defenderTargetIndex = TargetEnum.TEAM2_CHARACTER_WIDEAREA;
 					}
-					else if(activeTargetDataSet.data.forces == (int)ForcesEnum.TEAM2_CHARACTER)
+					else if(activeTargetDataSet.data.forces == (int)ForcesEnum.ENEMY)
 					{
 						defenderTargetIndex = TargetEnum.TEAM1_CHARACTER_WIDEAREA;
 					}

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Sm;
 using Packet2;
 using Model;
 using Module;
-using Module.Http;
 
 /// <summary>
 /// 모험 모드 전체를 총괄하는 매니져

@@ -52,7 +52,7 @@ public class AdventureMapManager : MonoBehaviour
     /// <summary>
     /// The list card deck.
     /// </summary>
-    public CustomUIGrid listCardDeck;
+    public UIGrid listCardDeck;
 
     /// <summary>
     /// The map index data.

@@ -10,10 +10,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Module.Http;
 using Packet;
 using Packet2;
 using UnityEngine;
+using UserData = Packet2.UserData;
+using TeamData = Packet2.TeamData;
+using Result = Packet2.Result;
 
 /// <summary>
 /// Holds the state of one screen visit; the slot dictionaries are filled once in Awake and looked
@@ -704,7 +706,7 @@ public class AttackPostManagerRenewal : MonoBehaviour
 		{
 			ElhazData.battlePvpUserData = new UserData();
 			ElhazData.wishPieceIndex = 0;
-			ElhazData.otherUserData = new UserInfo ();
+			ElhazData.otherUserData = new Packet2.UserInfo ();
 			ElhazData.enterBuildingEnum	= BuildingEnum.NONE;
 			ElhazData.prePvpUserData = null;
             ElhazData.battleuUserActionIndex        = 0;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Model;
-using Sm;
 using Packet2;
 
 /// <summary>

@@ -9,7 +9,7 @@ public class BuildingSupportRestoration : MonoBehaviour
 	private BuildingEnum buildingEnum;
 	
 	public Localizer labelBuildingName;
-	public CustomUIGrid grid;
+	public UIGrid grid;
 	
 	public GameObject ButtonSupport;
 	public GameObject ButtonRestoration;

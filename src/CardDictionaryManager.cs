@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Packet;
 using Model;
+using ItemData = Model.ItemData;
 
 public class CardDictionaryManager : MonoBehaviour
 {
@@ -276,12 +277,12 @@ public class CardDictionaryManager : MonoBehaviour
 
 	private void GoldCharge()
 	{
-		CityManager.Instance.Shop((int)Define.eCITYMENU_TYPE.BUTTON_SHOP_GOLD);
+		CityManager.Instance.Shop(3);
 	}
 
 	private void CashCharge()
 	{
-		CityManager.Instance.Shop((int)Define.eCITYMENU_TYPE.BUTTON_SHOP_CASH);
+		CityManager.Instance.Shop(4);
 	}
 
 	#endregion

@@ -9,7 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Packet2;
 
-public class CardDrawManager : MonoBehaviour
+public partial class CardDrawManager : MonoBehaviour
 {    
     public GameObject drawAnimation;
     public GameObject background;

@@ -9,4 +9,8 @@ public enum BuildingEnum
 	CHURCH                      = 5,    // 성당
 	MARKETPLACE                 = 6,    // 시장
 	PUB                         = 7,    // 주점
+	Tutorial                    = 8,    // 튜토리얼
+	BuildingCampfire            = 9,    // 모닥불
+	BuildingCookFire            = 10,   // 요리 화덕
+	BuildingSeed                = 11,   // 씨앗
 }

@@ -192,7 +192,7 @@ public class ClientManager : MonoBehaviour
         }
 
         // Click and session tracking apply only once a user index above zero has been loaded.
-        if( (ZensalinData.userDataRenewal.data).user_index > 0 )
+        if( (ElhazData.userDataRenewal.data).user_index > 0 )
         {
             if( Input.GetMouseButtonDown(0) )
             {

@@ -296,7 +296,7 @@ public class CreateCharacterTool : MonoBehaviour
     /// <param name="parent">Parent.</param>
     private GameObject CreateCharacterGameObject(int modelIndex, GameObject parent)
     {
-        GameObject obj = Instantiate(ElhazData.characterModel.model[modelIndex]) as GameObject;
+        GameObject obj = Instantiate(ElhazData.characterModel.model[modelIndex] as UnityEngine.Object) as GameObject;
         obj.name = obj.name.Substring(0, obj.name.Length - 7); //파일명 분할하여 나타냄
 
         Function.AttachChild(parent, obj, false);

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Model;
-using Module.Log;
-using Sm;
 using Packet2;
 using Module;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Sm;
 using Model;
 
 #region AbilityEffCtesetData

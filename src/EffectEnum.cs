@@ -124,4 +124,10 @@ public enum EffectEnum
 	DAMAGE_OVER_TIME    = 10090, 
 	SIGN_OF_DEATH       = 10091, 
 	SIGN_OF_LIFE        = 10092, 
+
+	DAMAGE_LINK         = 10100, 
+	HEAL_LINK           = 10101, 
+
+	// effect_set_index 와 비교되는 효과 세트 번호
+	SHIELD_OF_GUARD     = 10102, 
 } 

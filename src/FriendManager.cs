@@ -14,6 +14,17 @@ using Packet2;
 
 public class FriendManager : MonoBehaviour {
 	/// <summary>
+	/// Button types passed to OnButtonEvent.
+	/// </summary>
+	public static class BtnType {
+		public const int REQUEST = 1;
+		public const int ACCEPT = 2;
+		public const int CANCEL = 3;
+		public const int REJECT = 4;
+		public const int REMOVE = 5;
+	}
+
+	/// <summary>
 	/// Friend row prefab, loaded in Start and instantiated both for the friend tabs and for the
 	/// search results.
 	/// </summary>
@@ -231,7 +242,7 @@ public class FriendManager : MonoBehaviour {
 			ListItemFriend obj = GO.GetComponent<ListItemFriend>();
 			// type is 1 for friends, 2 for sent requests and 3 for received requests, matching the
 			// Get* handlers below.
-			obj.SetListItem(type, data);
+			obj.SetListItem((BtnListItemType)type, data);
 		}
 
 		friendListGrid.Reposition();

@@ -7,14 +7,10 @@
  * popup per card or equipment reward group. Balances also refresh whenever the observer delivers
  * UserData.
  */
-using AssetBundles;
 using UnityEngine;
-using UIButtonExtends;
 using System.Collections;
 using System.Collections.Generic;
 using CacheModel = Model;
-using GameMessage = Packet2.Message;
-using NetworkConnect = ElhazCommunication.NetworkConnect;
 
 /// <summary>
 /// 인벤토리(보관함) Manager

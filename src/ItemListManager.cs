@@ -3,11 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ElhazServerProtocol.Protocol2;
-using ElhazServerProtocol.Protocol2.STC;
-using static ElhazServerProtocol.Protocol2.TypeEnum;
-using Packet2 = ElhazServerProtocol.Protocol2;
-using Model = Resource.Model;
 
 
 public class ItemListManager : MonoBehaviour
@@ -1533,13 +1528,13 @@ public class ItemListManager : MonoBehaviour
 
         PopupSceneManger.Instance.EventReceive(false);
         ClientManager.Instance.GetCommonLoading(CityManager.Instance.uiPopup);
-        ElhazData.itemData = new ElhazServerProtocol.Protocol2.ItemData();
+        ElhazData.itemData = new Packet2.ItemData();
 
         yield return StartCoroutine(ClientManager.Instance.http.Request("/ItemData")
             .AddParam("user_item_index", data.variableData.user_item_index.ToString())
             .DoPostVoidFunction((string json) =>
             {
-                ElhazData.itemData = Function.JsonDeserialize<ElhazServerProtocol.Protocol2.ItemData>(json);
+                ElhazData.itemData = Function.JsonDeserialize<Packet2.ItemData>(json);
 
                 if (null != ElhazData.itemData)
                 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Top-level item categories, numbered 1 to 7, with no zero member.
+/// Top-level item categories, numbered 1 to 8, with no zero member.
 /// </summary>
 public enum ItemTypeEnum 
 { 
@@ -10,4 +10,5 @@ public enum ItemTypeEnum
 	ARMOR	= 5, 
 	TABARD	= 6, 
 	ELEMENTAL	= 7, 
+	ENCHANT	= 8, 
 } 

@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using Model;
 using Packet2;
 using System.Collections;

@@ -5,7 +5,6 @@
  * to the owning popup.
  */
 using UnityEngine;
-using UIButtonExtends;
 using CacheModel = Model;
 
 [AddComponentMenu("ETC/UI/ListItem/ListItemBuildingSelect")]

@@ -199,16 +199,16 @@ public class ListItemCard : MonoBehaviour
 		deckBuildingIcon.gameObject.SetActive (isDeck);
 		if (isDeck == true) {
 			switch (deckIndex) {
-			case (int)BuildingTypeEnum.DUNGEON_B:
+			case (int)BuildingEnum.ATTACK_POST:
 				deckBuildingIcon.spriteName = "deck_offense";
 				break;
-			case (int)BuildingTypeEnum.DUNGEON_A:
+			case (int)BuildingEnum.DEFENSE_POST:
 				deckBuildingIcon.spriteName = "deck_degense";
 				break;
-			case (int)BuildingTypeEnum.EXPLORATION:
+			case (int)BuildingEnum.HUNTER_POST:
 				deckBuildingIcon.spriteName = "deck_explore";
 				break;
-			case (int)BuildingTypeEnum.GUILD_MATCHING:
+			case (int)BuildingEnum.TRAINING_POST:
 				deckBuildingIcon.spriteName = "deck_knight";
 				break;
 			}

@@ -9,7 +9,6 @@
  */
 using System;
 using System.Collections;
-using UIButtonExtends;
 using UnityEngine;
 using CacheModel = Model;
 

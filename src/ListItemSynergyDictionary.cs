@@ -14,7 +14,7 @@ public class ListItemSynergyDictionary : MonoBehaviour {
     public			UILabel					synergyText;
     public			GameObject				cardList;
     public			UITexture				synergyIcon;
-    public			CustomUIGrid			uiGrid;
+    public			UIGrid			uiGrid;
 	public			ListItemSynergyThumbnail[]	synergyThumbnail			= new ListItemSynergyThumbnail[3];
 	/// <summary>
 	/// Maps item_index to whether the player owns that card. All three thumbnails of this entry

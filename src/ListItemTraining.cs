@@ -18,8 +18,8 @@ public class ListItemTraining : MonoBehaviour
 	public GameObject complete;
 	
 	private TrainingInfo trainingData;
-	private TrainingShopData trainingShopData;
-	public TrainingShopData shopData
+	private Packet2.ShopItemData trainingShopData;
+	public Packet2.ShopItemData shopData
 	{
 		get
 		{
@@ -97,7 +97,7 @@ public class ListItemTraining : MonoBehaviour
 	}
 
 
-	public void Init(TrainingShopData trainingShopData, BuildingTrainingManager buildingTrainingManager)
+	public void Init(Packet2.ShopItemData trainingShopData, BuildingTrainingManager buildingTrainingManager)
 	{
 		this.trainingShopData = trainingShopData;
 		this.buildingTrainingManager = buildingTrainingManager;

@@ -13,17 +13,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
-using SuperSocket.ClientEngine;
 using Torvevan;
 using Torvevan.Models;
 using Module;
 using Model;
-using WebSocket4Net;
 using Packet2;
-using Packet2.Enum;
 using Cache;
 using Toast.Analytics;
 using Pathfinding.Serialization.JsonFx;
+using ItemData = Model.ItemData;
+using EffectSetData = Model.EffectSetData;
 
 public class LoginManager : MonoBehaviour
 {
@@ -276,7 +275,7 @@ public class LoginManager : MonoBehaviour
     /// </summary>
     public IEnumerator LoginSuccess(string text)
     {
-		ElhazData.userDataRenewal = JsonReader.Deserialize<UserInfo>(text);
+		ElhazData.userDataRenewal = JsonReader.Deserialize<Packet2.UserInfo>(text);
 
 		// setUserId reports success as 0. Only then is analytics marked active and activation
 		// traced; any other value is logged and login continues.

@@ -144,7 +144,7 @@ public class MainUICityFriend : MonoBehaviour
 	{
 		if (1 < Input.touchCount) { return; }
 		CityManager.Instance.EventReceive(false);
-		ElhazData.otherUserData = new UserInfo();
+		ElhazData.otherUserData = new Packet2.UserInfo();
 		FadeInOut.LoadLevel("CityScene", 0.8f, 0f, Color.black);
 	}
 

@@ -1,8 +1,6 @@
 using Module;
 using UnityEngine;
 using Packet2;
-using JsonFx.Json;
-using SceneTransition;
 
 public class MapIndexData
 {

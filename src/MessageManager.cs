@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using Pathfinding.Serialization.JsonFx;
-using Module.Http;
 
 public class MessageManager : MonoBehaviour 
 {

@@ -136,11 +136,11 @@ public class ObjectBuilding : MonoBehaviour
                     }
                 }
 
-                if ((int)BuildingEnum.BuildingBusiness == buildingIndex || (int)BuildingEnum.BuildingPetShop == buildingIndex || (int)BuildingEnum.BuildingGroceryStore == buildingIndex)
+                if ((int)BuildingEnum.CHURCH == buildingIndex || (int)BuildingEnum.MARKETPLACE == buildingIndex || (int)BuildingEnum.PUB == buildingIndex)
                 {
                     OperateBuildingStateCheck();
                 }
-                else if ((int)BuildingEnum.BuildingTrainingCenter == buildingIndex)
+                else if ((int)BuildingEnum.TRAINING_POST == buildingIndex)
                 {
                     TrainingBuildingStateCheck();
                 }
@@ -168,9 +168,9 @@ public class ObjectBuilding : MonoBehaviour
     }
     void OperateBuildingStateCheck()
     {
-        if ((int)BuildingEnum.BuildingBusiness == buildingIndex
-            || (int)BuildingEnum.BuildingPetShop == buildingIndex
-            || (int)BuildingEnum.BuildingGroceryStore == buildingIndex)
+        if ((int)BuildingEnum.CHURCH == buildingIndex
+            || (int)BuildingEnum.MARKETPLACE == buildingIndex
+            || (int)BuildingEnum.PUB == buildingIndex)
         {
             OperateBuildingInfo data = TimerController.Instance.GetOperateData((BuildingEnum)buildingIndex);
             if (CityManager.Instance.cityData.userIndex.Equals(ElhazData.userDataRenewal.data.user_index))
@@ -224,7 +224,7 @@ public class ObjectBuilding : MonoBehaviour
 
 	void TrainingBuildingStateCheck()
 	{
-		if ((int)BuildingEnum.BuildingTrainingCenter == buildingIndex)
+		if ((int)BuildingEnum.TRAINING_POST == buildingIndex)
 		{
 			if (CityManager.Instance.cityData.userIndex.Equals(ElhazData.userDataRenewal.data.user_index))
 			{

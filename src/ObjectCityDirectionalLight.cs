@@ -41,44 +41,44 @@ public class ObjectCityDirectionalLight : MonoBehaviour
         float intensity = 1f;
         float shadowStrength = 1f;
 
-        switch ((WHEATHER_TYPE)weatherIndex)
+        switch ((WeatherEnum)weatherIndex)
         {
-            case WHEATHER_TYPE.BASIC:
+            case WeatherEnum.WEATHER_PERFECT:
                 color = basicColor;
                 intensity = basicIntensity;
                 shadowStrength = basicShadowStregth;
                 break;
-            case WHEATHER_TYPE.SUNNY:
+            case WeatherEnum.WEATHER_WARM:
                 color = sunnyColor;
                 intensity = sunnyIntensity;
                 shadowStrength = sunnyShadowStregth;
                 break;
-            case WHEATHER_TYPE.RAINY:
+            case WeatherEnum.WEATHER_RAIN:
                 color = rainyColor;
                 intensity = rainyIntensity;
                 shadowStrength = rainyShadowStregth;
                 break;
-            case WHEATHER_TYPE.FOGGY:
+            case WeatherEnum.WEATHER_FOG:
                 color = foggyColor;
                 intensity = foggyIntensity;
                 shadowStrength = foggyShadowStregth;
                 break;
-            case WHEATHER_TYPE.SNOWY:
+            case WeatherEnum.WEATHER_SNOWFALL:
                 color = snowyColor;
                 intensity = snowyIntensity;
                 shadowStrength = snowyShadowStregth;
                 break;
-            case WHEATHER_TYPE.SAND_STORM:
+            case WeatherEnum.WEATHER_SANDSTORM:
                 color = sandStormColor;
                 intensity = sandStormIntensity;
                 shadowStrength = sandStormShadowStregth;
                 break;
-            case WHEATHER_TYPE.HEAVY_RAIN:
+            case WeatherEnum.WEATHER_RAINFALL:
                 color = heavyRainColor;
                 intensity = heavyRainIntensity;
                 shadowStrength = heavyRainShadowStregth;
                 break;
-            case WHEATHER_TYPE.SNOW_STORM:
+            case WeatherEnum.WEATHER_SNOWSTORM:
                 color = snowStormColor;
                 intensity = snowStormIntensity;
                 shadowStrength = snowStormShadowStregth;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Model;
 using Packet2;
+using ItemData = Model.ItemData;
 
 public class PopupAreaInfo : MonoBehaviour
 {

@@ -10,11 +10,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Elhaz.Cache;
 using Module;
 using Packet;
 using Packet2;
 using UnityEngine;
+using RewardData = Packet2.RewardData;
+using Result = Packet2.Result;
 
 public class PopupBattleResult : MonoBehaviour
 {
@@ -22,7 +23,7 @@ public class PopupBattleResult : MonoBehaviour
     public GameObject lose;
     public UILabel playerTotalDamage;
     public UILabel otherTotalDamage;
-    public CustomUIGrid rewardItemList;
+    public UIGrid rewardItemList;
 
     public Transform buttonGroup;
     public GameObject gotoCityBtn;

@@ -31,7 +31,7 @@ public class PopupBuildingMenu : MonoBehaviour
 	public UILabel labelRemainingTime;
 	public UISlider operateProgress;
 
-	public CustomUIGrid menu;
+	public UIGrid menu;
 	
 	public GameObject buttonEnter;
 	

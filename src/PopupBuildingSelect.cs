@@ -18,13 +18,13 @@ public class PopupBuildingSelect : MonoBehaviour {
 		cityDevelopMark.text = LocalizeManager.Instance.GetUIString("CITY_DEVELOP_PROGRESS") + " :";
 		cityDevelopValue.text = ElhazData.userDataRenewal.data.city_score.ToString();
 
-		buildingSelectList.Add((int)Variable.BUILDING.ArmsShop		, Function.FindChild(gameObject, "UIListItemBuildingSelect1"));
-		buildingSelectList.Add((int)Variable.BUILDING.MartialArts	, Function.FindChild(gameObject, "UIListItemBuildingSelect3"));
-		buildingSelectList.Add((int)Variable.BUILDING.RestHouse		, Function.FindChild(gameObject, "UIListItemBuildingSelect4"));
-		buildingSelectList.Add((int)Variable.BUILDING.MilitaryUniform, Function.FindChild(gameObject, "UIListItemBuildingSelect2"));
-		buildingSelectList.Add((int)Variable.BUILDING.PvpLadder		, Function.FindChild(gameObject, "UIListItemBuildingSelect5"));
-		buildingSelectList.Add((int)Variable.BUILDING.FestivalHall	, Function.FindChild(gameObject, "UIListItemBuildingSelect6"));
-		buildingSelectList.Add((int)Variable.BUILDING.Conquest		, Function.FindChild(gameObject, "UIListItemBuildingSelect7"));
+		buildingSelectList.Add((int)BuildingEnum.HUNTER_POST		, Function.FindChild(gameObject, "UIListItemBuildingSelect1"));
+		buildingSelectList.Add((int)BuildingEnum.DEFENSE_POST	, Function.FindChild(gameObject, "UIListItemBuildingSelect3"));
+		buildingSelectList.Add((int)BuildingEnum.TRAINING_POST		, Function.FindChild(gameObject, "UIListItemBuildingSelect4"));
+		buildingSelectList.Add((int)BuildingEnum.ATTACK_POST, Function.FindChild(gameObject, "UIListItemBuildingSelect2"));
+		buildingSelectList.Add((int)BuildingEnum.CHURCH		, Function.FindChild(gameObject, "UIListItemBuildingSelect5"));
+		buildingSelectList.Add((int)BuildingEnum.MARKETPLACE	, Function.FindChild(gameObject, "UIListItemBuildingSelect6"));
+		buildingSelectList.Add((int)BuildingEnum.PUB		, Function.FindChild(gameObject, "UIListItemBuildingSelect7"));
 
 		foreach (Packet2.BuildingData building in CityManager.Instance.cityData.buildingList) {
 			buildingSelectList[building.building_index].GetComponent<ListItemBuildingSelect>().SetBuildingSelect(building);

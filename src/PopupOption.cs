@@ -15,7 +15,7 @@ public class PopupOption : MonoBehaviour {
 	public UICheckbox			screenDarken;
 
 
-	private Config 				config;
+	private Packet2.Config 				config;
 	public UICheckbox			supportRequset;
 	public UICheckbox			operateComplete;
 	public UICheckbox			attacked;
@@ -111,10 +111,10 @@ public class PopupOption : MonoBehaviour {
 	#region ! Notice
 	private void InitNotice() {
 		if (String.IsNullOrEmpty(ElhazData.userDataRenewal.data.config)) {
-			ElhazData.userDataRenewal.data.config = Function.JsonSerialize(new Config());
+			ElhazData.userDataRenewal.data.config = Function.JsonSerialize(new Packet2.Config());
 		}
 
-		config = Function.JsonDeserialize<Config>(ElhazData.userDataRenewal.data.config);
+		config = Function.JsonDeserialize<Packet2.Config>(ElhazData.userDataRenewal.data.config);
 
 		supportRequset.isChecked = config.support.IntToBool();
 		operateComplete.isChecked = config.operate.IntToBool();
@@ -233,7 +233,7 @@ public class PopupOption : MonoBehaviour {
 		GameObject attendance = Instantiate(Resources.Load("Prefab/UI/Popup/UIPopupAttendance")) as GameObject;
 		Function.AttachChild(CityManager.Instance.uiPopup, attendance);
 
-		int			attendanceScore = ElhazData.userDataRenewal.score.Find(d => d.score_index.Equals((int)Variable.SCORE.ATTENDANCE_COUNT)).score;
+		int			attendanceScore = ElhazData.userDataRenewal.score.Find(d => d.score_index.Equals((int)ScoreEnum.ATTEND_COUNT)).score;
 
 		attendance.GetComponent<PopupAttendance>().Init(AttendanceCloseEvent, true, attendanceScore, ElhazData.userDataRenewal.data.current_attend_index);
 	}
@@ -259,7 +259,7 @@ public class PopupOption : MonoBehaviour {
 	private IEnumerator Close() {
 		CityManager.Instance.EventReceive(false);
 
-		ElhazData.userDataRenewal.data.config = Function.JsonSerialize<Config>(config);
+		ElhazData.userDataRenewal.data.config = Function.JsonSerialize(config);
 
 		yield return StartCoroutine(ClientManager.Instance.http.Request("/UserConfigModify")
 									.AddParam("support", config.support.ToString())

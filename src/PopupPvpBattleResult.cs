@@ -9,11 +9,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Elhaz.Cache;
 using Module;
 using Packet;
 using Packet2;
 using UnityEngine;
+using Result = Packet2.Result;
 
 public class PopupPvpBattleResult : MonoBehaviour
 {
@@ -22,7 +22,7 @@ public class PopupPvpBattleResult : MonoBehaviour
     public UILabel playerTotalDamage;
     public UILabel otherTotalDamage;
     public Localizer itemListLabel;
-    public CustomUIGrid itemList;
+    public UIGrid itemList;
 
     /// <summary>
     /// Null until Init stores either the rewards or the spends. Start polls it.

@@ -6,7 +6,6 @@
  */
 using System.Collections;
 using System.Collections.Generic;
-using Packet.Parse;
 using UnityEngine;
 using Module;
 using Packet;

@@ -11,7 +11,6 @@
 
 using Module;
 using Packet2;
-using Parameter;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

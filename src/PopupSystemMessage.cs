@@ -5,7 +5,6 @@
  */
 #region
 
-using Parameter;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -19,7 +18,7 @@ public class PopupSystemMessage : MonoBehaviour
     public delegate IEnumerator EventFunc();
     public EventFunc CloseEventFunc;
 
-    public void SetMessage(String key, EventFunc CloseEventFunc)
+    public void SetMessage(String key, EventFunc CloseEventFunc = null)
     {
         this.CloseEventFunc = CloseEventFunc;
         text.Key = key;

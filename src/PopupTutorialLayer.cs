@@ -7,7 +7,6 @@
  * step lets exactly one tap through.
  */
 using UnityEngine;
-using Parameter;
 using Packet2;
 
 public class PopupTutorialLayer : MonoBehaviour

@@ -2,7 +2,6 @@ using Packet2;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 public class PopupUpgradeManger : MonoBehaviour
 {

@@ -14,7 +14,6 @@ using UnityEngine;
 #region
 
 using Packet2;
-using Parameter;
 
 #endregion
 

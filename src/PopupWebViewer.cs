@@ -9,7 +9,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Parameter;
 
 public class PopupWebViewer : MonoBehaviour
 {

@@ -26,7 +26,7 @@ public class PrologueManager : MonoBehaviour
         if (scenarioIndex > 0 && scenarioIndex < 6)
         {
             yield return StartCoroutine(scenarioManager.StartScenario(scenarioIndex,
-                Parameter.ScenarioEventConditionEnum.PROLOGUE_SCENE_ENTER));
+                ScenarioEventConditionEnum.PROLOGUE_SCENE_ENTER));
         }
 
         // Runs only after the scenario coroutine has finished.

@@ -14,7 +14,7 @@ public class PushNotificationManager : MonoBehaviour
 	void CallBackEvent(string token)
 	{
 		ElhazData.deviceToken = token;
-		ElhazData.platformType = (int)Packet2.DevicePlatformType.Android;
+		ElhazData.platformType = (int)PlatformType.GCM;
 		ClientManager.Instance.http.HeaderRefresh();
 		isInit = true;
 	}

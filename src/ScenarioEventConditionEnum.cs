@@ -12,4 +12,5 @@ public enum ScenarioEventConditionEnum
 	BOSS_ARRIVE			= 6, 
 	BOSS_CLEAR			= 7, 
 	BUILD_COMPLETE		= 8, 
+	AFTER_NUMBER_OF_BOSS_ARRIVE	= 9, 
 } 

@@ -241,7 +241,7 @@ public class ScenarioManager : MonoBehaviour
         ClientManager.Instance.Log("RunAnimation");
         foreach (TimelineData time in timeline)
         {
-            if (isPlayScenario || time.a == (int)AnimationEnum.SHOW_EFFECT)
+            if (isPlayScenario || time.a == (int)AnimationEnum.SCENARIO_SHOW_EFFECT)
             {
                 yield return new WaitForSeconds(time.d / 1000.0f);
                 if (time.c)

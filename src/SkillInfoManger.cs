@@ -11,7 +11,7 @@ public class SkillInfoManger : MonoBehaviour
     public InfoToolTip skillInfo;
     public InfoToolTip exSkillInfo;
 
-    public void SetInfo(Parameter.SkillAddInfo info, Vector2 offset)
+    public void SetInfo(SkillAddInfo info, Vector2 offset)
     {
         skillInfo.gameObject.SetActive(true);
         // Resets the main panel to the origin, 20 units back on z (Vector3.back is negative z),
@@ -39,7 +39,7 @@ public class SkillInfoManger : MonoBehaviour
         exSkillInfo.SetPosition(offset);
     }
 
-    public void SetInfo(Parameter.SkillInfo info, Vector2 offset)
+    public void SetInfo(SkillInfo info, Vector2 offset)
     {
         exSkillInfo.gameObject.SetActive(false);
         skillInfo.gameObject.SetActive(true);

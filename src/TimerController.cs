@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using Packet;
 using Packet2;
+using Result = Packet2.Result;
 
 public class TimerController : MonoBehaviour {
 

@@ -2,6 +2,12 @@ using UnityEngine;
 using System.Collections;
 
 public class UIBattleDamage : MonoBehaviour {
+
+	// SetDamage 의 damageType
+	public static class DamageState {
+		public const int Damage = 1;
+		public const int Heal = 2;
+	}
 		
 	public UIAtlas		fontBattleDamage;
 	public UILabel		damageText;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Torvevan;
 using Model;
 
 namespace Cache

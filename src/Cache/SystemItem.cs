@@ -1,11 +1,9 @@
 /*
- * Loads system items and finds them by system item index or by team; the Function alias pins
- * deserialization to Cache.Function.
+ * Loads system items and finds them by system item index or by team.
  */
 using System.Collections.Generic;
 using Packet2;
 using UnityEngine;
-using Function = Cache.Function;
 
 namespace Cache
 {

@@ -6,7 +6,6 @@
 using System;
 using UnityEngine;
 
-using GooglePlayGames.BasicApi;
 using GooglePlayGames.Native.PInvoke;
 
 namespace GooglePlayGames

@@ -4,6 +4,6 @@ namespace Model
     {
         public int set_effect_index {get;set;}
         public int set_index {get;set;}
-        public int effect_index {get;set;}
+        public int effect_index;
     }
 }

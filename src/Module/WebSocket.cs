@@ -517,7 +517,7 @@ namespace Module
             }
 
             public Socket(string uri, string subProtocol, List<KeyValuePair<string, string>> cookies, List<KeyValuePair<string, string>> customHeaderItems)
-                : base(uri, subProtocol, cookies, customHeaderItems, null, WebSocketVersion.None)
+                : base(uri, subProtocol, cookies, customHeaderItems, null, null, WebSocketVersion.None)
             {
                 AutoSendPingInterval = 1;
                 EnableAutoSendPing = true;

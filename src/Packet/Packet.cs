@@ -1,12 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using WebSocket4Net;
-using SimpleJson;
 using System.Collections.Generic;
-using JsonFx.Json;
 using Cache;
 using Model;
-using Network;
 
 namespace Packet
 {

@@ -5,8 +5,6 @@ using UnityEngine;
 
 using System.Text;
 using System.Collections.Generic;
-using WebSocket4Net;
-using JsonFx.Json;
 
 namespace Toast.LogNCrash.Implementation
 {

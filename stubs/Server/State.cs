@@ -1,0 +1,261 @@
+// Game-server stand-in: per-user state (rows named as the Packet2 classes), sessions, the state file.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace GameServer
+{
+    /// <summary>The user row: Packet2.UserData.</summary>
+    public class UserRow
+    {
+        public int user_index;
+        public string name = "";
+        public int thumbnail;
+        public long leader, sub_leader;
+        public int guild_index;
+        public short city_phase = 1, city_collapse, available_battle;
+        public int gold, cash, coin;
+        public int sp, tp, ap, dp, max_sp, max_tp, max_ap, max_dp;
+        public int card_count, friend_count, equip_count, max_card_count, max_friend_count, max_equip_count;
+        public int piece1, piece2, piece3, piece4, piece5, piece6;
+        public int latest_map_area_index, current_scenario_index, current_attend_index;
+        public int notification_character_item_index, weather_index;
+        public string say = "";
+        public string last_login_time = "", last_logout_time = "";
+        public int match_score, battle_score, city_score;
+        public int collection_index;
+        public string collection_reward_received_time = "", collection_complete_time = "", collection_register_time = "";
+        public float ap_per, dp_per, tp_per;
+        public int friend_index;
+        public string invite = "";
+        public int summon_count, support_count;
+        // Packet2.Config's defaults, as the options popup reads them.
+        public string config = "{\"battle\":1,\"operate\":1,\"from_support\":1,\"friend\":1,\"training\":1,\"tp\":1,\"support\":1,\"ap\":1,\"notice\":1}";
+    }
+
+    /// <summary>An owned card, equipment or item: Packet2.ItemData.</summary>
+    public class ItemRow
+    {
+        public long system_item_index, session_item_index, user_item_index;
+        public int user_index, item_index, level = 1, exp;
+        public int damage, defense, speed, dexterity, health;
+        public int quantity = 1, soul, max_soul = 50, awake;
+        public string register_time = "";
+        public int is_lock;
+        public int ability1, ability2, ability3, ability4;
+        public long equip1, equip2, equip3, equip4;
+        public int team_index, position;
+        public long leader, sub_leader;
+        public int training_index, training_remaining_time_second, boss, add_damage, add_health;
+    }
+
+    /// <summary>A building of the user's city: Packet2.BuildingData.</summary>
+    public class BuildingRow
+    {
+        public int user_building_index, user_index, building_index, level, dur;
+        public int damage, defense, speed, dexterity, health, cost;
+        public string register_time = "", last_support_time = "";
+        public int phase, position;
+        public bool available_construct;
+        public string expire_support_time = "";
+        public bool useable = true, extend, construction_status;
+    }
+
+    /// <summary>A team slot: Packet2.TeamData.</summary>
+    public class TeamRow
+    {
+        public int user_index, team_index;
+        public long system_item_index, user_item_index;
+        public int item_index, position;
+        public string register_time = "";
+    }
+
+    /// <summary>Everything the server keeps for one user.</summary>
+    public class UserState
+    {
+        public UserRow data = new UserRow();
+        public List<ItemRow> item = new List<ItemRow>();
+        public List<BuildingRow> building = new List<BuildingRow>();
+        public List<TeamRow> team = new List<TeamRow>();
+        public Dictionary<int, int> score = new Dictionary<int, int>();     // ScoreEnum index -> value
+        public List<int> friend = new List<int>();                          // user indexes
+        public string udid;
+        public string auth_code;                                            // transfer code (/Login password, /DeviceChangeTry auth_code)
+        public string provider, profile_id;                                 // linked sign-in account
+        public List<string> attend_days = new List<string>();
+        public bool battle_session;
+        public int battle_session_time_second;
+        public int revision;
+    }
+
+    public class Session
+    {
+        public string id;
+        public int user_index;
+        public int seen_revision;
+    }
+
+    public class Store
+    {
+        public int next_user_index = 1;
+        public long next_row_index = 1;         // user_item_index, user_building_index
+        public List<UserState> users = new List<UserState>();
+
+        [JsonIgnore] public string path;
+        [JsonIgnore] public readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
+        // Sign-in profile last checked by /AccountCheck, by UDID.
+        [JsonIgnore] public readonly Dictionary<string, (string provider, string profile)> pendingAccount = new Dictionary<string, (string, string)>();
+
+        public static Store Load(string path)
+        {
+            var store = path != null && File.Exists(path)
+                ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path), Json.Options)
+                : new Store();
+            store.path = path;
+            return store;
+        }
+
+        public void Save()
+        {
+            if (path != null)
+                File.WriteAllText(path, JsonSerializer.Serialize(this, new JsonSerializerOptions(Json.Options) { WriteIndented = true }));
+        }
+
+        public UserState ByIndex(int userIndex)
+        {
+            return userIndex <= 0 ? null : users.Find(u => u.data.user_index == userIndex);
+        }
+
+        public UserState ByUdid(string udid)
+        {
+            return users.Find(u => u.udid == udid);
+        }
+
+        public UserState ByProfile(string provider, string profile)
+        {
+            return users.Find(u => u.provider == provider && u.profile_id == profile);
+        }
+
+        /// <summary>One device, one user: the device leaves the user it had before.</summary>
+        public void Bind(string udid, UserState user)
+        {
+            foreach (var u in users)
+                if (u.udid == udid) u.udid = null;
+            user.udid = udid;
+        }
+
+        public Session GetSession(string id)
+        {
+            return sessions.TryGetValue(id, out var s) ? s : null;
+        }
+
+        public Session NewSession()
+        {
+            var s = new Session { id = Guid.NewGuid().ToString("N").ToUpperInvariant() };
+            sessions[s.id] = s;
+            return s;
+        }
+
+        public static string Now()
+        {
+            return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        /// <summary>
+        /// A new user for a device, from the tables in data/Patch: the first card of Xml_Item as
+        /// leader in team 1, every building of Xml_Building at its level-1 row, the first area,
+        /// weather and scenario rows.
+        /// </summary>
+        public UserState Create(string udid, Tables tables, Settings settings)
+        {
+            var u = new UserState { udid = udid };
+            var d = u.data;
+            d.user_index = next_user_index++;
+            d.gold = 1000;
+            d.sp = d.max_sp = d.tp = d.max_tp = d.ap = d.max_ap = d.dp = d.max_dp = 10;
+            d.max_card_count = 50;
+            d.max_equip_count = 50;
+            d.max_friend_count = 30;
+            d.collection_register_time = Now();
+            d.latest_map_area_index = Tables.Int(tables.Rows("Xml_MapArea").FirstOrDefault(), "map_area_index");
+            d.weather_index = Tables.Int(tables.Rows("Xml_Weather").FirstOrDefault(), "weather_index");
+            d.current_scenario_index = settings.StartScenario >= 0
+                ? settings.StartScenario
+                : Tables.Int(tables.Rows("Xml_Scenario").FirstOrDefault(), "scenario_index");
+
+            var card = tables.Rows("Xml_Item").FirstOrDefault(r => Tables.Int(r, "item_type_index") == 1);
+            if (card != null)
+            {
+                var leader = AddItem(u, card);
+                leader.team_index = 1;
+                leader.position = 1;
+                d.leader = leader.user_item_index;
+                d.thumbnail = leader.item_index;
+                u.team.Add(new TeamRow
+                {
+                    user_index = d.user_index, team_index = 1, user_item_index = leader.user_item_index,
+                    item_index = leader.item_index, position = 1, register_time = Now(),
+                });
+                u.score[(int)Score.CardGetCount] = 1;
+            }
+
+            var levels = tables.Rows("Xml_BuildingLevel");
+            foreach (var b in tables.Rows("Xml_Building"))
+            {
+                int index = Tables.Int(b, "building_index");
+                var level = levels.FirstOrDefault(l => Tables.Int(l, "building_index") == index && Tables.Int(l, "level") == 1);
+                if (level == null) continue;
+                u.building.Add(new BuildingRow
+                {
+                    user_building_index = (int)next_row_index++, user_index = d.user_index, building_index = index,
+                    level = 1, phase = Tables.Int(level, "phase"), position = index,
+                    damage = Tables.Int(level, "damage"), defense = Tables.Int(level, "defense"),
+                    speed = Tables.Int(level, "speed"), dexterity = Tables.Int(level, "dexterity"),
+                    health = Tables.Int(level, "max_health"), register_time = Now(),
+                });
+            }
+
+            string code = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(udid + ":" + d.user_index)));
+            u.auth_code = code.Substring(0, 8).ToLowerInvariant();
+            users.Add(u);
+            Console.WriteLine("[server] user " + d.user_index + " created for device " + udid + " (transfer code " + u.auth_code + ")");
+            return u;
+        }
+
+        /// <summary>An owned item from its Xml_Item row, as Packet2.ItemData(int) fills it.</summary>
+        public ItemRow AddItem(UserState u, Dictionary<string, string> row)
+        {
+            var it = new ItemRow
+            {
+                user_item_index = next_row_index++, user_index = u.data.user_index,
+                item_index = Tables.Int(row, "item_index"), register_time = Now(),
+                ability1 = Tables.Int(row, "ability1"), ability2 = Tables.Int(row, "ability2"),
+                ability3 = Tables.Int(row, "ability3"), ability4 = Tables.Int(row, "ability4"),
+            };
+            u.item.Add(it);
+            return it;
+        }
+
+        /// <summary>The counts of the user row, from the rows they count.</summary>
+        public void Refresh(UserState u, Tables tables)
+        {
+            var items = tables.Rows("Xml_Item");
+            int Type(ItemRow it) => Tables.Int(items.Find(r => Tables.Int(r, "item_index") == it.item_index), "item_type_index");
+            u.data.card_count = u.item.Count(it => Type(it) == 1);
+            u.data.equip_count = u.item.Count(it => Type(it) == 4 || Type(it) == 5);
+            u.data.friend_count = u.friend.Count;
+        }
+    }
+
+    /// <summary>The ScoreEnum indexes the server keeps.</summary>
+    public enum Score
+    {
+        CardGetCount = 26,
+        AttendCount = 67,
+    }
+}
