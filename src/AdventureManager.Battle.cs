@@ -993,8 +993,8 @@ public partial class AdventureManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Collects the skills that became ready (the acting character first): team 2 reserves at once,
-	/// team 1 through its card slot (auto or tap); then the next reserved caster.
+	/// Collects the skills that became ready (the acting character first): a character with a card
+	/// slot reserves through it (auto or tap), the others at once; then the next reserved caster.
 	/// </summary>
 	TargetEnum GetSkillCaster(TargetEnum contextTargetIndex)
 	{
@@ -1019,7 +1019,7 @@ public partial class AdventureManager : MonoBehaviour
 		for (int i = 0; i < keys.Count; i++)
 		{
 			CharacterDataSet dataSet = (CharacterDataSet)characterDataSet[keys[i]];
-			if (false == IsAlive(dataSet) || false == dataSet.HasActiveAbility || false == dataSet.activeAbility.isAvailableSkill || reserveAbilityList.Contains(keys[i]))
+			if (false == IsAlive(dataSet) || false == dataSet.HasActiveAbility || false == dataSet.activeAbility.isAvailableSkill || reserveAbilityList.Contains(keys[i]) || reserveAbilityQueue.Contains(keys[i]))
 			{
 				continue;
 			}
@@ -1029,9 +1029,9 @@ public partial class AdventureManager : MonoBehaviour
 				reserveAbilityList.Add(keys[i]);
 				dataSet.cardSlot.OnSkillReady();
 			}
-			else
+			else if (false == reserveAbilityQueue.Contains(keys[i]))
 			{
-				ReserveActiveAbility(keys[i]);
+				reserveAbilityQueue.Enqueue(keys[i]);
 			}
 		}
 

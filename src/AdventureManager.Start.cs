@@ -238,6 +238,10 @@ public partial class AdventureManager : MonoBehaviour
 			characterDataSet.Add(targetIndex, dataSet);
 
 			// 전투 HUD 카드 슬롯
+			if (null == slotPrefab)
+			{
+				continue;
+			}
 			GameObject slotObject = Instantiate(slotPrefab) as GameObject;
 			slotObject.name = "CardSlot" + characterData.position;
 			Function.AttachChild(playerDeckList, slotObject, false);

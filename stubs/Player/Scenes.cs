@@ -7,6 +7,7 @@ public static class Scenes
     // CiScene: the persistent "Client" object, the resolution manager and the CI logo scene.
     public static void Load(string name)
     {
+        Console.WriteLine("[Scene] " + name);
         switch (name)
         {
             case "CiScene":
@@ -17,7 +18,8 @@ public static class Scenes
                 break;
             case "PatchScene":
                 UiRoot();
-                EngineHost.CreateSceneObject("Manager", typeof(PatchClient));
+                GameObject patch = EngineHost.CreateSceneObject("Manager", typeof(PatchClient));
+                patch.transform.Find("firstScenario").gameObject.AddComponent<FirstScenarioAnimation>();
                 break;
             case "LoginScene":
                 UiRoot();

@@ -18,7 +18,6 @@ namespace GameServer
         public const string PatchVersion = "1.0.1";
         public const string ListPath = "/Patch/AndroidPatchList/AndroidPatchList.txt";
         /// <summary>NetworkStreamDownloader connects to port 80 of this host whatever the URL says.</summary>
-        public const string FileUrl = "http://127.0.0.1/Patch/";
         public const string FileFolder = "Android";
         public const string Extension = "unity3d";
 
@@ -67,7 +66,7 @@ namespace GameServer
         /// encrypted with their key. MD5 and Size are of the bytes served; Version is taken from the
         /// MD5, so a changed file gets a new version.
         /// </summary>
-        public PatchSet(string dir)
+        public PatchSet(string dir, string host)
         {
             if (Directory.Exists(dir))
                 foreach (var file in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
@@ -86,7 +85,7 @@ namespace GameServer
             var root = doc.CreateElement("PatchDatabase");
             root.SetAttribute("PatchVersion", PatchVersion);
             root.SetAttribute("Extension", Extension);
-            root.SetAttribute("Url", FileUrl);
+            root.SetAttribute("Url", "http://" + host + "/Patch/");
             doc.AppendChild(root);
             foreach (var e in files.Values)
             {

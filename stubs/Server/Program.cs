@@ -25,6 +25,7 @@ namespace GameServer
         public string DataDir;              // GAME_DATA
         public string StateFile;            // GAME_SERVER_STATE (empty = in memory)
         public int PatchPort = 80;          // GAME_PATCH_PORT (0 = no second listener)
+        public string PatchHost = "127.0.0.1"; // GAME_PATCH_HOST: loopback address named in the patch list
         public int StartScenario = -1;      // GAME_START_SCENARIO (-1 = first row of Xml_Scenario)
 
         public static Settings Read(string[] args)
@@ -36,6 +37,7 @@ namespace GameServer
                 ["state"] = Environment.GetEnvironmentVariable("GAME_SERVER_STATE"),
                 ["patch-port"] = Environment.GetEnvironmentVariable("GAME_PATCH_PORT"),
                 ["start-scenario"] = Environment.GetEnvironmentVariable("GAME_START_SCENARIO"),
+                ["patch-host"] = Environment.GetEnvironmentVariable("GAME_PATCH_HOST"),
             };
             for (int i = 0; i + 1 < args.Length; i += 2)
                 if (args[i].StartsWith("--")) v[args[i].Substring(2)] = args[i + 1];
@@ -43,6 +45,7 @@ namespace GameServer
             var s = new Settings();
             if (!string.IsNullOrEmpty(v["port"])) s.Port = int.Parse(v["port"]);
             if (!string.IsNullOrEmpty(v["patch-port"])) s.PatchPort = int.Parse(v["patch-port"]);
+            if (!string.IsNullOrEmpty(v["patch-host"])) s.PatchHost = v["patch-host"];
             if (!string.IsNullOrEmpty(v["start-scenario"])) s.StartScenario = int.Parse(v["start-scenario"]);
             s.StateFile = string.IsNullOrEmpty(v["state"]) ? null : v["state"];
             s.DataDir = string.IsNullOrEmpty(v["data"]) ? FindData() : v["data"];
@@ -86,7 +89,7 @@ namespace GameServer
         {
             Settings = settings;
             Tables = new Tables(Path.Combine(settings.DataDir, "Patch"));
-            Patch = new PatchSet(Path.Combine(settings.DataDir, "Patch"));
+            Patch = new PatchSet(Path.Combine(settings.DataDir, "Patch"), settings.PatchHost);
             Store = Store.Load(settings.StateFile);
         }
 
@@ -99,7 +102,7 @@ namespace GameServer
             {
                 k.Listen(IPAddress.Loopback, settings.Port);
                 if (settings.PatchPort > 0 && settings.PatchPort != settings.Port)
-                    k.Listen(IPAddress.Loopback, settings.PatchPort);
+                    k.Listen(IPAddress.Parse(settings.PatchHost), settings.PatchPort);
             });
             host.app = builder.Build();
             host.app.Run(host.Handle);
@@ -129,7 +132,7 @@ namespace GameServer
         {
             string host = http.Request.Host.Host.ToLowerInvariant();
             string path = http.Request.Path.Value ?? "/";
-            bool loopback = host == "127.0.0.1" || host == "localhost";
+            bool loopback = host == "127.0.0.1" || host == "localhost" || host == Settings.PatchHost;
 
             if (!loopback && !(services.TryGetValue(host, out var prefix) && path.StartsWith(prefix)))
             {

@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		static readonly byte[] s_PngSignature = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
 
-		// A file as Unity would import it: text-like → TextAsset, PNG/JPG → Texture2D, sound → AudioClip.
+		// A file as Unity would import it: text-like → TextAsset, PNG/JPG → Texture2D, sound → AudioClip, .prefab spec → GameObject.
 		internal static Object FromFile(string file, string name)
 		{
 			string ext = Path.GetExtension(file).ToLowerInvariant();
@@ -18,6 +18,7 @@ namespace UnityEngine
 			if (ext == ".png" || ext == ".jpg" || ext == ".jpeg") asset = Texture2D.FromBytes(bytes);
 			else if (ext == ".wav" || ext == ".mp3" || ext == ".ogg") asset = new AudioClip();
 			else if (ext == ".meta") return null;
+			else if (ext == ".prefab") asset = PrefabSpec.Build(name, Decode(bytes));
 			else asset = new TextAsset(bytes);
 			asset.name = name;
 			return asset;

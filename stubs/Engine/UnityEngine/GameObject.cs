@@ -106,7 +106,7 @@ namespace UnityEngine
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (req != null && GetComponentNoAdd(req) == null) AddComponentCore(req, fill, chain);
-			Component c = (Component)Activator.CreateInstance(type, true);
+			Component c = (Component)Reflect.New(type);
 			c.m_GameObject = this;
 			m_Components.Add(c);
 			if (fill && c is MonoBehaviour mb) Blank.FillReferences(mb, chain);

@@ -8,6 +8,15 @@ namespace UnityEngine
 	internal static class Reflect
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		// Unity makes a component without calling a constructor that takes arguments: a class with only such
+		// constructors is created uninitialised.
+		internal static object New(Type type)
+		{
+			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true)
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+		}
 		static readonly Dictionary<(Type, string, Type), MethodInfo> s_Cache = new Dictionary<(Type, string, Type), MethodInfo>();
 
 		// The most derived instance method with that name taking no parameter or one parameter that fits value.

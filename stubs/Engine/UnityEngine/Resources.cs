@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (Unity 4 API): reads $GAME_DATA/Resources; a missing prefab, texture or clip is a blank placeholder.
+// Stand-in for UnityEngine.Resources (Unity 4 API): reads $GAME_DATA/Resources (a .prefab file is a PrefabSpec); a missing prefab, texture or clip is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +22,7 @@ namespace UnityEngine
 			{
 				Object asset = LoadFile(file, path);
 				if (systemTypeInstance.IsInstanceOfType(asset)) return asset;
+				if (asset is GameObject prefab && typeof(Component).IsAssignableFrom(systemTypeInstance)) return prefab.GetComponent(systemTypeInstance);
 				if (!typeof(GameObject).IsAssignableFrom(systemTypeInstance) && !typeof(Component).IsAssignableFrom(systemTypeInstance)) return null;
 			}
 			return Placeholder(path, systemTypeInstance);

@@ -63,7 +63,8 @@ namespace UnityEngine
 				&& t != typeof(Transform) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
 		}
 
-		// Fills null serialized references with blank children named after the field (a scene file would have set them).
+		// Fills null serialized references (a scene file would have set them): a descendant named after the field, else a
+		// blank child named after the field.
 		internal static void FillReferences(MonoBehaviour owner, HashSet<Type> chain)
 		{
 			chain = chain == null ? new HashSet<Type>() : new HashSet<Type>(chain);
@@ -76,12 +77,15 @@ namespace UnityEngine
 				object v = f.GetValue(owner);
 				if (ft == typeof(GameObject))
 				{
-					if (Object.IsNull((Object)v)) f.SetValue(owner, NewChild(owner, f.Name));
+					if (Object.IsNull((Object)v)) f.SetValue(owner, Named(owner, f.Name) ?? NewChild(owner, f.Name));
 				}
 				else if (typeof(Component).IsAssignableFrom(ft))
 				{
 					if (!Object.IsNull((Object)v)) continue;
-					Component existing = ft == typeof(Transform) ? null : Existing(owner, ft);
+					GameObject named = Named(owner, f.Name);
+					Component existing = named == null ? null : named.GetComponentNoAdd(ft)
+						?? (named.m_Blank && CanAdd(ft) && !chain.Contains(ft) ? named.AddComponentCore(ft, true, chain) : null);
+					if (existing == null && ft != typeof(Transform)) existing = Existing(owner, ft);
 					if (existing != null) f.SetValue(owner, existing);
 					else if (ft == typeof(Transform)) f.SetValue(owner, NewChild(owner, f.Name).transform);
 					else if (CanAdd(ft) && !chain.Contains(ft)) f.SetValue(owner, NewChild(owner, f.Name).AddComponentCore(ft, true, chain));
@@ -102,6 +106,15 @@ namespace UnityEngine
 				if (c != owner && !Object.IsNull(c) && type.IsInstanceOfType(c)) return c;
 			if (!owner.gameObject.m_Transform.root.gameObject.m_Pending) return null;
 			return EngineHost.FindOnPendingScene(type, owner);
+		}
+
+		// A descendant of the owner's object named like the field, ignoring case (a placeholder prefab's child, see PrefabSpec).
+		static GameObject Named(MonoBehaviour owner, string name)
+		{
+			foreach (Transform t in owner.gameObject.m_Transform.AllInHierarchy())
+				if (t != owner.gameObject.m_Transform && !t.gameObject.m_Destroyed && string.Equals(t.gameObject.name, name, StringComparison.OrdinalIgnoreCase))
+					return t.gameObject;
+			return null;
 		}
 
 		static GameObject NewChild(MonoBehaviour owner, string name)
@@ -155,7 +168,7 @@ namespace UnityEngine
 			foreach (Component c in src.m_Components)
 			{
 				if (c is Transform || Object.IsNull(c)) continue;
-				var n = (Component)Activator.CreateInstance(c.GetType(), true);
+				var n = (Component)Reflect.New(c.GetType());
 				n.m_GameObject = go;
 				go.m_Components.Add(n);
 				map[c] = n;

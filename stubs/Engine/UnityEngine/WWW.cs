@@ -172,7 +172,8 @@ namespace UnityEngine
 		}
 	}
 
-	// The downloadable assets are plain files: the main asset is the file's text, a texture for a PNG, a blank prefab for an empty file.
+	// The downloadable assets are plain files: the main asset is the file's text, a texture for a PNG, a blank prefab for an empty
+	// file, the prefab it lists for a "#prefab" spec (PrefabSpec).
 	public sealed class AssetBundle : Object
 	{
 		readonly Object m_MainAsset;
@@ -181,6 +182,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			if (bytes.Length == 0) m_MainAsset = new GameObject(name, true) { m_Blank = true };
+			else if (PrefabSpec.IsSpec(bytes)) m_MainAsset = PrefabSpec.Build(name, Asset.Decode(bytes));
 			else if (Asset.IsPng(bytes)) m_MainAsset = Texture2D.FromBytes(bytes);
 			else m_MainAsset = new TextAsset(bytes);
 			m_MainAsset.name = name;
