@@ -504,6 +504,7 @@ public partial class AdventureManager : MonoBehaviour
 
 		ClientManager.Instance.Log((isCounter ? " Counter " : " Attack ") + attackerTargetIndex + " -> " + defenderTargetIndex + " : " + damage + (isCritical ? " Critical" : string.Empty) + (damageSet.isBlock ? " Block" : string.Empty));
 		ApplyHealthChange(defenderDataSet, damage);
+		RecordPvpAction(AnimationEnum.BATTLE_CHARACTER_ACTION_ATTACK, attackerTargetIndex, new TargetEnum[] { defenderTargetIndex }, 0, isCritical, new bool[] { damageSet.isBlock }, new int[] { damage });
 
 		int motionType = GetMotionType(attackerDataSet, 0);
 		yield return StartCoroutine(BattleCharacterMoveForward(attackerTargetIndex, defenderTargetIndex));
@@ -729,6 +730,7 @@ public partial class AdventureManager : MonoBehaviour
 				ApplyHealthChange(dataSet, damage[i]);
 			}
 		}
+		RecordPvpAction(isExtraAbility ? AnimationEnum.BATTLE_CHARACTER_CAST_EXTRA_ABILITY : AnimationEnum.BATTLE_CHARACTER_CAST_NORMAL_ABILITY, casterTargetIndex, targetIndex, abilityData.ability_level_index, isCritical, isBlock, damage);
 
 		if (null != casterDataSet.cardSlot)
 		{
@@ -939,6 +941,7 @@ public partial class AdventureManager : MonoBehaviour
 			ClientManager.Instance.Log(" OverTime " + (overTimeEffectData.isHeal ? "Heal " : "Damage ") + dataSet.targetIndex + " : " + value);
 
 			ApplyHealthChange(dataSet, damage);
+			RecordPvpAction(overTimeEffectData.isHeal ? AnimationEnum.BATTLE_CHARACTER_HEAL : AnimationEnum.BATTLE_CHARACTER_DAMAGE, dataSet.targetIndex, new TargetEnum[] { dataSet.targetIndex }, 0, false, new bool[] { false }, new int[] { damage });
 			yield return StartCoroutine(ApplyDotDamage(dataSet.targetIndex, damage, false, false, overTimeEffectData.isHeal, false));
 		}
 
@@ -1207,6 +1210,13 @@ public partial class AdventureManager : MonoBehaviour
 		starRating = Mathf.Clamp(3 - deadAllyCount, 1, 3);
 
 		uiMain.GetComponent<Animator>().SetTrigger("SwitchAdventure");
+
+		// 결투는 서버가 결과를 정한다.
+		if (BuildingEnum.ATTACK_POST == ElhazData.enterBuildingEnum)
+		{
+			yield return StartCoroutine(PvpBattleResult(result));
+			yield break;
+		}
 
 		yield return StartCoroutine(ClientManager.Instance.http.Request("/adventureVictory")
 			.AddParam("victory", result.ToString())

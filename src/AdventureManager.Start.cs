@@ -83,6 +83,13 @@ public partial class AdventureManager : MonoBehaviour
 			ElhazData.characterEffectType[effectData.character_effect_index] = effectData.effect_type;
 		}
 
+		// 결투와 결투 재생
+		if (BuildingEnum.ATTACK_POST == ElhazData.enterBuildingEnum)
+		{
+			yield return StartCoroutine(PvpStart());
+			yield break;
+		}
+
 		if (ElhazData.enterBuildingEnum != BuildingEnum.HUNTER_POST || null == mapAreaData)
 		{
 			ClientManager.Instance.Log("Adventure Scene : no adventure area (" + ElhazData.enterBuildingEnum + ")");

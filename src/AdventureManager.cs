@@ -277,10 +277,10 @@ public partial class AdventureManager : MonoBehaviour
     private IEnumerator BattlePvpProcessFailure(string text, Packet2.Result result)
     {
         // Turns both cameras off so the scene stops rendering behind the error. The message uses
-        // the city manager's popup, and the scene switches to "CiScene" after half a second.
+        // this scene's popup, and the scene switches to "CiScene" after half a second.
         camera2d.enabled = false;
         camera3d.enabled = false;
-        ClientManager.Instance.SystemErrorMessage(CityManager.Instance.uiPopup, LocalizeManager.Instance.GetServerSystemString(result.reason));
+        ClientManager.Instance.SystemErrorMessage(uiPopup, LocalizeManager.Instance.GetServerSystemString(result.reason));
         yield return new WaitForSeconds(0.5f);
         Application.LoadLevel("CiScene");
         yield break;

@@ -637,6 +637,8 @@ public class AttackPostManagerRenewal : MonoBehaviour
 	{
 		// The check result is kept in ElhazData so it is still available after the scene load.
 		ElhazData.battlePvpCheck = Function.JsonDeserialize<BattlePvpCheck>(text);
+		// A replay left behind by the battle log must not take this battle's place.
+		ElhazData.battleLog = null;
 		
 		// With a positive action index, a second BattlePvpCheck with category_index 4 is started
 		// and is not awaited before the scene load begins.

@@ -502,6 +502,12 @@ public class LocalizeManager : MonoBehaviour
 			return data.key.Equals(key);
 		}))
 			return true;
+		// Localizer의 RACE 문구도 키로 찾을 수 있도록
+		if (null != raceString.Find(delegate(CLocalData data)
+		{
+			return data.key.Equals(key);
+		}))
+			return true;
 		return false;
 	}
 

@@ -241,7 +241,8 @@ public class ScenarioManager : MonoBehaviour
         ClientManager.Instance.Log("RunAnimation");
         foreach (TimelineData time in timeline)
         {
-            if (isPlayScenario || time.a == (int)AnimationEnum.SCENARIO_SHOW_EFFECT)
+            // A skipped scenario still ends: its end hides the layers and reports it complete.
+            if (isPlayScenario || time.a == (int)AnimationEnum.SCENARIO_SHOW_EFFECT || time.a == (int)AnimationEnum.SCENARIO_END)
             {
                 yield return new WaitForSeconds(time.d / 1000.0f);
                 if (time.c)

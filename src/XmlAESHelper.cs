@@ -8,7 +8,7 @@ public static class XmlAESHelper
 		// path 에 있는 Xml File을 읽어들인다.
 		string encryptedText = File.ReadAllText(path);
 		// 읽어들인 XML File을 복호화하여 Xml DOM에 자료를 입력한다.
-		doc.LoadXml(RijndaelAES.DecryptString(encryptedText, ""));
+		doc.LoadXml(RijndaelAES.DecryptString(encryptedText, "YOUR_AES_KEY"));
 	}
 
 	public static void AESLoadXml(this XmlDocument doc, string encryptedText)

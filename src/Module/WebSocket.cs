@@ -314,7 +314,8 @@ namespace Module
                 packet.AddParam("_UI", requestNextUniqueID.ToString());
             }
 
-            //패킷 전송
+            //패킷 전송 (응답이 전송 직후 바로 올 수 있으므로 수신 상태는 전송 전에 설정)
+            transferState = TransferState.RECEIVING;
             string json = JsonWriter.Serialize(packet);
             socket.Send(json);
 
@@ -328,8 +329,6 @@ namespace Module
                 }
                 yield return null;
             }
-
-            transferState = TransferState.RECEIVING;
         }
 
         /// <summary>
@@ -514,6 +513,7 @@ namespace Module
             {
                 AutoSendPingInterval = 1;
                 EnableAutoSendPing = true;
+                SetProxy(uri);
             }
 
             public Socket(string uri, string subProtocol, List<KeyValuePair<string, string>> cookies, List<KeyValuePair<string, string>> customHeaderItems)
@@ -521,6 +521,20 @@ namespace Module
             {
                 AutoSendPingInterval = 1;
                 EnableAutoSendPing = true;
+                SetProxy(uri);
+            }
+
+            //WebSocket4Net은 시스템 프록시 설정을 따르지 않으므로, 설정된 프록시가 있으면 HTTP CONNECT로 거쳐서 접속
+            private void SetProxy(string uri)
+            {
+                Uri target = new Uri(uri.Replace("ws://", "http://").Replace("wss://", "https://"));
+                System.Net.IWebProxy webProxy = System.Net.WebRequest.DefaultWebProxy;
+                if (webProxy == null || webProxy.IsBypassed(target))
+                {
+                    return;
+                }
+                Uri proxy = webProxy.GetProxy(target);
+                Proxy = new SuperSocket.ClientEngine.Proxy.HttpConnectProxy(new System.Net.DnsEndPoint(proxy.Host, proxy.Port));
             }
         }
 

@@ -44,7 +44,11 @@ public static class Program
             if (EngineHost.QuitRequested)
                 break;
             if (waitText != null && (log.Seen(waitText) || waitFrames-- <= 0))
+            {
+                // The text was seen (or the frames ran out): the next line is taken at once.
                 waitText = null;
+                waitFrames = 0;
+            }
             else if (waitText == null && waitFrames > 0)
                 waitFrames--;
             while (waitText == null && waitFrames <= 0 && input.TryTake(out string line))
@@ -62,11 +66,11 @@ public static class Program
         return (MonoBehaviour)EngineHost.CreateSceneObject(type.Name, type).GetComponent(type);
     }
 
-    // send <object path> <method> [argument] | key <KeyCode> | press <button label> | wait <frames>
-    // | waitfor <log text> [frames] | tree | quit
+    // send <object path> <method> [argument, @<object path> for an object] | type <object path> [text] | key <KeyCode> | press <button label> | wait <frames>
+    // | tap [object path] | waitfor <log text> [frames] | tree | quit
     static void Command(string line, ref int waitFrames, ref string waitText)
     {
-        string[] part = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+        string[] part = Words(line, 4);
         if (part.Length == 0 || part[0].StartsWith("#"))
             return;
         Console.WriteLine("> " + line);
@@ -80,6 +84,23 @@ public static class Program
                     target.SendMessage(part[2], Argument(part[3]), SendMessageOptions.DontRequireReceiver);
                 else
                     target.SendMessage(part[2], SendMessageOptions.DontRequireReceiver);
+                break;
+            case "type":
+                // What an NGUI input field does with the phone keyboard's text: it writes it into its label.
+                GameObject field = part.Length > 1 ? EngineHost.Find(part[1]) : null;
+                UILabel label = field != null ? field.GetComponent<UILabel>() : null;
+                if (label == null)
+                    Console.WriteLine("no label " + (part.Length > 1 ? part[1] : ""));
+                else
+                    label.text = part.Length > 2 ? Words(line, 3)[2] : "";
+                break;
+            case "tap":
+                // A finger's tap: the mouse button goes down and up on the object named (on nothing without a path).
+                GameObject tapped = part.Length > 1 ? EngineHost.Find(part[1]) : null;
+                if (part.Length > 1 && tapped == null)
+                    Console.WriteLine("no object " + part[1]);
+                else
+                    EngineHost.Tap(tapped);
                 break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), part[1]));
@@ -108,8 +129,28 @@ public static class Program
         }
     }
 
+    // The line's words split on spaces, the last one taking the rest of the line; a word in double quotes may hold
+    // spaces (object paths such as "UI Root (2D)/Camera/UIPopup").
+    static string[] Words(string line, int count)
+    {
+        var words = new System.Collections.Generic.List<string>();
+        int i = 0;
+        while (i < line.Length)
+        {
+            if (line[i] == ' ') { i++; continue; }
+            if (words.Count == count - 1) { words.Add(line.Substring(i).TrimEnd()); break; }
+            int end = line[i] == '"' ? line.IndexOf('"', i + 1) : line.IndexOf(' ', i);
+            if (end < 0) end = line.Length;
+            words.Add(line[i] == '"' ? line.Substring(i + 1, end - i - 1) : line.Substring(i, end - i));
+            i = end + 1;
+        }
+        return words.ToArray();
+    }
+
     static object Argument(string text)
     {
+        // "@<object path>": the object itself, as NGUI's UIButtonMessage passes the pressed button.
+        if (text.StartsWith("@")) return EngineHost.Find(text.Substring(1));
         if (int.TryParse(text, out int i)) return i;
         if (bool.TryParse(text, out bool b)) return b;
         return text;

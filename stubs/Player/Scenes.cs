@@ -18,25 +18,47 @@ public static class Scenes
                 break;
             case "PatchScene":
                 UiRoot();
-                GameObject patch = EngineHost.CreateSceneObject("Manager", typeof(PatchClient));
-                patch.transform.Find("firstScenario").gameObject.AddComponent<FirstScenarioAnimation>();
+                PatchClient patch = EngineHost.CreateSceneObject("Manager", typeof(PatchClient)).GetComponent<PatchClient>();
+                patch.firstScenario.AddComponent<FirstScenarioAnimation>();
+                // Hidden in the scene until the code shows them.
+                patch.popupNewPatch.gameObject.SetActive(false);
+                patch.firstScenario.SetActive(false);
+                // The error popup's label shows its key as a system string (ProcessError passes keys such as PATCH_NETWORK_WARNING).
+                patch.errorPopup.text.textType = Localizer.TEXTTYPE.SYSTEM;
                 break;
             case "LoginScene":
-                UiRoot();
-                EngineHost.CreateSceneObject("Manager", typeof(LoginManager));
+                GameObject uiPopup = UiRoot();
+                LoginManager login = EngineHost.CreateSceneObject("Manager", typeof(LoginManager)).GetComponent<LoginManager>();
+                UnityEngine.Object.DestroyImmediate(login.uiPopup);
+                login.uiPopup = uiPopup;
+                // Hidden in the scene until the code shows them; the terms boxes start unticked.
+                foreach (GameObject menu in new[] { login.initLoginMenu, login.LoginManu, login.loadGameMenu.gameObject, login.accessTermsMenu.gameObject, login.progressBar.gameObject })
+                    menu.SetActive(false);
+                login.accessTermsMenu.checkboxAccessTerms.startsChecked = false;
+                login.accessTermsMenu.checkboxPersonalInformation.startsChecked = false;
+                login.newsNoticeViewer.SetActive(false);
+                NewsNoticeViewer news = login.newsNoticeViewer.AddComponent<NewsNoticeViewer>();
+                news.bottomBar.SetActive(false);
+                news.dontOpenCheckBox.startsChecked = false;
                 break;
             case "PrologueScene":
                 UiRoot();
-                EngineHost.CreateSceneObject("Manager", typeof(PrologueManager), typeof(ScenarioManager));
+                ScenarioLayer(EngineHost.CreateSceneObject("Manager", typeof(PrologueManager), typeof(ScenarioManager)).GetComponent<ScenarioManager>());
                 break;
             case "CityScene":
                 UiRoot();
-                EngineHost.CreateSceneObject("Manager", typeof(CityManager), typeof(DataRequest), typeof(ObserverManager),
+                GameObject city = EngineHost.CreateSceneObject("Manager", typeof(CityManager), typeof(DataRequest), typeof(ObserverManager),
                     typeof(TimerController), typeof(PopupSceneManger), typeof(ScenarioManager));
+                ScenarioLayer(city.GetComponent<ScenarioManager>());
+                // The HUD's city development gauge (MainUICityPlayer.CityDevelopProgress): its value starts at 0.
+                GameObject develop = Child(city.GetComponent<CityManager>().playerUI.gameObject, "UICityDevelop");
+                Child(develop, "LabelDevelopValue").GetComponent<UILabel>().text = "0";
+                Child(develop, "TextureIcon");
                 break;
             case "AdventureScene":
                 UiRoot();
-                EngineHost.CreateSceneObject("Manager", typeof(AdventureManager), typeof(DataRequest), typeof(ObserverManager));
+                GameObject adventure = EngineHost.CreateSceneObject("Manager", typeof(AdventureManager), typeof(DataRequest), typeof(ObserverManager));
+                ScenarioLayer(adventure.GetComponent<AdventureManager>().scenarioManager);
                 break;
             default:
                 Debug.LogError("Unknown scene " + name);
@@ -44,13 +66,43 @@ public static class Scenes
         }
     }
 
+    // The story layer a scene gives its ScenarioManager: the named children its Start looks up, every group hidden until
+    // a scenario shows it, and the tutorial mask (its four blocks hidden behind the full-screen base block) pointing back
+    // at the manager.
+    static void ScenarioLayer(ScenarioManager scenario)
+    {
+        Child(scenario.textGroup, "LabelText");
+        Child(scenario.nameGroup, "LabelName");
+        foreach (GameObject group in new[] { scenario.characterGroup, scenario.textureGroup })
+            foreach (string position in new[] { "LeftPosition", "CenterPosition", "RightPosition" })
+                Child(group, position).SetActive(false);
+        Child(scenario.background, "Texture");
+        Child(scenario.rewardGroup, "RewardList");
+        PopupTutorialLayer mask = scenario.tutorialLayer.GetComponent<PopupTutorialLayer>();
+        mask.manager = scenario;
+        mask.layerGroup.SetActive(false);
+        foreach (GameObject hidden in new[] { scenario.textGroup, scenario.nameGroup, scenario.characterGroup, scenario.textureGroup,
+            scenario.background, scenario.effectGroup, scenario.effect3DGroup, scenario.rewardGroup, scenario.skipBtn, scenario.blackout,
+            scenario.tutorialLayer, scenario.scenarioBGM })
+            hidden.SetActive(false);
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = EngineHost.CreateSceneObject(name);
+        child.transform.parent = parent.transform;
+        return child;
+    }
+
     // The NGUI root every scene holds: "UI Root (2D)/Camera/UIPopup".
-    static void UiRoot()
+    static GameObject UiRoot()
     {
         GameObject root = EngineHost.CreateSceneObject("UI Root (2D)", typeof(UIRoot));
         GameObject camera = EngineHost.CreateSceneObject("Camera", typeof(Camera), typeof(UICamera));
         camera.transform.parent = root.transform;
+        camera.tag = "MainCamera";
         GameObject popup = EngineHost.CreateSceneObject("UIPopup");
         popup.transform.parent = camera.transform;
+        return popup;
     }
 }

@@ -52,7 +52,7 @@ namespace GameServer
         }
 
         /// <summary>Packet2.RankingData rows of named users, by match score.</summary>
-        static List<object> Ranking(Ctx c, IEnumerable<UserState> users)
+        public static List<object> Ranking(Ctx c, IEnumerable<UserState> users)
         {
             var about = RankingAbout();
             var named = users.Where(o => !string.IsNullOrEmpty(o.data.name))

@@ -109,7 +109,9 @@ namespace GameServer
             if (Session == null)
             {
                 Session = Store.NewSession();
-                http.Response.Headers["Set-Cookie"] = "JSESSIONID=" + Session.id + "; Path=/game";
+                // A WebSocket packet comes after the handshake's reply: no header can be set then.
+                if (!http.Response.HasStarted)
+                    http.Response.Headers["Set-Cookie"] = "JSESSIONID=" + Session.id + "; Path=/game";
             }
         }
 
@@ -160,6 +162,17 @@ namespace GameServer
             EnterEndpoints.Map(Game);
             SessionEndpoints.Map(Game);
             ShopEndpoints.Map(Game);
+            CityEndpoints.Map(Game);
+            TrainingShopEndpoints.Map(Game);
+            AdventureEndpoints.Map(Game);
+            StoryEndpoints.Map(Game);
+            PvpEndpoints.Map(Game);
+            FriendEndpoints.Map(Game);
+            MessageEndpoints.Map(Game);
+            ItemEndpoints.Map(Game);
+            CardEndpoints.Map(Game);
+            AchievementEndpoints.Map(Game);
+            OptionEndpoints.Map(Game);
         }
     }
 }

@@ -125,7 +125,7 @@ namespace GameServer
                 http.Response.StatusCode = 404;
                 return;
             }
-            ServerHost.Log(http, name + ", " + entry.bytes.Length + " bytes");
+            ServerHost.Log(http, name + ", " + entry.bytes.Length + " bytes, md5 " + entry.md5);
             // NetworkStreamDownloader then reads 0 bytes, a read that on .NET waits for data or the
             // connection's end: an empty file ends the connection (the downloader reconnects).
             if (entry.bytes.Length == 0) http.Response.Headers["Connection"] = "close";

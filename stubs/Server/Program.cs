@@ -100,11 +100,12 @@ namespace GameServer
             builder.Logging.ClearProviders();
             builder.WebHost.ConfigureKestrel(k =>
             {
-                k.Listen(IPAddress.Loopback, settings.Port);
+                k.Listen(IPAddress.Loopback, settings.Port, SocketEndpoints.Tunnel);
                 if (settings.PatchPort > 0 && settings.PatchPort != settings.Port)
                     k.Listen(IPAddress.Parse(settings.PatchHost), settings.PatchPort);
             });
             host.app = builder.Build();
+            host.app.UseWebSockets();
             host.app.Run(host.Handle);
             host.app.StartAsync().GetAwaiter().GetResult();
             // The first listener's port (the one picked when Port is 0).
@@ -134,6 +135,12 @@ namespace GameServer
             string path = http.Request.Path.Value ?? "/";
             bool loopback = host == "127.0.0.1" || host == "localhost" || host == Settings.PatchHost;
 
+            if (path == SocketEndpoints.Path && (loopback || host == SocketEndpoints.Host))
+            {
+                await SocketEndpoints.Serve(http, this);
+                return;
+            }
+
             if (!loopback && !(services.TryGetValue(host, out var prefix) && path.StartsWith(prefix)))
             {
                 Log(http, "404 unknown host or path");
@@ -146,9 +153,17 @@ namespace GameServer
             else if (path.StartsWith("/Patch/"))
                 await Patch.Serve(http, path);
             else if (path == "/server_condition_check")
+            {
+                Log(http, "server status: open");
                 await Text(http, Json.Write(new { is_server_check = false }), "application/json");
+            }
+            else if (path == LogNCrashEndpoints.Path)
+                await LogNCrashEndpoints.Receive(http);
             else if (path == "/notice/popup.jsp")
+            {
+                Log(http, "notice list, no pages");
                 await Text(http, Json.Write(new { notice_url_list = new object[0] }), "application/json");
+            }
             else
             {
                 Log(http, "404");

@@ -12,21 +12,19 @@ namespace GameServer
             r["/RequestCashItem"] = RequestCashItem;
         }
 
-        /// <summary>
-        /// Packet2.ShopItemData rows: one per consumable (item_type_index 2) of Xml_Item, shop item
-        /// index = item index, category ITEM (3), priced in gold at the row's cost.
-        /// </summary>
+        /// <summary>Packet2.ShopItemData rows of the shop catalogue (TrainingShopEndpoints.Catalogue) for the user.</summary>
         public static List<object> Rows(Ctx c, UserState u)
         {
-            return c.Tables.Rows("Xml_Item").Where(r => Tables.Int(r, "item_type_index") == 2).Select(r => (object)new
+            return TrainingShopEndpoints.Catalogue.Select(s => (object)new
             {
-                shop_item_index = Tables.Int(r, "item_index"),
-                shop_category_index = 3,
-                item_index = Tables.Int(r, "item_index"),
-                quantity_unit = 1,
+                s.shop_item_index,
+                s.shop_category_index,
+                s.item_index,
+                s.quantity_unit,
+                s.cash_item_index,
+                s.price,
                 available = true,
-                is_usable = u.data.gold >= Tables.Int(r, "cost"),
-                price = Tables.Int(r, "cost"),
+                is_usable = TrainingShopEndpoints.Usable(u, s),
                 number = 1,
             }).ToList();
         }

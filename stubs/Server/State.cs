@@ -75,8 +75,56 @@ namespace GameServer
         public string register_time = "";
     }
 
+    /// <summary>A history row of a section (TRAVEL, MAPAREA, ...): Packet2.CompleteData.</summary>
+    public class CompleteRow
+    {
+        public long user_complete_index;
+        public int user_index;
+        public string section = "";
+        public int index;
+        public string arguments = "";
+        public string active_time = "", complete_time = "", response_time = "", update_time = "", register_time = "";
+    }
+
+    /// <summary>A post in the mailbox: Packet2.ItemBoxData.</summary>
+    public class ItemBoxRow
+    {
+        public long user_item_box_index;
+        public int category;
+        public string thumbnail = "", sender = "", text = "";
+        public int user_index;
+        public long session_item_index;
+        public string received_time = "", expire_time = "", register_time = "";
+        public int expire_time_second;
+        public int item_index, quantity;
+    }
+
+    /// <summary>A trace of the user's city (battles, help requests): Packet2.ActionData.</summary>
+    public class ActionRow
+    {
+        public long user_action_index;
+        public int user_index, other_user_index, index;
+        public string section = "", arguments = "", register_time = "";
+    }
+
+    /// <summary>
+    /// A timed row of the user: a building operation (section CHURCH_OPERATE, MARKETPLACE_OPERATE, PUB_OPERATE, index 0)
+    /// with its three goods (same section, index 1-3), or a training slot (TRAINING, index = training_index):
+    /// Packet2.ContinueData. The *_time_second fields are computed when sent (CityEndpoints.Continues).
+    /// </summary>
+    public class ContinueRow
+    {
+        public long user_continue_index;
+        public int user_index;
+        public string section = "";
+        public int index;
+        public string arguments = "{}";     // Packet2.ContinueArgsData
+        public string begin_time = "", end_time = "", expire_time = "", update_time = "", register_time = "";
+        public int support_user_index;      // goods: who kept them from spoiling (0 = nobody)
+    }
+
     /// <summary>Everything the server keeps for one user.</summary>
-    public class UserState
+    public partial class UserState
     {
         public UserRow data = new UserRow();
         public List<ItemRow> item = new List<ItemRow>();
@@ -84,10 +132,15 @@ namespace GameServer
         public List<TeamRow> team = new List<TeamRow>();
         public Dictionary<int, int> score = new Dictionary<int, int>();     // ScoreEnum index -> value
         public List<int> friend = new List<int>();                          // user indexes
+        public List<ActionRow> action = new List<ActionRow>();              // newest last
+        public List<ContinueRow> continues = new List<ContinueRow>();       // operations, goods, training (CityEndpoints)
         public string udid;
         public string auth_code;                                            // transfer code (/Login password, /DeviceChangeTry auth_code)
         public string provider, profile_id;                                 // linked sign-in account
         public List<string> attend_days = new List<string>();
+        public List<CompleteRow> complete = new List<CompleteRow>();
+        public List<ItemBoxRow> itembox = new List<ItemBoxRow>();
+        public TravelState travel;                                          // the adventure under way (AdventureEndpoints)
         public bool battle_session;
         public int battle_session_time_second;
         public int revision;
@@ -100,7 +153,7 @@ namespace GameServer
         public int seen_revision;
     }
 
-    public class Store
+    public partial class Store
     {
         public int next_user_index = 1;
         public long next_row_index = 1;         // user_item_index, user_building_index
@@ -168,7 +221,7 @@ namespace GameServer
 
         /// <summary>
         /// A new user for a device, from the tables in data/Patch: the first card of Xml_Item as
-        /// leader in team 1, every building of Xml_Building at its level-1 row, the first area,
+        /// leader in team 1, every building of Xml_Building at its level-1 row (built when free), the first area,
         /// weather and scenario rows.
         /// </summary>
         public UserState Create(string udid, Tables tables, Settings settings)
@@ -177,7 +230,8 @@ namespace GameServer
             var d = u.data;
             d.user_index = next_user_index++;
             d.gold = 1000;
-            d.sp = d.max_sp = d.tp = d.max_tp = d.ap = d.max_ap = d.dp = d.max_dp = 10;
+            d.sp = d.max_sp = d.tp = d.max_tp = d.dp = d.max_dp = 10;
+            d.ap = d.max_ap = 100;      // an attack costs 50 + 3 x the attack team's card costs
             d.max_card_count = 50;
             d.max_equip_count = 50;
             d.max_friend_count = 30;
@@ -196,11 +250,13 @@ namespace GameServer
                 leader.position = 1;
                 d.leader = leader.user_item_index;
                 d.thumbnail = leader.item_index;
-                u.team.Add(new TeamRow
-                {
-                    user_index = d.user_index, team_index = 1, user_item_index = leader.user_item_index,
-                    item_index = leader.item_index, position = 1, register_time = Now(),
-                });
+                // The leader stands in each post's team: hunter (1), attack (2) and defense (3).
+                for (int team = 1; team <= 3; team++)
+                    u.team.Add(new TeamRow
+                    {
+                        user_index = d.user_index, team_index = team, user_item_index = leader.user_item_index,
+                        item_index = leader.item_index, position = 1, register_time = Now(),
+                    });
                 u.score[(int)Score.CardGetCount] = 1;
             }
 
@@ -213,12 +269,16 @@ namespace GameServer
                 u.building.Add(new BuildingRow
                 {
                     user_building_index = (int)next_row_index++, user_index = d.user_index, building_index = index,
-                    level = 1, phase = Tables.Int(level, "phase"), position = index,
+                    // Only the free buildings (price 0) stand at first; the others wait at position 0 for /BuildingAdd.
+                    level = 1, phase = Tables.Int(level, "phase"), position = Tables.Int(b, "price") == 0 ? index : 0,
                     damage = Tables.Int(level, "damage"), defense = Tables.Int(level, "defense"),
                     speed = Tables.Int(level, "speed"), dexterity = Tables.Int(level, "dexterity"),
                     health = Tables.Int(level, "max_health"), register_time = Now(),
                 });
             }
+
+            AdventureEndpoints.NewUser(this, u, tables);
+            MessageEndpoints.NewUser(this, u, tables);
 
             string code = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(udid + ":" + d.user_index)));
             u.auth_code = code.Substring(0, 8).ToLowerInvariant();
@@ -249,6 +309,7 @@ namespace GameServer
             u.data.card_count = u.item.Count(it => Type(it) == 1);
             u.data.equip_count = u.item.Count(it => Type(it) == 4 || Type(it) == 5);
             u.data.friend_count = u.friend.Count;
+            u.data.city_score = CityEndpoints.CityScore(u, tables);
         }
     }
 

@@ -46,6 +46,7 @@ namespace UnityEngine
 			Time.s_Time += Time.s_DeltaTime;
 			Time.s_UnscaledTime += FrameStep;
 			lock (s_KeysPending) { s_KeysDown = s_KeysPending; s_KeysPending = new HashSet<KeyCode>(); }
+			NextMouseState();
 
 			RunStarts();
 			CallOnLive("Update");
@@ -126,7 +127,8 @@ namespace UnityEngine
 
 		public static GameObject CreateSceneObject(string name, params Type[] components)
 		{
-			var go = new GameObject(name) { m_Blank = true, m_Pending = true };
+			// The scene names every component of its own objects: only the references filled below are blank.
+			var go = new GameObject(name) { m_Pending = true };
 			s_PendingScene.Add(go);
 			foreach (Type t in components) go.AddComponentCore(t, false);
 			foreach (Component c in go.m_Components.ToArray())
@@ -359,6 +361,39 @@ namespace UnityEngine
 		// ---- Input ----
 		public static void PressKey(KeyCode key) { lock (s_KeysPending) s_KeysPending.Add(key); }
 
+		// A tap: mouse button 0 goes down in one frame and up in the next, on the object named (null: on nothing). There
+		// is no geometry, so a ray from the mouse (Physics.Raycast) hits that object's collider while it is active and
+		// enabled. Taps queued together follow one another.
+		public static void Tap(GameObject target) { lock (s_Taps) s_Taps.Enqueue(target); }
+
+		static readonly Queue<GameObject> s_Taps = new Queue<GameObject>();
+		static int s_MouseState;                // 0 none, 1 down this frame, 2 up this frame
+		static GameObject s_TapTarget;
+
+		static void NextMouseState()
+		{
+			if (s_MouseState == 1) { s_MouseState = 2; return; }
+			s_MouseState = 0;
+			s_TapTarget = null;
+			lock (s_Taps)
+				if (s_Taps.Count > 0) { s_TapTarget = s_Taps.Dequeue(); s_MouseState = 1; }
+		}
+
+		internal static bool MouseDown { get { return s_MouseState == 1; } }
+		internal static bool MouseUp { get { return s_MouseState == 2; } }
+
+		internal static bool TapHit(out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			GameObject go = s_TapTarget;
+			if (s_MouseState == 0 || Object.IsNull(go) || !go.activeInHierarchy) return false;
+			Collider collider = go.collider;
+			if (Object.IsNull(collider) || !collider.enabled) return false;
+			hit.collider = collider;
+			hit.point = go.transform.position;
+			return true;
+		}
+
 		internal static bool IsKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 
 		public static void PressButton(string label)
@@ -391,6 +426,9 @@ namespace UnityEngine
 			s_KeysPending.Clear();
 			s_KeysDown.Clear();
 			s_Buttons.Clear();
+			lock (s_Taps) s_Taps.Clear();
+			s_MouseState = 0;
+			s_TapTarget = null;
 			s_PendingLevel = null;
 			s_PendingLevelOp = null;
 			s_LevelLoadTime = 0f;

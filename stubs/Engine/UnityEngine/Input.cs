@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, KeyCode, Touch (Unity 4 API): no mouse or touch; keys come from EngineHost.PressKey.
+// Stand-in for UnityEngine.Input, KeyCode, Touch (Unity 4 API): no touch; keys come from EngineHost.PressKey, mouse button 0 from EngineHost.Tap.
 namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
@@ -49,9 +49,9 @@ namespace UnityEngine
 		public static Vector2 compositionCursorPos { get; set; }
 
 		public static Touch GetTouch(int index) { throw new System.IndexOutOfRangeException("Index out of bounds."); }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && EngineHost.MouseDown; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && EngineHost.MouseDown; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && EngineHost.MouseUp; }
 		public static bool GetKeyDown(KeyCode key) { return EngineHost.IsKeyDown(key); }
 		public static bool GetKeyDown(string name) { return false; }
 		public static bool GetKey(KeyCode key) { return EngineHost.IsKeyDown(key); }

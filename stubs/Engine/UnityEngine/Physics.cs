@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Physics and GL (Unity 4 API): no physics world, nothing is ever hit; GL calls do nothing.
+// Stand-in for UnityEngine.Physics and GL (Unity 4 API): no physics world; a ray hits only the object a tap names (EngineHost.Tap); GL calls do nothing.
 namespace UnityEngine
 {
 	public static class Physics
@@ -12,9 +12,9 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray) { return false; }
 		public static bool Raycast(Ray ray, float distance) { return false; }
 		public static bool Raycast(Ray ray, float distance, int layerMask) { return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return EngineHost.TapHit(out hitInfo); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return EngineHost.TapHit(out hitInfo); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return EngineHost.TapHit(out hitInfo); }
 		public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return false; }

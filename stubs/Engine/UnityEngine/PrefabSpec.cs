@@ -8,7 +8,10 @@
 //     . : UIPanel
 // "." is the root; "#" starts a comment (to the end of the line); blank lines are ignored; intermediate parts
 // of a path are created as needed. Every object built is blank (lazy GetComponent), and components are added
-// after all objects exist, so their serialized references find the descendants named after their fields.
+// after all objects exist, so their serialized references find the descendants named after their fields; an array or
+// list field gets its elements from descendants named "field[0]", "field[1]"...
+// "Animation(Wait, Work)" adds an Animation holding clips of those names, in that order (what a model's legacy
+// animation list gives the code that walks its states).
 // Recognising a spec: Resources.Load reads any "<path>.prefab" file as a spec; an asset bundle (a plain file whose
 // name has lost its extension) is a spec when its first line is exactly "#prefab".
 using System;
@@ -46,16 +49,41 @@ namespace UnityEngine
 				string path = (colon < 0 ? line : line.Substring(0, colon)).Trim();
 				GameObject go = path == "." || path == "" ? root : Child(root, path);
 				if (colon >= 0)
-					foreach (string comp in line.Substring(colon + 1).Split(','))
+					foreach (string comp in Split(line.Substring(colon + 1)))
 						if (comp.Trim() != "") components.Add(new KeyValuePair<GameObject, string>(go, comp.Trim()));
 			}
 			foreach (var p in components)
 			{
-				Type type = FindType(p.Value);
-				if (type == null) Debug.LogWarning("Prefab " + name + ": no component class named " + p.Value);
+				string typeName = p.Value;
+				string[] clips = null;
+				int open = typeName.IndexOf('(');
+				if (open > 0 && typeName.EndsWith(")"))
+				{
+					clips = typeName.Substring(open + 1, typeName.Length - open - 2).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+					typeName = typeName.Substring(0, open).Trim();
+				}
+				Type type = FindType(typeName);
+				if (type == null) Debug.LogWarning("Prefab " + name + ": no component class named " + typeName);
 				else if (p.Key.GetComponentNoAdd(type) == null) p.Key.AddComponentCore(type, true);
+				if (clips != null && type != null && p.Key.GetComponentNoAdd(type) is Animation animation)
+					foreach (string clip in clips) animation.AddClip(new AnimationClip { name = clip }, clip);
 			}
 			return root;
+		}
+
+		// The component entries of a line, split on the commas outside parentheses.
+		static List<string> Split(string list)
+		{
+			var parts = new List<string>();
+			int depth = 0, start = 0;
+			for (int i = 0; i < list.Length; i++)
+			{
+				if (list[i] == '(') depth++;
+				else if (list[i] == ')') depth--;
+				else if (list[i] == ',' && depth == 0) { parts.Add(list.Substring(start, i - start)); start = i + 1; }
+			}
+			parts.Add(list.Substring(start));
+			return parts;
 		}
 
 		// The object at "A/B/C" under root, creating the missing parts.

@@ -47,14 +47,19 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		// Editor-only in Unity; here "Assets/.../Resources/X.ext" reads Resources "X", any other path gives null.
+		// Editor-only in Unity; here "Assets/.../Resources/X.ext" reads Resources "X"; any other "Assets/P.ext" reads
+		// $GAME_DATA/P.* (Application.dataPath is the Assets folder), a missing prefab or clip being a blank placeholder.
 		public static Object LoadAssetAtPath(string assetPath, Type type)
 		{
-			int i = assetPath.Replace('\\', '/').LastIndexOf("/Resources/", StringComparison.Ordinal);
-			if (i < 0) return null;
-			string rel = assetPath.Substring(i + "/Resources/".Length);
+			assetPath = assetPath.Replace('\\', '/');
+			int i = assetPath.LastIndexOf("/Resources/", StringComparison.Ordinal);
+			if (i < 0 && !assetPath.StartsWith("Assets/", StringComparison.Ordinal)) return null;
+			string rel = i < 0 ? assetPath.Substring("Assets/".Length) : assetPath.Substring(i + "/Resources/".Length);
 			rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-			return Load(rel, type);
+			if (i >= 0) return Load(rel, type);
+			string file = FindFile(Application.dataPath, rel);
+			Object asset = file == null ? null : LoadFile(file, rel);
+			return asset != null && type.IsInstanceOfType(asset) ? asset : Placeholder(rel, type);
 		}
 
 		public static T LoadAssetAtPath<T>(string assetPath) where T : Object { return (T)LoadAssetAtPath(assetPath, typeof(T)); }
@@ -66,9 +71,11 @@ namespace UnityEngine
 		internal static string Root { get { return Path.Combine(Application.dataPath, "Resources"); } }
 
 		// Unity's resource paths ignore case: each part is matched exactly first, then ignoring case.
-		static string FindFile(string path)
+		static string FindFile(string path) { return FindFile(Root, path); }
+
+		static string FindFile(string root, string path)
 		{
-			string dir = Root;
+			string dir = root;
 			string[] parts = path.Replace('\\', '/').Split('/');
 			for (int i = 0; i < parts.Length - 1; i++)
 			{

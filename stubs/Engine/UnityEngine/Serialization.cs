@@ -90,6 +90,22 @@ namespace UnityEngine
 					else if (ft == typeof(Transform)) f.SetValue(owner, NewChild(owner, f.Name).transform);
 					else if (CanAdd(ft) && !chain.Contains(ft)) f.SetValue(owner, NewChild(owner, f.Name).AddComponentCore(ft, true, chain));
 				}
+				else if (Elements(owner, f, chain) is IList elements)
+				{
+					// A placeholder prefab's "field[0]", "field[1]"... descendants are the elements of an array or list field.
+					if (ft.IsArray)
+					{
+						Array array = Array.CreateInstance(ft.GetElementType(), elements.Count);
+						elements.CopyTo(array, 0);
+						f.SetValue(owner, array);
+					}
+					else
+					{
+						IList list = (IList)Activator.CreateInstance(ft);
+						foreach (object e in elements) list.Add(e);
+						f.SetValue(owner, list);
+					}
+				}
 				else if (v != null) continue;
 				else if (ft.IsArray) f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0));
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(owner, Activator.CreateInstance(ft));
@@ -98,12 +114,37 @@ namespace UnityEngine
 			}
 		}
 
-		// What the scene file would have pointed at: another component of that type on the owner's own object, or on a
-		// root object of the scene being created.
+		// The elements of an array or list of GameObject/Component named by "field[i]" descendants, i = 0, 1, ...; null when
+		// there is no "field[0]" (or the field holds something else).
+		static List<object> Elements(MonoBehaviour owner, FieldInfo f, HashSet<Type> chain)
+		{
+			Type ft = f.FieldType;
+			Type et = ft.IsArray ? ft.GetElementType()
+				: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+			if (et == null || (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et))) return null;
+			List<object> elements = null;
+			for (int i = 0; ; i++)
+			{
+				GameObject named = Named(owner, f.Name + "[" + i + "]");
+				if (named == null) return elements;
+				object e = named;
+				if (et != typeof(GameObject))
+					e = named.GetComponentNoAdd(et) ?? (named.m_Blank && CanAdd(et) && !chain.Contains(et) ? named.AddComponentCore(et, true, chain) : null);
+				(elements = elements ?? new List<object>()).Add(e);
+			}
+		}
+
+		// What the scene file would have pointed at: another component of that type on the owner's own object or on one of
+		// its parents (a prefab's parts pointing at its root's manager), or on a root object of the scene being created.
 		static Component Existing(MonoBehaviour owner, Type type)
 		{
 			foreach (Component c in owner.gameObject.m_Components)
 				if (c != owner && !Object.IsNull(c) && type.IsInstanceOfType(c)) return c;
+			for (Transform t = owner.gameObject.m_Transform.m_Parent; t != null; t = t.m_Parent)
+			{
+				Component c = t.gameObject.GetComponentNoAdd(type);
+				if (c != null) return c;
+			}
 			if (!owner.gameObject.m_Transform.root.gameObject.m_Pending) return null;
 			return EngineHost.FindOnPendingScene(type, owner);
 		}

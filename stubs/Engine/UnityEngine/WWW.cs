@@ -71,6 +71,10 @@ namespace UnityEngine
 			var r = new Result();
 			try
 			{
+				// The proxy (the server stand-in) speaks plain HTTP and cannot open a TLS tunnel: a proxied https URL goes as http.
+				var uri = new Uri(url);
+				if (uri.Scheme == Uri.UriSchemeHttps && HttpClient.DefaultProxy.GetProxy(uri) != null && !HttpClient.DefaultProxy.IsBypassed(uri))
+					url = new UriBuilder(uri) { Scheme = Uri.UriSchemeHttp, Port = uri.IsDefaultPort ? 80 : uri.Port }.Uri.ToString();
 				var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 				if (postData != null)
 				{
@@ -104,7 +108,9 @@ namespace UnityEngine
 
 		Result Done { get { return m_Task.IsCompleted ? m_Task.Result : null; } }
 
-		public bool isDone { get { return m_Task.IsCompleted; } }
+		// As in Unity, a request is never done in the frame that made it (a file:// read included).
+		readonly int m_Frame = Time.frameCount;
+		public bool isDone { get { return m_Task.IsCompleted && Time.frameCount != m_Frame; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public float uploadProgress { get { return isDone ? 1f : 0f; } }
 		public int size { get { return bytes.Length; } }
