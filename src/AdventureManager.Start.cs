@@ -23,6 +23,8 @@ public partial class AdventureManager : MonoBehaviour
 		}
 
 		ClientManager.Instance.Log("Start Adventure Scene");
+		// 도시 체류 종료: the battle session starts, so the city's session re-post and reload stop.
+		StartCoroutine(ClientManager.Instance.BattleSessionAdd());
 
 		mapAreaData = ElhazData.currentMapAreaData;
 		ElhazData.gameSpeed = doubleSpeed.isChecked ? doubleSpeedValue : defaultSpeedValue;

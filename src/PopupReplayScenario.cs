@@ -9,7 +9,8 @@ public class PopupReplayScenario : MonoBehaviour
     void Awake()
     {
         var obj = Resources.Load("Prefab/UI/ListItem/UIListItemReplayScenario");
-        List<Model.ScenarioData> scenarioList = Cache.Scenario.data;
+        // A copy: the prologue row added below must not stay in the table for the next opening.
+        List<Model.ScenarioData> scenarioList = new List<Model.ScenarioData>(Cache.Scenario.data);
 
         scenarioList.Add(new Model.ScenarioData
         {

@@ -19,7 +19,7 @@ public class RewardSupportThumbnail : MonoBehaviour
 		               .DoPostVoidFunction(
 			json => {
 				// success
-				UserInfoUpdateUI(Function.JsonDeserialize<Packet.UserData>(json));
+				UserInfoUpdateUI(Function.JsonDeserialize<Packet2.UserData>(json));
 		}));
     }
     

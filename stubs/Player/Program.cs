@@ -160,7 +160,9 @@ public static class Program
     {
         if (!node.gameObject.activeInHierarchy)
             return;
-        Console.WriteLine(path + "  [" + string.Join(", ", node.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
+        Console.WriteLine(path + "  [" + string.Join(", ", node.GetComponents<Component>().Select(c => c.GetType().Name)) + "]"
+            + (node.localPosition != Vector3.zero ? "  at " + node.localPosition : "")
+            + (node.GetComponents<Component>().OfType<UILabel>().FirstOrDefault() is UILabel label && !string.IsNullOrEmpty(label.text) ? "  \"" + label.text + "\"" : ""));
         foreach (Transform child in node)
             Tree(child, path + "/" + child.name);
     }

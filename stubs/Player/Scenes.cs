@@ -11,7 +11,8 @@ public static class Scenes
         switch (name)
         {
             case "CiScene":
-                EngineHost.CreateSceneObject("Client", typeof(ClientManager), typeof(Module.Http), typeof(Client));
+                // A development build: ClientManager.Log prints the game's own log lines (journey steps, battle turns).
+                EngineHost.CreateSceneObject("Client", typeof(ClientManager), typeof(Module.Http), typeof(Client)).GetComponent<ClientManager>().isLog = true;
                 EngineHost.CreateSceneObject("ResolutionManager", typeof(ResolutionManager));
                 UiRoot();
                 EngineHost.CreateSceneObject("CIScene", typeof(CIScene));
@@ -43,17 +44,30 @@ public static class Scenes
                 break;
             case "PrologueScene":
                 UiRoot();
-                ScenarioLayer(EngineHost.CreateSceneObject("Manager", typeof(PrologueManager), typeof(ScenarioManager)).GetComponent<ScenarioManager>());
+                // The story's end asks DataRequest for the user data and the completions, which tell ObserverManager.
+                ScenarioLayer(EngineHost.CreateSceneObject("Manager", typeof(PrologueManager), typeof(ScenarioManager), typeof(DataRequest),
+                    typeof(ObserverManager)).GetComponent<ScenarioManager>());
                 break;
             case "CityScene":
                 UiRoot();
                 GameObject city = EngineHost.CreateSceneObject("Manager", typeof(CityManager), typeof(DataRequest), typeof(ObserverManager),
                     typeof(TimerController), typeof(PopupSceneManger), typeof(ScenarioManager));
                 ScenarioLayer(city.GetComponent<ScenarioManager>());
+                // The HUD's quest mark: its button runs MainUICityPlayer.ScenarioQuest (the city story's tutorial mask lets it through).
+                MainUICityPlayer hud = city.GetComponent<CityManager>().playerUI;
+                UIButtonMessage quest = Child(hud.gameObject, "QuestMark", typeof(BoxCollider), typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+                quest.target = hud.gameObject;
+                quest.functionName = "ScenarioQuest";
                 // The HUD's city development gauge (MainUICityPlayer.CityDevelopProgress): its value starts at 0.
                 GameObject develop = Child(city.GetComponent<CityManager>().playerUI.gameObject, "UICityDevelop");
-                Child(develop, "LabelDevelopValue").GetComponent<UILabel>().text = "0";
-                Child(develop, "TextureIcon");
+                Child(develop, "LabelDevelopValue", typeof(UILabel)).GetComponent<UILabel>().text = "0";
+                Child(develop, "TextureIcon", typeof(UITexture));
+                // The HUD gauges' numbers (Function.ProgressBar): action, defence and stamina points.
+                foreach (GameObject bar in new[] { hud.apProgressBar, hud.dpProgressBar, hud.tpProgressBar })
+                {
+                    Child(bar, "LabelCurrentValue", typeof(UILabel));
+                    Child(bar, "LabelMaxValue", typeof(UILabel));
+                }
                 break;
             case "AdventureScene":
                 UiRoot();
@@ -66,18 +80,21 @@ public static class Scenes
         }
     }
 
-    // The story layer a scene gives its ScenarioManager: the named children its Start looks up, every group hidden until
-    // a scenario shows it, and the tutorial mask (its four blocks hidden behind the full-screen base block) pointing back
-    // at the manager.
+    // The story layer a scene gives its ScenarioManager: the named children its Start looks up, the text group inside a
+    // panel with the fade animation, every group hidden until a scenario shows it, and the tutorial mask (its four
+    // blocks hidden behind the full-screen base block) pointing back at the manager.
     static void ScenarioLayer(ScenarioManager scenario)
     {
-        Child(scenario.textGroup, "LabelText");
-        Child(scenario.nameGroup, "LabelName");
-        foreach (GameObject group in new[] { scenario.characterGroup, scenario.textureGroup })
-            foreach (string position in new[] { "LeftPosition", "CenterPosition", "RightPosition" })
-                Child(group, position).SetActive(false);
-        Child(scenario.background, "Texture");
-        Child(scenario.rewardGroup, "RewardList");
+        scenario.textGroup.transform.parent = Child(scenario.gameObject, "TextPanel", typeof(Animation)).transform;
+        Child(scenario.textGroup, "LabelText", typeof(UILabel));
+        Child(scenario.nameGroup, "LabelName", typeof(UILabel));
+        foreach (string position in new[] { "LeftPosition", "CenterPosition", "RightPosition" })
+        {
+            Child(scenario.characterGroup, position).SetActive(false);
+            Child(scenario.textureGroup, position, typeof(UITexture)).SetActive(false);
+        }
+        Child(scenario.background, "Texture", typeof(UITexture));
+        Child(scenario.rewardGroup, "RewardList", typeof(UITable));
         PopupTutorialLayer mask = scenario.tutorialLayer.GetComponent<PopupTutorialLayer>();
         mask.manager = scenario;
         mask.layerGroup.SetActive(false);
@@ -87,9 +104,10 @@ public static class Scenes
             hidden.SetActive(false);
     }
 
-    static GameObject Child(GameObject parent, string name)
+    // A scene object under parent with the components the scene gives it.
+    static GameObject Child(GameObject parent, string name, params Type[] components)
     {
-        GameObject child = EngineHost.CreateSceneObject(name);
+        GameObject child = EngineHost.CreateSceneObject(name, components);
         child.transform.parent = parent.transform;
         return child;
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 
@@ -23,7 +24,7 @@ namespace GameServer
             http.Response.StatusCode = 200;
         }
 
-        /// <summary>"logLevel: body" of a log; LogNCrashManager writes the JSON by hand, so an unreadable one is shown as it came.</summary>
+        /// <summary>"logLevel: body" of a log.</summary>
         static string Summary(string body)
         {
             try
@@ -35,7 +36,10 @@ namespace GameServer
             }
             catch (JsonException)
             {
-                return "(not JSON) " + (body.Length > 120 ? body.Substring(0, 120) + "..." : body);
+                // A crash log carries its stack trace unescaped (LogNCrashManager writes the JSON by hand).
+                string level = Regex.Match(body, "\"logLevel\":\"([^\"]*)\"").Groups[1].Value;
+                string text = Regex.Match(body, "\"body\":\"([^\"]*)\"").Groups[1].Value;
+                return level + ": " + text + " (not valid JSON)";
             }
         }
     }

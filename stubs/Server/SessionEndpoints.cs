@@ -14,9 +14,11 @@ namespace GameServer
             r["/battleSessionRemove"] = BattleSessionRemove;
         }
 
-        /// <summary>Sent from boot on, before any login: always answered.</summary>
+        /// <summary>Sent from boot on, before any login: always answered; the session notes it is alive.</summary>
         static Reply Ping(Ctx c)
         {
+            c.Session.pings++;
+            c.Session.last_ping_time = Store.Now();
             return Reply.Ok();
         }
 

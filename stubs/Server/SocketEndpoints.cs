@@ -10,6 +10,7 @@ using System.Text;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Connections.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Server.Kestrel.Core;
 
@@ -131,9 +132,19 @@ namespace GameServer
             listen.Use(next => async connection =>
             {
                 PipeReader input = connection.Transport.Input;
+                // A connection that sends nothing must not hold up the server's stop.
+                CancellationToken stopping = connection.Features.Get<IConnectionLifetimeNotificationFeature>()?.ConnectionClosedRequested ?? CancellationToken.None;
                 while (true)
                 {
-                    ReadResult read = await input.ReadAsync();
+                    ReadResult read;
+                    try
+                    {
+                        read = await input.ReadAsync(stopping);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        return;
+                    }
                     ReadOnlySequence<byte> buffer = read.Buffer;
                     string head = Encoding.ASCII.GetString(buffer.Slice(0, Math.Min(buffer.Length, 8)).ToArray());
                     if (head.Length == 0 || !"CONNECT ".StartsWith(head, StringComparison.Ordinal))

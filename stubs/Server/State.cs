@@ -151,6 +151,8 @@ namespace GameServer
         public string id;
         public int user_index;
         public int seen_revision;
+        public int pings;                   // keep-alive /Ping count
+        public string last_ping_time = "";
     }
 
     public partial class Store
@@ -310,6 +312,10 @@ namespace GameServer
             u.data.equip_count = u.item.Count(it => Type(it) == 4 || Type(it) == 5);
             u.data.friend_count = u.friend.Count;
             u.data.city_score = CityEndpoints.CityScore(u, tables);
+            // The HUD gauges read the percentages (MainUICityPlayer.SetUserData).
+            u.data.ap_per = u.data.max_ap > 0 ? 100f * u.data.ap / u.data.max_ap : 0f;
+            u.data.dp_per = u.data.max_dp > 0 ? 100f * u.data.dp / u.data.max_dp : 0f;
+            u.data.tp_per = u.data.max_tp > 0 ? 100f * u.data.tp / u.data.max_tp : 0f;
         }
     }
 

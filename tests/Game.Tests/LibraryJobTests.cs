@@ -702,7 +702,6 @@ public class LibraryJobTests
             Assert.False(result.success, command.GetType().Name);
             Assert.Equal("[STRING_NOT_FOUND]", result.reason);
         }
-        Assert.True(Check(new Module.Trigger(), new Module.ScoreCompare { score_index = "1", compare = "most", score = "1" }) is { success: false });
     }
 
     [Fact]

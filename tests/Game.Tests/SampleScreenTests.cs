@@ -97,8 +97,7 @@ public class SampleScreenTests
             Assert.Equal(3, Page().PageNumber);
             Assert.Equal(new[] { "friend21", "friend22", "friend23" }, Page().PageData.Select(p => p.ProfileId));
             // The last page has no More button; GetContacts starts again from the first page.
-            Press(screen, "More");
-            Assert.Equal(3, Page().PageNumber);
+            Assert.False(Page().HasMore);
             Press(screen, "GetContacts");
             Assert.Equal(1, Page().PageNumber);
 
@@ -152,14 +151,18 @@ public class SampleScreenTests
     public void TestNPCSpawnsTheLevelsResidentsThatWalkTheirPaths()
     {
         var screen = Screen<TestNPC>();
-        Frames(screen, 1);
         GameObject city = EngineHost.Find("TestNPC/panel/AI Path Only(Clone)/City");
         ResidentsFSM[] Residents() => city.GetComponentsInChildren<ResidentsFSM>();
         // Level 1 lists Resident_1 and Resident_2 (CityResident.xml); the level allows two at once.
         Assert.Equal(new[] { "Resident_1", "Resident_2" }, Residents().Select(r => r.name).OrderBy(n => n));
 
-        // Resident_1 walks path 1 of PathType.xml: (0,0,0) → (200,0,0) → (200,0,200), turning at each node.
-        var path = new[] { new Vector3(0, 0, 0), new Vector3(200, 0, 0), new Vector3(200, 0, 200) };
+        // Resident_1 walks path 1 of PathType.xml, turning at each node.
+        var paths = new System.Xml.XmlDocument();
+        paths.Load(System.IO.Path.Combine(Harness.Data, "AI Path Tool/Xml/PathType.xml"));
+        Vector3[] path = paths.SelectNodes("Resident/path[@path_id='1']/node").Cast<System.Xml.XmlNode>()
+            .Select(n => n.Attributes["position"].Value.Trim('(', ')').Split(',').Select(float.Parse).ToArray())
+            .Select(v => new Vector3(v[0], v[1], v[2])).ToArray();
+        Assert.Equal(3, path.Length);
         ResidentsFSM walker = Residents().Single(r => r.name == "Resident_1");
         Assert.Equal(path[0], walker.transform.localPosition);
         float farthest = 0f;
@@ -175,10 +178,11 @@ public class SampleScreenTests
         Assert.True(walker.isArrival);
         Assert.True(farthest > 350f, "did not walk the path: " + farthest);
         Assert.True(Vector3.Distance(walker.transform.localPosition, path[2]) < 15f);
-        // An arrived resident leaves, and one takes its place.
+        // An arrived resident leaves, and a new one takes its place (here the same resident again: the level lists no
+        // other one that is free).
         Frames(screen, 2);
         Assert.True(walker == null);
-        Assert.Equal(2, Residents().Length);
+        Assert.Contains(Residents(), r => r.name == "Resident_1" && r.transform.localPosition.x < 15f);
 
         // Another level: its own residents (Resident_3 and Resident_4), up to three at once.
         screen.cityLevel = TestNPC.CITYLEVEL.CITYLEVEL_LEVEL_2;

@@ -126,6 +126,8 @@ namespace Soomla.Profile
 			data.PageNumber = page;
 			data.HasMore = first + ContactsPageSize < contacts.Count;
 
+			Debug.Log("[SoomlaProfile] Contacts page " + page + ": " + string.Join(", ", data.PageData.ConvertAll(p => p.ProfileId).ToArray())
+				+ (data.HasMore ? " (more)" : " (last page)"));
 			ProfileEvents.OnGetContactsFinished(provider, data, payload);
 		}
 	}

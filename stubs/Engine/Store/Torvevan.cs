@@ -87,7 +87,8 @@ namespace Torvevan
 
 		internal static void RefreshItems()
 		{
-			Debug.Log("[InappStore] RefreshItems: " + items.Count + " item(s), none for sale here");
+			Debug.Log("[InappStore] RefreshItems: " + items.Count + " item(s) (" + string.Join(", ", items.ConvertAll(i => i.itemId + " " + i.itemName).ToArray())
+				+ "), none for sale here");
 		}
 
 		internal static List<Item> Items { get { return new List<Item>(items); } }

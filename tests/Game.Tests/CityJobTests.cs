@@ -1,0 +1,481 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// J12–J17, J37–J39: the city home, its buildings, operations and goods, help between two players' cities, the training
+// post, the shop and the session, as a new player meets them after the start, against the server stand-in.
+public class CityJobTests
+{
+    const string Popup = "Manager/uiPopup";
+    const string Scene = "Manager/uiPopupScene";
+    const string Hud = "Manager/playerUI";
+    const string Menu = Popup + "/UIPopupBuildingMenu(Clone)";
+    const string Select = Popup + "/UIPopupBuildingSelect(Clone)";
+    const string Expedition = "UI Root (2D)/Camera/UIPopup/UIPopupExpedition(Clone)";
+
+    static GameObject Find(string path) { return EngineHost.Find(path); }
+
+    static bool Shown(string path) { GameObject go = Find(path); return go != null && go.activeInHierarchy; }
+
+    static T Get<T>(string path) where T : Component
+    {
+        GameObject go = Find(path);
+        Assert.True(go != null, "no object " + path);
+        return go.GetComponent<T>();
+    }
+
+    static string Text(string path) { return Get<UILabel>(path).text; }
+
+    static int Me { get { return ElhazData.userDataRenewal.data.user_index; } }
+
+    // The server's state of a user, read or changed under the lock the server takes.
+    static T Server<T>(int userIndex, Func<UserState, T> read)
+    {
+        lock (Harness.Server.Store) return read(Harness.Server.Store.ByIndex(userIndex));
+    }
+
+    static void Change(int userIndex, Action<UserState> change)
+    {
+        lock (Harness.Server.Store) change(Harness.Server.Store.ByIndex(userIndex));
+    }
+
+    static void Settle(int frames = 30) { EngineHost.RunUntil(() => false, frames); }
+
+    // A new player: patch, terms, guest account, a name, into the city. Returns the device's prefs folder.
+    static string NewPlayer()
+    {
+        string prefs = Harness.NewDevice();
+        ElhazData.otherUserData = new Packet2.UserInfo();
+        Scenes.Load("CiScene");
+        Harness.Until(() => Shown("Manager/popupNewPatch"));
+        Harness.Send("Manager/popupNewPatch", "OkButton");
+        Harness.Until(() => Shown("Manager/firstScenario"));
+        Harness.Send("Manager/firstScenario", "SkipScenario");
+        Harness.Until(() => Application.loadedLevelName == "LoginScene" && Shown("Manager/accessTermsMenu"));
+        foreach (string box in new[] { "checkboxAccessTerms", "checkboxPersonalInformation" })
+            if (!Get<UICheckbox>("Manager/accessTermsMenu/" + box).isChecked)
+                Harness.Send("Manager/accessTermsMenu/" + box, "OnClick");
+        Harness.Send("Manager/accessTermsMenu", "OnAgreementCheck");
+        Harness.Until(() => Shown("Manager/LoginManu") || Shown("Manager/initLoginMenu"));
+        Harness.Send("Manager", "MakeGuest");
+        Harness.Send("Manager/guestLoginConfirm", "Ok");
+        Harness.Until(() => Shown(Expedition));
+        Get<UILabel>(Expedition + "/expeditionName").text = "Mayor" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        Harness.Send(Expedition, "SetExpedition");
+        InCity();
+        return prefs;
+    }
+
+    // The same device starts again: the login menu, into the city.
+    static void Return(string prefs)
+    {
+        Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
+        EngineHost.Reset();
+        EngineHost.RealTimeFrames = true;
+        EngineHost.LoadLevelHandler = Scenes.Load;
+        ElhazData.otherUserData = new Packet2.UserInfo();
+        Scenes.Load("CiScene");
+        Harness.Until(() =>
+        {
+            if (Shown("Manager/firstScenario")) Harness.Send("Manager/firstScenario", "SkipScenario");
+            return Application.loadedLevelName == "LoginScene" && Shown("Manager/LoginManu");
+        });
+        Harness.Send("Manager", "StartLogin");
+        InCity();
+    }
+
+    // The city scene has loaded its city: the buildings stand, the timers have their list, input is back.
+    static void InCity()
+    {
+        Harness.Until(() => Application.loadedLevelName == "CityScene", 3000);
+        Settle(2);
+        Harness.Until(() => CityManager.Instance.uiCamera2d.enabled && CityManager.Instance.eventReceiveEnable
+            && Find("Manager/city/POSITION1") != null);
+        Settle(20);
+    }
+
+    // The game fetches the user's balances again (what a building change or a collection does).
+    static void FetchUserData()
+    {
+        bool done = false;
+        DataRequest.Instance.StartCoroutine(Then(DataRequest.Instance.RequestUserData(true), () => done = true));
+        Harness.Until(() => done);
+    }
+
+    static System.Collections.IEnumerator Then(System.Collections.IEnumerator first, Action then)
+    {
+        yield return DataRequest.Instance.StartCoroutine(first);
+        then();
+    }
+
+    // A tap on a building or a position of the city.
+    static void Tap(string cityPath)
+    {
+        Harness.Until(() => Find(Menu) == null && Find(Select) == null);
+        Harness.Send("Manager/city/" + cityPath, "OnClick");
+    }
+
+    static void OpenMenu(string building)
+    {
+        Tap(building);
+        Harness.Until(() => Find(Menu) != null);
+        Settle(2);
+    }
+
+    // Builds through the building choice of an empty position; waits for the building to stand.
+    static void Build(int position, int row, string name)
+    {
+        Tap("POSITION" + position);
+        Harness.Until(() => Find(Select) != null);
+        Settle(2);
+        Harness.Send(Select + "/UIListItemBuildingSelect" + row, "StartBuild");
+        Harness.Until(() => Find("Manager/city/POSITION" + position + "/" + name) != null && CityManager.Instance.eventReceiveEnable);
+    }
+
+    // The text of the newest message popup under the city's popup root.
+    static string LastMessage()
+    {
+        PopupErrorMesage message = Find(Popup).GetComponentsInChildren<PopupErrorMesage>().LastOrDefault();
+        Assert.True(message != null, "no message shown");
+        return message.GetComponentInChildren<Localizer>().Key;
+    }
+
+    static void WaitMessage(string text)
+    {
+        Harness.Until(() => Find(Popup).GetComponentsInChildren<PopupErrorMesage>().Any(m => m.GetComponentInChildren<Localizer>().Key == text), 600);
+    }
+
+    // Time passes on the server: the rows of a continue section began, end and spoil that much earlier.
+    static void Pass(int userIndex, string section, TimeSpan time)
+    {
+        Change(userIndex, u =>
+        {
+            foreach (var row in u.continues.Where(r => r.section == section))
+            {
+                row.begin_time = CityEndpoints.Stamp(CityEndpoints.Parse(row.begin_time) - time);
+                row.end_time = CityEndpoints.Stamp(CityEndpoints.Parse(row.end_time) - time);
+                row.expire_time = CityEndpoints.Stamp(CityEndpoints.Parse(row.expire_time) - time);
+            }
+        });
+    }
+
+    // ---------------------------------------------------------------- J12 city home
+
+    [Fact]
+    public void CityHomeIsBuiltFromTheBuildingListWithTheHudBalances()
+    {
+        NewPlayer();
+
+        // A new city: the free hunter post stands on position 1, the six others wait in the list at position 0.
+        Assert.Equal(7, CityManager.Instance.cityData.buildingList.Count);
+        Assert.Equal(new[] { 1 }, CityManager.Instance.cityData.buildingList.Where(b => b.position > 0).Select(b => b.building_index));
+        Assert.NotNull(Find("Manager/city/POSITION1/HUNTER_POST/BuildingPhase1"));
+        Assert.Null(Find("Manager/city/POSITION2").transform.Find("CHURCH"));
+
+        // The HUD: name, gold, El, and the stamina gauge full at 10 of 10.
+        var user = Server(Me, u => u.data);
+        Assert.Equal(user.name, Text(Hud + "/userExpeditionName"));
+        Assert.Equal("1,000", Text(Hud + "/userGold"));
+        Assert.Equal("0", Text(Hud + "/userCash"));
+        Assert.Equal("10", Text(Hud + "/tpProgressBar/LabelCurrentValue"));
+        Assert.Equal("10", Text(Hud + "/tpProgressBar/LabelMaxValue"));
+        Assert.Equal(1f, Get<UISlider>(Hud + "/tpProgressBar").sliderValue);
+        Assert.Equal("10", Text(Hud + "/UICityDevelop/LabelDevelopValue"));
+    }
+
+    // ---------------------------------------------------------------- J13 building menu
+
+    [Fact]
+    public void BuildingIsPlacedOnAFreePositionOperatedCancelledAndUpgraded()
+    {
+        NewPlayer();
+
+        // The choice for an empty position: the standing hunter post is not offered; the church (500) is, the
+        // training post (1500) is shown but cannot be started with 1,000 gold.
+        Tap("POSITION2");
+        Harness.Until(() => Find(Select) != null);
+        Settle(2);
+        Assert.False(Find(Select + "/UIListItemBuildingSelect1").activeSelf);
+        Assert.True(Get<UIImageButton>(Select + "/UIListItemBuildingSelect5/startBuildButton").isEnabled);
+        Assert.False(Get<UIImageButton>(Select + "/UIListItemBuildingSelect4/startBuildButton").isEnabled);
+        Harness.Send(Select + "/UIListItemBuildingSelect5", "StartBuild");
+        Harness.Until(() => Find("Manager/city/POSITION2/CHURCH") != null && CityManager.Instance.eventReceiveEnable);
+        Assert.Equal(500, Server(Me, u => u.data.gold));
+        Harness.Until(() => Text(Hud + "/userGold") == "500" && Text(Hud + "/UICityDevelop/LabelDevelopValue") == "15");
+
+        // Operate: the church's operation and its three goods run on the server and in the timers.
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "Operate");
+        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.CHURCH) != null);
+        Assert.Equal(new[] { 0, 1, 2, 3 }, Server(Me, u => u.continues.Where(r => r.section == "CHURCH_OPERATE").Select(r => r.index).ToArray()));
+        Assert.InRange(TimerController.Instance.GetOperateData(BuildingEnum.CHURCH).remainingTime, 55, 60);
+
+        // While it runs the menu refuses an upgrade; a cancel ends it.
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "Upgrade");
+        WaitMessage(LocalizeManager.Instance.GetSystemString("SYSTEM_ERROR_MESSAGE_BUILDING_UPGRADE_PLAY_OPERATE"));
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "OperateCancel");
+        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.CHURCH) == null);
+        Assert.Empty(Server(Me, u => u.continues));
+
+        // With more gold and a marketplace for the city score (20), the church goes to level 2 and its phase-2 model.
+        Change(Me, u => u.data.gold += 1000);
+        FetchUserData();
+        Build(3, 6, "MARKETPLACE");
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "Upgrade");
+        Harness.Until(() => Server(Me, u => u.building.First(b => b.building_index == 5).level) == 2);
+        Harness.Until(() => Shown("Manager/city/POSITION2/CHURCH/BuildingPhase2"));
+        Assert.False(Shown("Manager/city/POSITION2/CHURCH/BuildingPhase1"));
+        Assert.Equal(500, Server(Me, u => u.data.gold));
+        Harness.Until(() => Text(Hud + "/userGold") == "500" && Text(Hud + "/UICityDevelop/LabelDevelopValue") == "25");
+    }
+
+    [Fact]
+    public void BuildingAndUpgradeRulesRefuseWithTheirMessages()
+    {
+        NewPlayer();
+        Build(2, 5, "CHURCH");
+
+        // The menu itself checks the gold for the next level (500): with 400 it refuses and sends nothing.
+        Change(Me, u => u.data.gold = 400);
+        FetchUserData();
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "Upgrade");
+        WaitMessage(LocalizeManager.Instance.GetSystemString("SYSTEM_ERROR_MESSAGE_BUILDING_UPGRADE_MONEY_SHORTAGE"));
+        Assert.Equal(1, Server(Me, u => u.building.First(b => b.building_index == 5).level));
+
+        // With the gold the server still wants the city score of level 2 (20; the city has 15).
+        Change(Me, u => u.data.gold = 600);
+        FetchUserData();
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "Upgrade");
+        WaitMessage(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_CITY_SCORE"));
+        Assert.Equal(600, Server(Me, u => u.data.gold));
+
+        // Finishing an operation at once costs El (1 for the minute left); a new player has none.
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "Operate");
+        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.CHURCH) != null);
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "ImmediatelyComplete");
+        Harness.Until(() => Find(Popup + "/UIPopupSocialConfirmWindow(Clone)") != null);
+        Settle(2);
+        Assert.Equal("1", Text(Popup + "/UIPopupSocialConfirmWindow(Clone)/cost"));
+        Harness.Send(Popup + "/UIPopupSocialConfirmWindow(Clone)", "YesButton");
+        WaitMessage(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_CASH"));
+
+        // With 3 El it ends now: the goods are ready and the El is spent.
+        Change(Me, u => u.data.cash = 3);
+        Harness.Until(() => Find(Menu) == null);
+        OpenMenu("POSITION2/CHURCH");
+        Harness.Send(Menu, "ImmediatelyComplete");
+        Harness.Until(() => Find(Popup + "/UIPopupSocialConfirmWindow(Clone)") != null);
+        Harness.Send(Popup + "/UIPopupSocialConfirmWindow(Clone)", "YesButton");
+        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.CHURCH)?.isComplete == true);
+        Assert.Equal(2, Server(Me, u => u.data.cash));
+        Harness.Until(() => Text(Hud + "/userCash") == "2");
+
+        // An occupied position is refused by the server (a choice made from a stale list).
+        Assert.Equal("POSITION_IN_USE", Post("/BuildingAdd", "building_index=6&position=2"));
+    }
+
+    // A request as the game's client makes it, on this device's session; the reason of a refusal, or "ok".
+    static string Post(string endpoint, string form)
+    {
+        string result = null;
+        var http = ClientManager.Instance.http.Request(endpoint);
+        foreach (string pair in form.Split('&'))
+            http.AddParam(pair.Split('=')[0], pair.Split('=')[1]);
+        ClientManager.Instance.StartCoroutine(http.DoPostVoidFunction(text => result = "ok", (text, r) => result = r.reason));
+        Harness.Until(() => result != null);
+        return result;
+    }
+
+    // ---------------------------------------------------------------- J38 shop
+
+    // The popup scene a HUD button opened, once its manager shows it.
+    static string OpenScene(string hudButton, string prefabName)
+    {
+        Harness.Send(Hud, hudButton);
+        string path = Scene + "/" + prefabName + "(Clone)";
+        Harness.Until(() => Find(path) != null && PopupSceneManger.Instance.isShowView);
+        Settle(10);
+        return path;
+    }
+
+    static void Buy(string shop, int shopItemIndex)
+    {
+        Harness.Until(() => Find(shop + "/draggablePanel/shop_" + shopItemIndex) != null && Find(Popup + "/UIPopupConfirmWindow(Clone)") == null);
+        Harness.Send(shop + "/draggablePanel/shop_" + shopItemIndex, "Buy");
+        Harness.Until(() => Find(Popup + "/UIPopupConfirmWindow(Clone)") != null);
+        Harness.Send(Popup + "/UIPopupConfirmWindow(Clone)", "YesButton");
+    }
+
+    [Fact]
+    public void ShopSellsForGoldAndElAndTheCashStoreLeavesItUnpaid()
+    {
+        NewPlayer();
+        string shop = OpenScene("Shop", "PopupShopScene");
+        Assert.Equal("1,000", Text(shop + "/userGold"));
+
+        // The item tab: a stamina potion for 100 gold, into the inventory.
+        Harness.Send(shop, "ItemTab");
+        Buy(shop, 21);
+        WaitMessage(LocalizeManager.Instance.GetSystemString("ITEM_BUY_SUCCESS"));
+        Harness.Until(() => Text(shop + "/userGold") == "900");
+        Assert.Equal(1, Server(Me, u => u.item.Single(i => i.item_index == 1044).quantity));
+        Assert.Equal(1, ElhazData.inventory.GetItemData(1044).quantity);
+
+        // The gold tab sells 1,000 gold for 10 El: refused without El, given with it.
+        Harness.Send(shop, "GoldCharge");
+        Buy(shop, 41);
+        WaitMessage(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_CASH"));
+        Assert.Equal(900, Server(Me, u => u.data.gold));
+        Change(Me, u => u.data.cash = 10);
+        Buy(shop, 41);
+        Harness.Until(() => Text(shop + "/userGold") == "1,900" && Text(shop + "/userCash") == "0");
+
+        // The El tab's products go to the store, whose stand-in answers unpaid: nothing is asked of the server or given.
+        Harness.Send(shop, "CashCharge");
+        Buy(shop, 101);
+        WaitMessage(LocalizeManager.Instance.GetSystemString("PURCHASE_FAILED"));
+        Assert.Equal(0, Server(Me, u => u.data.cash));
+        Assert.Equal("PURCHASE_NOT_PAID", Post("/ItemBuy", "shop_item_index=101"));
+
+        Harness.Send(shop, "Exit");
+        Harness.Until(() => PopupSceneManger.Instance.popupScene == null && Shown("Manager/city"));
+    }
+
+    // ---------------------------------------------------------------- J39 session
+
+    static Session MySession()
+    {
+        lock (Harness.Server.Store) return Harness.Server.Store.sessions.Values.First(s => s.user_index == Me);
+    }
+
+    [Fact]
+    public void SessionPingsKeepsTheCityStayAndTimesOutIdleAndEscapeAsksToQuit()
+    {
+        NewPlayer();
+
+        // In the city the battle session is off (/battleSessionRemove 0); /Ping goes every 60 s of game time.
+        Assert.False(Server(Me, u => u.battle_session));
+        int pings = MySession().pings;
+        Assert.True(pings >= 1);
+        float step = EngineHost.FrameStep;
+        try
+        {
+            EngineHost.FrameStep = 1f;
+            EngineHost.RealTimeFrames = false;
+            Settle(61);
+        }
+        finally
+        {
+            EngineHost.FrameStep = step;
+            EngineHost.RealTimeFrames = true;
+        }
+        Harness.Until(() => MySession().pings > pings, 200);
+
+        // The connection deadline passes while clicks are recent: the stay is posted again with the seconds between them.
+        ClientManager client = ClientManager.Instance;
+        client.connectionTimeLimit = DateTime.Now.AddSeconds(-1);
+        client.currentClickTimeLimit = client.connectionTimeLimit.AddSeconds(20);
+        Harness.Until(() => Server(Me, u => u.battle_session_time_second) == 20);
+
+        // Back from the background: /Pong answers reload when the user's rows changed meanwhile, and the city reloads.
+        CityManager city = CityManager.Instance;
+        Harness.Send("Client", "OnApplicationPause", false);
+        Settle(60);
+        Assert.Same(city, CityManager.Instance);
+        Change(Me, u => u.revision++);
+        Harness.Send("Client", "OnApplicationPause", false);
+        Harness.Until(() => CityManager.Instance != city && CityManager.Instance != null);
+        InCity();
+
+        // A click after 20 idle minutes opens the reset popup.
+        client.currentClickTimeLimit = DateTime.Now.AddSeconds(-1);
+        EngineHost.Tap(null);
+        Harness.Until(() => Find(Popup + "/UIPopupResetApplication(Clone)") != null, 30);
+
+        // Escape: the quit prompt pauses the game; No resumes, Yes quits.
+        EngineHost.PressKey(KeyCode.Escape);
+        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") != null, 30);
+        Assert.Equal(0f, Time.timeScale);
+        Harness.Send("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)", "NoEvent");
+        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") == null, 30);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(EngineHost.QuitRequested);
+        EngineHost.PressKey(KeyCode.Escape);
+        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") != null, 30);
+        Harness.Send("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)", "YesEvent");
+        Assert.True(EngineHost.QuitRequested);
+    }
+
+    // ---------------------------------------------------------------- J14 timers and goods
+
+    const string Goods = "Manager/city/POSITION2/OperateRewards/";
+
+    [Fact]
+    public void GoodsAppearWhenTheTimerRunsOutAndAreCollected()
+    {
+        NewPlayer();
+        Build(2, 6, "MARKETPLACE");
+        OpenMenu("POSITION2/MARKETPLACE");
+        Harness.Send(Menu, "Operate");
+        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.MARKETPLACE) != null);
+        Assert.Null(Find(Goods + "RewardFirst/RewardMarket1"));
+
+        // A minute passes: the timers learn it from /ContinueList, the three goods appear with the action mark.
+        Pass(Me, "MARKETPLACE_OPERATE", TimeSpan.FromSeconds(61));
+        TimerController.Instance.CallContinueList();
+        Harness.Until(() => Find(Goods + "RewardThird/RewardMarket1") != null);
+        Assert.NotNull(Find(Goods + "RewardFirst/RewardMarket1"));
+        Harness.Until(() => Find("Manager/uiSubObj/actionMark_MARKETPLACE") != null);
+
+        // One tap collects one (100 gold into the balance and the HUD); the action mark collects the rest.
+        Harness.Send(Goods + "RewardFirst", "OnClick");
+        Harness.Until(() => Text(Hud + "/userGold") == "600");
+        Assert.Equal(600, Server(Me, u => u.data.gold));
+        Harness.Send("Manager/uiSubObj/actionMark_MARKETPLACE", "OnClick");
+        Harness.Until(() => Text(Hud + "/userGold") == "800");
+        Assert.Empty(Server(Me, u => u.continues));
+        Harness.Until(() => Find("Manager/uiSubObj/actionMark_MARKETPLACE") == null && TimerController.Instance.GetOperateData(BuildingEnum.MARKETPLACE) == null);
+    }
+
+    [Fact]
+    public void SpoiledGoodsGiveNothingUnlessKeptWithASocialPoint()
+    {
+        NewPlayer();
+        Build(2, 7, "PUB");
+        OpenMenu("POSITION2/PUB");
+        Harness.Send(Menu, "Operate");
+        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.PUB) != null);
+        Change(Me, u => u.data.sp = 5);
+        FetchUserData();
+
+        // Past the hour the goods keep: a tap opens the spoiled-goods popup instead of collecting.
+        Pass(Me, "PUB_OPERATE", TimeSpan.FromSeconds(61 + 3600));
+        TimerController.Instance.CallContinueList();
+        Harness.Until(() => Find(Goods + "RewardThird/RewardPub1") != null);
+        Settle(5);
+        Harness.Send(Goods + "RewardFirst", "OnClick");
+        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") != null);
+
+        // Thrown away: nothing is given, the goods are gone.
+        Harness.Send(Popup + "/UIPopupRewardObject(Clone)", "Expire");
+        Harness.Until(() => Server(Me, u => u.continues.Count(r => r.index > 0)) == 2);
+        Assert.Equal(5, Server(Me, u => u.data.sp));
+
+        // Recovered for a social point: the goods are kept and collected (the pub gives a social point a goods).
+        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") == null);
+        Harness.Send(Goods + "RewardSecond", "OnClick");
+        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") != null);
+        Harness.Send(Popup + "/UIPopupRewardObject(Clone)", "Recovery");
+        Harness.Until(() => Server(Me, u => u.continues.Count(r => r.index > 0)) == 1);
+        Assert.Equal(5 - 1 + 1, Server(Me, u => u.data.sp));
+    }
+}
