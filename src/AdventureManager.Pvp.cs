@@ -4,7 +4,8 @@
  * (ElhazData.battlePvpCheck: the attack team as forces 1, the defender's defense team as forces 2) and runs the local
  * battle of MainBattleFunction; every health change it makes is written into a PvP timeline (the PvP entries of
  * AnimationEnum). At the end the timeline goes to /BattlePvpProcess, and the server's answer, parsed by
- * BattlePvpProcessSuccess, gives the outcome, the spoils and the collapse shown by PopupPvpBattleResult. A replay
+ * BattlePvpProcessSuccess, gives the outcome, the spoils and the collapse shown by PopupPvpBattleResult; the user data
+ * and the battle log rows the battle changed are loaded again. A replay
  * (ElhazData.battleLog from /BattleLog) builds the same teams from the log and plays its timeline back through
  * RunAnimationBattle, one PvP entry at a time, then shows the logged result.
  */
@@ -199,6 +200,14 @@ public partial class AdventureManager : MonoBehaviour
 		}
 
 		ClientManager.Instance.Log("Pvp Result : " + (1 == vsProcess.victory ? "Victory" : 0 == vsProcess.victory ? "Defeat" : "Draw"));
+
+		// 결투로 바뀐 재화와 전투 기록
+		yield return StartCoroutine(DataRequest.Instance.RequestUserData(true));
+		yield return StartCoroutine(ClientManager.Instance.http.Request("/ActionList")
+			.AddParam("user_index", ElhazData.userDataRenewal.data.user_index.ToString())
+			.DoPostVoidFunction((string json) => {
+				ElhazData.userDataRenewal.action = Function.JsonDeserializeList<Packet2.ActionData>(json) ?? new List<Packet2.ActionData>();
+			}));
 		ShowPvpBattleResult(1 == vsProcess.victory, vsProcess.reward, vsProcess.spend, 0 < vsProcess.collapse, true);
 	}
 
@@ -395,10 +404,12 @@ public partial class AdventureManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The targets' health as the log gives it after the action; one brought to 0 dies when its hit has played.
+	/// The targets' health as the log gives it after the action (and the damage totals); one brought to 0 dies when its
+	/// hit has played.
 	/// </summary>
 	private void PvpHealth(Dictionary<string, object> p, TargetEnum[] targetIndex)
 	{
+		int[] damage = JsonReader.Deserialize<int[]>(p["p6"].ToString());
 		int[] maxHealth = JsonReader.Deserialize<int[]>(p["p7"].ToString());
 		int[] currentHealth = JsonReader.Deserialize<int[]>(p["p8"].ToString());
 		for (int i = 0; i < targetIndex.Length && i < currentHealth.Length; i++)
@@ -407,6 +418,18 @@ public partial class AdventureManager : MonoBehaviour
 			if (null == (object)dataSet || dataSet.isDead)
 			{
 				continue;
+			}
+
+			if (i < damage.Length && damage[i] > 0)
+			{
+				if (dataSet.data.forces == (int)ForcesEnum.ALLY)
+				{
+					otherTotalDamage += damage[i];
+				}
+				else
+				{
+					playerTotalDamage += damage[i];
+				}
 			}
 
 			dataSet.data.max_health = maxHealth[i];

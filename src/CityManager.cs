@@ -1185,6 +1185,9 @@ public class CityManager : MonoBehaviour
 			ElhazData.rankingData = rankingData;
 		}
 
+		// The tier rewards the battle score reached (RankGradeReward rows of the reward tab).
+		yield return StartCoroutine(DataRequest.Instance.RequestCompleteList(true, "TIER"));
+
 		ClientManager.Instance.DestroyCommonLoading();
 
 		if (null == OpenPopupScene<PopupRankManager>("PopupRankScene"))

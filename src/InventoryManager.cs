@@ -182,7 +182,7 @@ public class InventoryManager : MonoBehaviour
 			}
 		}
 
-		if( isEmpty == false )
+		// 보상 아이템은 사용한 아이템이 다 떨어져도 넣는다 (상자의 카드).
 		{
 			int count = rewardResult.item.Count;
 			for( int index = 0; index < count; index++ )

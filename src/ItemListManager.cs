@@ -1010,7 +1010,7 @@ public class ItemListManager : MonoBehaviour
                     for (int ix = 0; itemDataList.Count > ix; ix++)
                     {
                         obj = Instantiate(uiListItemCard) as GameObject;
-                        Function.AttachChild(popupObj, obj);
+                        Function.AttachChild(popupObj, obj, false);
                         listItemObj[ix] = obj;
                     }
                 }
@@ -1026,7 +1026,7 @@ public class ItemListManager : MonoBehaviour
                     for (int ix = 0; itemDataList.Count > ix; ix++)
                     {
                         obj = Instantiate(uiListItemCard) as GameObject;
-                        Function.AttachChild(popupObj, obj);
+                        Function.AttachChild(popupObj, obj, false);
                         multiListItemObj[ix] = obj;
                     }
                 }
@@ -1051,7 +1051,7 @@ public class ItemListManager : MonoBehaviour
                         obj = Instantiate(uiListItemEquipment) as GameObject;
                     }
 
-                    Function.AttachChild(popupObj, obj);
+                    Function.AttachChild(popupObj, obj, false);
                     listItemObj[ix] = obj;
                 }
             }

@@ -263,9 +263,10 @@ public class PopupOption : MonoBehaviour {
 
 		yield return StartCoroutine(ClientManager.Instance.http.Request("/UserConfigModify")
 									.AddParam("support", config.support.ToString())
-									.AddParam("friend", config.operate.ToString())
+									.AddParam("operate", config.operate.ToString())
 									.AddParam("battle", config.battle.ToString())
-									.AddParam("from_support", config.training.ToString())
+									.AddParam("training", config.training.ToString())
+									.AddParam("notice", config.notice.ToString())
 									.DoPost());
 
 		Destroy(gameObject);

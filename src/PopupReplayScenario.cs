@@ -9,8 +9,7 @@ public class PopupReplayScenario : MonoBehaviour
     void Awake()
     {
         var obj = Resources.Load("Prefab/UI/ListItem/UIListItemReplayScenario");
-        // A copy: the prologue row added below must not stay in the table for the next opening.
-        List<Model.ScenarioData> scenarioList = new List<Model.ScenarioData>(Cache.Scenario.data);
+        List<Model.ScenarioData> scenarioList = Cache.Scenario.data;
 
         scenarioList.Add(new Model.ScenarioData
         {

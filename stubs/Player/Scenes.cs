@@ -12,7 +12,10 @@ public static class Scenes
         {
             case "CiScene":
                 // A development build: ClientManager.Log prints the game's own log lines (journey steps, battle turns).
-                EngineHost.CreateSceneObject("Client", typeof(ClientManager), typeof(Module.Http), typeof(Client)).GetComponent<ClientManager>().isLog = true;
+                ClientManager client = EngineHost.CreateSceneObject("Client", typeof(ClientManager), typeof(Module.Http), typeof(Client)).GetComponent<ClientManager>();
+                client.isLog = true;
+                // The message popup's label shows a key it is given as a system string (keys such as GET_LETTER), other text as it is.
+                client.systemErrorMessage.GetComponent<PopupErrorMesage>().GetComponentInChildren<Localizer>().textType = Localizer.TEXTTYPE.SYSTEM;
                 EngineHost.CreateSceneObject("ResolutionManager", typeof(ResolutionManager));
                 UiRoot();
                 EngineHost.CreateSceneObject("CIScene", typeof(CIScene));
@@ -53,6 +56,8 @@ public static class Scenes
                 GameObject city = EngineHost.CreateSceneObject("Manager", typeof(CityManager), typeof(DataRequest), typeof(ObserverManager),
                     typeof(TimerController), typeof(PopupSceneManger), typeof(ScenarioManager));
                 ScenarioLayer(city.GetComponent<ScenarioManager>());
+                // The town's own camera for touches on buildings, apart from the NGUI camera (a popup scene hides it).
+                city.GetComponent<CityManager>().uiCamera3d = Child(city, "TownCamera", typeof(Camera), typeof(UICamera)).GetComponent<UICamera>();
                 // The HUD's quest mark: its button runs MainUICityPlayer.ScenarioQuest (the city story's tutorial mask lets it through).
                 MainUICityPlayer hud = city.GetComponent<CityManager>().playerUI;
                 UIButtonMessage quest = Child(hud.gameObject, "QuestMark", typeof(BoxCollider), typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();

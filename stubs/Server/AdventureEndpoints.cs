@@ -506,7 +506,18 @@ namespace GameServer
             var list = new List<RewardRow>();
             if (rewardIndex <= 0) return list;
             int count = Tables.Int(tables.Rows("Xml_Reward").FirstOrDefault(r => Tables.Int(r, "reward_index") == rewardIndex), "count");
-            foreach (var r in tables.Rows("Xml_RewardSet").Where(r => Tables.Int(r, "reward_index") == rewardIndex))
+            var rows = tables.Rows("Xml_RewardSet").Where(r => Tables.Int(r, "reward_index") == rewardIndex).ToList();
+            // Fewer to give than rows whose chances add up to 1 (a card box): count draws among them by chance.
+            if (count > 0 && count < rows.Count && Math.Abs(rows.Sum(Prob) - 1f) < 0.001f)
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    var r = Pick(rows, Prob, rng);
+                    list.Add(new RewardRow { index = Tables.Int(r, "index"), value = Tables.Int(r, "value") });
+                }
+                return list;
+            }
+            foreach (var r in rows)
             {
                 if (count > 0 && list.Count >= count) break;
                 if (rng.NextDouble() < Prob(r))

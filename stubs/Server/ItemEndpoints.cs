@@ -1,4 +1,5 @@
-// Game-server stand-in: one owned item's row (/ItemData) and the card lock (/ItemLock).
+// Game-server stand-in: one owned item's row (/ItemData), the card lock (/ItemLock) and the shop rows the inventory and
+// the mailbox fetch again after a card draw (/ShopItemList).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,15 @@ namespace GameServer
         {
             r["/ItemData"] = ItemData;
             r["/ItemLock"] = ItemLock;
+            r["/ShopItemList"] = ShopItemList;
+        }
+
+        /// <summary>Packet2.ShopItemData rows, as /Enter sends them.</summary>
+        static Reply ShopItemList(Ctx c)
+        {
+            var u = c.User;
+            if (u == null) return Reply.Fail(Reasons.NoUser);
+            return Reply.List(ShopEndpoints.Rows(c, u));
         }
 
         /// <summary>Packet2.ItemData of user_item_index: the user's, else another user's (a card seen in their team).</summary>

@@ -42,7 +42,7 @@ namespace GameServer
         /// <summary>A new user's mailbox: the welcome gifts (gold, El, coin, a card box, two cards and two weapons).</summary>
         public static void NewUser(Store store, UserState u, Tables tables)
         {
-            foreach (var (item, quantity) in new[] { (1, 1000), (2, 30), (3, 100), (1045, 1), (10001, 2), (30001, 2) })
+            foreach (var (item, quantity) in new[] { (1, 1000), (2, 30), (3, 100), (1045, 1), (10001, 1), (10002, 1), (30001, 2) })
             {
                 if (!tables.Rows("Xml_Item").Any(r => Tables.Int(r, "item_index") == item)) continue;
                 bool card = Tables.Int(tables.Rows("Xml_Item").First(r => Tables.Int(r, "item_index") == item), "item_type_index") == 1;

@@ -22,7 +22,7 @@ namespace GameServer
     public class PvpCheck
     {
         public int defense_user_index, piece_index;
-        public long user_action_index;                                      // a revenge of this battle log row (0: none)
+        public long user_action_index;                                      // the friend's call for help it answers (0: none)
         public List<CharacterRow> character = new List<CharacterRow>();
     }
 
@@ -103,7 +103,8 @@ namespace GameServer
         /// Opens an attack on user_index for piece_index (0: gold): refused for a user one may not attack, an empty attack
         /// team, or attack points (ap) below the cost, 50 + 3 x the attack team's card costs, which is spent. Replies
         /// Packet.BattlePvpCheck: the attack team (forces 1) and the defender's defense team (forces 2) as they stand
-        /// on the server. With category_index 4 it marks the attack as the revenge of user_action_index instead.
+        /// on the server. With category_index 4 it marks the attack opened as the answer to a friend's call for help (the
+        /// REQUEST_FROM_BATTLE_PVP trace user_action_index, naming user_index as the one to attack) instead.
         /// </summary>
         static Reply BattlePvpCheck(Ctx c)
         {
@@ -113,7 +114,7 @@ namespace GameServer
             if (c.Param("category_index") == "4")
             {
                 long.TryParse(c.Param("user_action_index"), out long actionIndex);
-                var action = u.action.FirstOrDefault(a => a.user_action_index == actionIndex && a.other_user_index == defenseIndex);
+                var action = u.action.FirstOrDefault(a => a.user_action_index == actionIndex && a.section == "REQUEST_FROM_BATTLE_PVP" && a.index == defenseIndex);
                 if (u.pvp == null || u.pvp.defense_user_index != defenseIndex || action == null) return Reply.Fail(Invalid);
                 u.pvp.user_action_index = actionIndex;
                 c.Touched();
@@ -146,7 +147,8 @@ namespace GameServer
         /// entries whose p2 names the targets and p8 their health afterwards). The outcome follows from it: victory (1)
         /// when every defender ends at 0 health and an attacker stands, defeat (0) the other way round, else a draw (2).
         /// A victory takes one of the wished piece (or a tenth of the gold) from the defender, whose defense points drop
-        /// by one (at 0 the city collapses); scores move; both users get a battle log row. Replies Packet.BattlePvpProcess.
+        /// by one (at 0 the city collapses); scores move; both users get a battle log row; a friend's call for help the
+        /// attack answered is marked answered. Replies Packet.BattlePvpProcess.
         /// </summary>
         static Reply BattlePvpProcess(Ctx c)
         {
@@ -222,13 +224,13 @@ namespace GameServer
             Log(c, defender, u, defense, battle, itemIndex, quantity, offenseScore, defenseScore);
             if (check.user_action_index > 0)
             {
-                var revenged = u.action.FirstOrDefault(a => a.user_action_index == check.user_action_index);
-                if (revenged != null)
+                var call = u.action.FirstOrDefault(a => a.user_action_index == check.user_action_index);
+                if (call != null)
                 {
-                    var args = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(revenged.arguments)
+                    var args = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(string.IsNullOrEmpty(call.arguments) ? "{}" : call.arguments)
                         .ToDictionary(kv => kv.Key, kv => (object)kv.Value);
                     args["response"] = 1;
-                    revenged.arguments = JsonSerializer.Serialize(args);
+                    call.arguments = JsonSerializer.Serialize(args);
                 }
             }
             c.Store.battle.Add(battle);

@@ -219,14 +219,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The card gets reward_exp x (1 + 0.1 x the training post's level), rounded up, as PopupSetTraining shows it;
+        /// The card gets reward_exp x (1 + 0.1 x the training post's level), rounded up in single precision as
+        /// PopupSetTraining and ListItemTraining show it (Mathf.CeilToInt);
         /// a card's exp counts up from 0 and level L+1 is reached at Xml_CardLevel's next_exp of L, up to max_level.
         /// </summary>
         static Reply Finish(Ctx c, UserState u, ContinueRow slot)
         {
             var area = Area(c, slot.index);
             var post = u.building.First(b => b.building_index == TRAINING_POST);
-            int exp = (int)Math.Ceiling(Tables.Int(area, "reward_exp") * (1 + 0.1 * post.level));
+            int exp = (int)Math.Ceiling(Tables.Int(area, "reward_exp") * (1f + 0.1f * post.level));
             var card = Card(u, slot);
             u.continues.Remove(slot);
             if (card != null)

@@ -415,6 +415,330 @@ public class CityJobTests
         Assert.True(EngineHost.QuitRequested);
     }
 
+    // ---------------------------------------------------------------- J37 training post
+
+    const string Training = Scene + "/PopupBuildingTrainingScene(Clone)";
+
+    // The training list's row of an area (rows are rebuilt whenever the timers change).
+    static string Area(int trainingIndex)
+    {
+        foreach (ListItemTraining row in Find(Training + "/draggablePanel").GetComponentsInChildren<ListItemTraining>())
+            if (row.trainingCardSlot.TrainingIndex == trainingIndex)
+                return Training + "/draggablePanel/" + row.transform.parent.name + "/" + row.name;
+        return null;
+    }
+
+    static void Confirm(string popup)
+    {
+        Harness.Until(() => Find(Popup + "/" + popup + "(Clone)") != null);
+        Settle(2);
+        Harness.Send(Popup + "/" + popup + "(Clone)", "Ok");
+    }
+
+    [Fact]
+    public void TrainingPutsACardInAnAreaCancelsAndCompletes()
+    {
+        NewPlayer();
+        Change(Me, u => u.data.gold = 2000);
+        FetchUserData();
+        Build(2, 4, "TRAINING_POST");
+        OpenMenu("POSITION2/TRAINING_POST");
+        Harness.Send(Menu, "Enter");
+        Harness.Until(() => Find(Training) != null && PopupSceneManger.Instance.isShowView && Area(1) != null);
+        Assert.Equal("500", Text(Training + "/userGold"));
+        long card = Server(Me, u => u.data.leader);
+        Packet2.ItemData leader = ElhazData.inventory.GetCardData(card).variableData;
+
+        // The card dropped on area 1 (600 s, 100 gold): confirmed, it trains.
+        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
+        Confirm("UIPopupSetTraining");
+        Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING" && r.index == 1)));
+        Assert.Equal(400, Server(Me, u => u.data.gold));
+        Assert.Equal(1, Server(Me, u => u.item.Single(i => i.user_item_index == card).training_index));
+        Harness.Until(() => TimerController.Instance.isTraining && Text(Training + "/userGold") == "400");
+
+        // Cancelled: the card comes back, half the gold too.
+        Harness.Until(() => Area(1) != null);
+        Harness.Send(Area(1), "Cancel");
+        Confirm("UIPopupTrainingSelect");
+        Harness.Until(() => !Server(Me, u => u.continues.Any()) && !TimerController.Instance.isTraining);
+        Assert.Equal(450, Server(Me, u => u.data.gold));
+
+        // Again, and the ten minutes pass: completing gives the card the experience the area shows (100 x 1.1 at
+        // post level 1, rounded up as the game counts it), its second level.
+        Harness.Until(() => Area(1) != null);
+        int shown = int.Parse(Text(Area(1) + "/exp/LabelExp"));
+        Assert.InRange(shown, 110, 111);
+        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
+        Confirm("UIPopupSetTraining");
+        Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING")));
+        Pass(Me, "TRAINING", TimeSpan.FromSeconds(601));
+        TimerController.Instance.CallContinueList();
+        Harness.Until(() => TimerController.Instance.isOneMoreEndTraining);
+        Harness.Until(() => Area(1) != null);
+        Settle(5);
+        Harness.Send(Area(1), "Complete");
+        Harness.Until(() => Find(Popup + "/UIPopupTrainingComplete(Clone)") != null);
+        var trained = Server(Me, u => u.item.Single(i => i.user_item_index == card));
+        Assert.Equal(2, trained.level);
+        Assert.Equal(shown, trained.exp);
+        Assert.Equal(0, trained.training_index);
+        Assert.Equal(2, ElhazData.inventory.GetCardData(card).variableData.level);
+        Assert.Equal("Lv. 2", Text(Popup + "/UIPopupTrainingComplete(Clone)/level/Up/LabelNextLevel"));
+    }
+
+    // ---------------------------------------------------------------- J15, J16, J17 help between two cities
+
+    // Two players who are on each other's friend list (as accepting a request on the friends screen leaves them).
+    static void Friends(int a, int b)
+    {
+        Change(a, u => u.friend.Add(b));
+        Change(b, u => u.friend.Add(a));
+    }
+
+    static void ReloadCity()
+    {
+        CityManager city = CityManager.Instance;
+        Application.LoadLevel("CityScene");
+        Harness.Until(() => CityManager.Instance != null && CityManager.Instance != city);
+        InCity();
+    }
+
+    [Fact]
+    public void FriendsAreAskedForHelpAndOneAnswersByRestoringDefencePoints()
+    {
+        string friendPrefs = NewPlayer();
+        int friend = Me;
+        string friendName = ElhazData.userDataRenewal.data.name;
+        string myPrefs = NewPlayer();
+        int me = Me;
+        Friends(me, friend);
+        Build(2, 3, "DEFENSE_POST");
+        Change(me, u => u.data.dp = 3);
+        ReloadCity();
+
+        // J15: the defense post's menu asks the friends checked in the list.
+        const string Ask = Popup + "/UIPopupSupportRequestFriendList";
+        OpenMenu("POSITION2/DEFENSE_POST");
+        Harness.Send(Menu, "RecoveryRequest");
+        Harness.Until(() => Find(Ask + "/grid/SupportRequestFriend_" + friend) != null);
+        Harness.Send(Ask + "/grid/SupportRequestFriend_" + friend, "Request", true);
+        Harness.Send(Ask, "Request");
+        Harness.Until(() => Find(Ask) == null);
+        var request = Server(friend, u => u.action.Single());
+        Assert.Equal("REQUEST_FROM_BUILDING_SUPPORT", request.section);
+        Assert.Equal(me, request.other_user_index);
+        Assert.Equal(Server(me, u => u.building.Single(b => b.building_index == 3).user_building_index), request.index);
+        // Until answered, the friend is not offered again.
+        Harness.Until(() => ElhazData.supportRequestFriendList.Single(f => f.user_index == friend).support_count == 1);
+
+        // J16: the friend's HUD marks the request; accepting it supports the post for a social point.
+        Return(friendPrefs);
+        Assert.True(Shown(Hud + "/newRequsetedMark"));
+        const string Requested = Popup + "/UIPopupRequestedFriendList";
+        Harness.Send(Hud, "Requseted");
+        string row = Requested + "/grid/RequestedFriend" + request.user_action_index;
+        Harness.Until(() => Find(row) != null);
+        Harness.Send(row, "Accept");
+        Harness.Until(() => Shown(Requested + "/confirmWindow"));
+        Harness.Send(Requested + "/confirmWindow", "OK");
+        Harness.Until(() => Server(me, u => u.data.dp) == 8);
+        Assert.Equal(9, Server(friend, u => u.data.sp));
+        Harness.Until(() => Text(Requested + "/socialPoint") == "9");
+        Assert.Contains("\"response\":1", Server(friend, u => u.action.Single().arguments));
+        Assert.Equal("ALREADY_SUPPORTED", Post("/BuildingSupport", "user_building_index=" + request.index + "&user_action_index=" + request.user_action_index));
+
+        // Back home, the post's support list names the friend.
+        Return(myPrefs);
+        Harness.Until(() => Text(Hud + "/dpProgressBar/LabelCurrentValue") == "8");
+        OpenMenu("POSITION2/DEFENSE_POST");
+        Harness.Send(Menu, "SupportList");
+        const string Supporters = Popup + "/UIPopupSupportList(Clone)";
+        Harness.Until(() => Find(Supporters + "/supportList") != null && Find(Supporters + "/supportList").GetComponentsInChildren<ListItemSupport>().Length > 0);
+        Assert.Equal(friendName, Find(Supporters + "/supportList").GetComponentsInChildren<ListItemSupport>().Single().userName.text);
+        Assert.False(Find(Supporters + "/supportListEmpty").activeSelf);
+    }
+
+    [Fact]
+    public void VisitingAFriendsCitySupportsABuildingKeepsGoodsAndReturns()
+    {
+        // The friend's marketplace has finished: its goods wait to be collected.
+        string friendPrefs = NewPlayer();
+        int friend = Me;
+        string friendName = ElhazData.userDataRenewal.data.name;
+        Build(2, 6, "MARKETPLACE");
+        OpenMenu("POSITION2/MARKETPLACE");
+        Harness.Send(Menu, "Operate");
+        Harness.Until(() => Server(friend, u => u.continues.Count) == 4);
+        Pass(friend, "MARKETPLACE_OPERATE", TimeSpan.FromSeconds(61));
+
+        NewPlayer();
+        int me = Me;
+        string myName = ElhazData.userDataRenewal.data.name;
+        Friends(me, friend);
+
+        // J17: the friends screen's row leads to the friend's city: the friend's HUD, buildings and goods.
+        string friends = OpenScene("FriendList", "PopupFriendScene");
+        Harness.Until(() => Find(friends + "/uiFriendList/ScrollView/List").GetComponentsInChildren<ListItemFriend>().Length == 1);
+        ListItemFriend row = Find(friends + "/uiFriendList/ScrollView/List").GetComponentsInChildren<ListItemFriend>().Single();
+        row.SendMessage("GotoCity");
+        InCity();
+        Assert.Equal(friend, CityManager.Instance.cityData.userIndex);
+        Assert.True(CityManager.Instance.isFriendCity);
+        Assert.False(Shown(Hud));
+        Assert.Equal(friendName, Text("Manager/friendUI/userExpeditionName"));
+        Harness.Until(() => Shown("Manager/friendUI/friendRmoveBtn") && !Shown("Manager/friendUI/friendAddBtn"));
+        Assert.NotNull(Find("Manager/city/POSITION2/MARKETPLACE"));
+        Harness.Until(() => Find(Goods + "RewardFirst/RewardMarket1") != null);
+
+        // J16: the friend's hunter post is supported for a social point.
+        Tap("POSITION1/HUNTER_POST");
+        const string Support = Popup + "/UIPopupBuildingSupportRestoration(Clone)";
+        Harness.Until(() => Find(Support) != null);
+        Harness.Send(Support, "Support");
+        Harness.Until(() => Server(friend, u => u.action.Any(a => a.section == "BUILDING_SUPPORT" && a.other_user_index == me && a.index == 1)));
+        Assert.Equal(9, Server(me, u => u.data.sp));
+        Harness.Until(() => CityManager.Instance.eventReceiveEnable);
+
+        // The friend's goods are kept from spoiling for another point; the friend's trace names the goods.
+        Harness.Send(Goods + "RewardFirst", "OnClick");
+        Harness.Until(() => Find(Popup + "/UIPopupRewardSupport(Clone)") != null);
+        Harness.Send(Popup + "/UIPopupRewardSupport(Clone)", "RewardSupport");
+        Harness.Until(() => Server(friend, u => u.continues.Single(r => r.index == 1).support_user_index) == me);
+        Assert.Equal(8, Server(me, u => u.data.sp));
+        long goods = Server(friend, u => u.continues.Single(r => r.index == 1).user_continue_index);
+        Assert.Equal(goods, Server(friend, u => u.action.Single(a => a.section == "OPERATE_SUPPORT").index));
+
+        // Back home.
+        Harness.Send("Manager/friendUI", "GotoMyCity");
+        Harness.Until(() => CityManager.Instance != null && CityManager.Instance.cityData.userIndex == me);
+        InCity();
+        Assert.True(Shown(Hud));
+        Assert.False(Shown("Manager/friendUI"));
+
+        // The friend, hours later, sees who kept the goods (/userData) and still collects them.
+        Pass(friend, "MARKETPLACE_OPERATE", TimeSpan.FromHours(2));
+        Return(friendPrefs);
+        string face = "Manager/uiSubObj/RewardThumbnail_RewardMarket1";
+        Harness.Until(() => Find(face) != null);
+        Harness.Send(face, "GetUserInfo");
+        Harness.Until(() => Find(Popup + "/UIPopupUserInfo(Clone)") != null);
+        Assert.Equal(myName, Text(Popup + "/UIPopupUserInfo(Clone)/userName"));
+        Harness.Send(Goods + "RewardFirst", "OnClick");
+        Harness.Until(() => Server(friend, u => u.data.gold) == 600);
+    }
+
+    [Fact]
+    public void CollapsedBuildingIsRestoredForItsRepairCost()
+    {
+        NewPlayer();
+        Build(2, 3, "DEFENSE_POST");
+        // A lost defence left the post collapsed: it shows its ruin, and a tap offers restoring instead of the menu.
+        Change(Me, u => u.building.Single(b => b.building_index == 3).useable = false);
+        ReloadCity();
+        Assert.True(Get<ObjectBuilding>("Manager/city/POSITION2/DEFENSE_POST").effectDestruction.activeSelf);
+        const string Restore = Popup + "/UIPopupBuildingSupportRestoration(Clone)";
+        Tap("POSITION2/DEFENSE_POST");
+        Harness.Until(() => Find(Restore) != null);
+        Assert.True(Shown(Restore + "/ButtonRestoration"));
+        Assert.Null(Find(Menu));
+
+        // Level 1 repairs for 100 gold (Xml_BuildingLevel repair_item_index 1): with none the server refuses.
+        Assert.Equal(0, Server(Me, u => u.data.gold));
+        Harness.Send(Restore, "Restoration");
+        WaitMessage(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_GOLD"));
+        Assert.False(Server(Me, u => u.building.Single(b => b.building_index == 3).useable));
+
+        Change(Me, u => u.data.gold = 150);
+        Harness.Until(() => Find(Restore) == null);
+        Tap("POSITION2/DEFENSE_POST");
+        Harness.Until(() => Find(Restore) != null);
+        Harness.Send(Restore, "Restoration");
+        Harness.Until(() => !Get<ObjectBuilding>("Manager/city/POSITION2/DEFENSE_POST").effectDestruction.activeSelf);
+        Assert.True(Server(Me, u => u.building.Single(b => b.building_index == 3).useable));
+        Assert.Equal(50, Server(Me, u => u.data.gold));
+        Harness.Until(() => Text(Hud + "/userGold") == "50");
+        Assert.Equal("NOT_COLLAPSED", Post("/BuildingRestore", "building_index=3"));
+    }
+
+    [Fact]
+    public void SupportWithoutSocialPointsOffersTheChargeForEl()
+    {
+        NewPlayer();
+        int friend = Me;
+        NewPlayer();
+        int me = Me;
+        Friends(me, friend);
+        Change(me, u => u.data.sp = 0);
+        FetchUserData();
+        string friends = OpenScene("FriendList", "PopupFriendScene");
+        Harness.Until(() => Find(friends + "/uiFriendList/ScrollView/List").GetComponentsInChildren<ListItemFriend>().Length == 1);
+        Find(friends + "/uiFriendList/ScrollView/List").GetComponentsInChildren<ListItemFriend>().Single().SendMessage("GotoCity");
+        InCity();
+
+        // No social point: the support popup offers 5 points for 1 El (shop row 49) instead of supporting.
+        const string Support = Popup + "/UIPopupBuildingSupportRestoration(Clone)";
+        const string Charge = Popup + "/UIPopupSocialConfirmWindow(Clone)";
+        Tap("POSITION1/HUNTER_POST");
+        Harness.Until(() => Find(Support) != null);
+        Harness.Send(Support, "Support");
+        Harness.Until(() => Find(Charge) != null);
+        Assert.Equal("1", Text(Charge + "/cost"));
+        Harness.Send(Charge, "YesButton");
+        WaitMessage(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_CASH"));
+        Assert.Empty(Server(friend, u => u.action));
+
+        Change(me, u => u.data.cash = 1);
+        Harness.Until(() => Find(Charge) == null);
+        Harness.Send(Support, "Support");
+        Harness.Until(() => Find(Charge) != null);
+        Harness.Send(Charge, "YesButton");
+        Harness.Until(() => ElhazData.userDataRenewal.data.sp == 5);
+        Assert.Equal(0, Server(me, u => u.data.cash));
+
+        // With the points the support goes through.
+        Harness.Send(Support, "Support");
+        Harness.Until(() => Server(friend, u => u.action.Any(a => a.section == "BUILDING_SUPPORT" && a.other_user_index == me)));
+        Assert.Equal(4, Server(me, u => u.data.sp));
+    }
+
+    [Fact]
+    public void TrainingAreaLimitsAndFinishingNowForEl()
+    {
+        NewPlayer();
+        Change(Me, u => { u.data.gold = 2000; u.data.cash = 1; });
+        FetchUserData();
+        Build(2, 4, "TRAINING_POST");
+        OpenMenu("POSITION2/TRAINING_POST");
+        Harness.Send(Menu, "Enter");
+        Harness.Until(() => Find(Training) != null && PopupSceneManger.Instance.isShowView && Area(2) != null);
+        Packet2.ItemData leader = ElhazData.inventory.GetCardData(Server(Me, u => u.data.leader)).variableData;
+
+        // Area 2 wants a level-2 post and one finished training: it shows locked and a dropped card is not taken.
+        Assert.True(Shown(Area(2) + "/unenableArea"));
+        Harness.Send(Area(2) + "/trainingCardSlot", "SetCard", leader);
+        Settle(10);
+        Assert.Null(Find(Popup + "/UIPopupSetTraining(Clone)"));
+        Assert.Equal("TRAINING_LOCKED", Post("/TrainingAdd", "training_index=2&user_item_index=" + leader.user_item_index));
+
+        // Area 1, finished at once: one El for the ten minutes left; meanwhile the area takes no other card.
+        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
+        Confirm("UIPopupSetTraining");
+        Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING")) && TimerController.Instance.isTraining);
+        Assert.Equal("TRAINING_RUNNING", Post("/TrainingAdd", "training_index=1&user_item_index=" + leader.user_item_index));
+        Assert.Equal("TRAINING_NOT_FINISHED", Post("/TrainingComplete", "training_index=1"));
+        Harness.Until(() => Area(1) != null && Find(Area(1)).GetComponent<ListItemTraining>().remainingTimeData > 0);
+        Harness.Send(Area(1), "ImmediateCommit");
+        Harness.Until(() => Find(Popup + "/UIPopupTrainingSelect(Clone)") != null);
+        Settle(2);
+        Assert.Equal("1", Text(Popup + "/UIPopupTrainingSelect(Clone)/cost/LabelValue"));
+        Harness.Send(Popup + "/UIPopupTrainingSelect(Clone)", "Ok");
+        Harness.Until(() => Find(Popup + "/UIPopupTrainingComplete(Clone)") != null);
+        Assert.Equal(0, Server(Me, u => u.data.cash));
+        Assert.Equal(1, Server(Me, u => u.score[24]));
+        Assert.Empty(Server(Me, u => u.continues));
+    }
+
     // ---------------------------------------------------------------- J14 timers and goods
 
     const string Goods = "Manager/city/POSITION2/OperateRewards/";

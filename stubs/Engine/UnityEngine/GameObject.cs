@@ -15,6 +15,7 @@ namespace UnityEngine
 		internal Transform m_Transform;
 		internal bool m_ActiveSelf = true;
 		internal bool m_Blank;          // answers GetComponent<T>() by adding a T (scene objects, placeholders)
+		internal HashSet<string> m_EmptyFields; // serialized fields left empty (a prefab spec's "-field")
 		internal bool m_Asset;          // a prefab/asset: no lifecycle, not found in the scene
 		internal bool m_DontDestroy;
 		internal bool m_Pending;        // scene object waiting for its Awake at the next frame

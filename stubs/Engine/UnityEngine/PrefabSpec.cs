@@ -9,9 +9,11 @@
 // "." is the root; "#" starts a comment (to the end of the line); blank lines are ignored; intermediate parts
 // of a path are created as needed. Every object built is blank (lazy GetComponent), and components are added
 // after all objects exist, so their serialized references find the descendants named after their fields; an array or
-// list field gets its elements from descendants named "field[0]", "field[1]"...
+// list field gets its elements from descendants named "field[0]", "field[1]"...; a string array or list field gets the
+// names of the children of its descendant named after the field ("popupList/items/SORT_COST").
 // "Animation(Wait, Work)" adds an Animation holding clips of those names, in that order (what a model's legacy
-// animation list gives the code that walks its states).
+// animation list gives the code that walks its states). "-field" leaves that serialized field of the object's
+// components empty: a reference out of the prefab, which the code sets after instantiating it.
 // Recognising a spec: Resources.Load reads any "<path>.prefab" file as a spec; an asset bundle (a plain file whose
 // name has lost its extension) is a spec when its first line is exactly "#prefab".
 using System;
@@ -50,7 +52,8 @@ namespace UnityEngine
 				GameObject go = path == "." || path == "" ? root : Child(root, path);
 				if (colon >= 0)
 					foreach (string comp in Split(line.Substring(colon + 1)))
-						if (comp.Trim() != "") components.Add(new KeyValuePair<GameObject, string>(go, comp.Trim()));
+						if (comp.Trim().StartsWith("-")) (go.m_EmptyFields = go.m_EmptyFields ?? new HashSet<string>()).Add(comp.Trim().Substring(1).Trim());
+						else if (comp.Trim() != "") components.Add(new KeyValuePair<GameObject, string>(go, comp.Trim()));
 			}
 			foreach (var p in components)
 			{

@@ -73,6 +73,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in Serialized.Fields(owner.GetType()))
 			{
 				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+				if (owner.gameObject.m_EmptyFields != null && owner.gameObject.m_EmptyFields.Contains(f.Name)) continue;
 				Type ft = f.FieldType;
 				object v = f.GetValue(owner);
 				if (ft == typeof(GameObject))
@@ -121,6 +122,15 @@ namespace UnityEngine
 			Type ft = f.FieldType;
 			Type et = ft.IsArray ? ft.GetElementType()
 				: ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+			if (et == typeof(string))
+			{
+				// A string array or list (a popup list's items): the names of the children of the descendant named after the field.
+				GameObject holder = Named(owner, f.Name);
+				if (holder == null || holder.m_Transform.m_Children.Count == 0) return null;
+				var names = new List<object>();
+				foreach (Transform t in holder.m_Transform.m_Children) names.Add(t.gameObject.name);
+				return names;
+			}
 			if (et == null || (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et))) return null;
 			List<object> elements = null;
 			for (int i = 0; ; i++)
@@ -194,7 +204,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, GameObject parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
-			var go = new GameObject(src.name, false) { m_Pending = parent == null, m_ActiveSelf = src.m_ActiveSelf, m_Blank = src.m_Blank, layer = src.layer, tag = src.tag };
+			var go = new GameObject(src.name, false) { m_Pending = parent == null, m_ActiveSelf = src.m_ActiveSelf, m_Blank = src.m_Blank, m_EmptyFields = src.m_EmptyFields, layer = src.layer, tag = src.tag };
 			map[src] = go;
 			map[src.m_Transform] = go.m_Transform;
 			Transform t = go.m_Transform, st = src.m_Transform;
