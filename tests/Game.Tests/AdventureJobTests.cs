@@ -128,12 +128,13 @@ public class AdventureJobTests
         Harness.Send(AreaInfo + "/rankTab[0]", "SelectAreaRank");
     }
 
-    // Into the adventure scene of the chosen detail; the frames then run unthrottled.
+    // Into the adventure scene of the chosen detail; the frames then run unthrottled, the battles' rolls seeded.
     static void GoAdventure()
     {
         Harness.Send(AreaInfo, "GotoAdventure");
         Harness.Until(() => Application.loadedLevelName == "AdventureScene" && AdventureManager.Instance != null);
         EngineHost.RealTimeFrames = false;
+        UnityEngine.Random.seed = 7;
     }
 
     // The player's leader, made strong enough (or weak enough) to decide every battle; the player starts again to read it.
@@ -172,7 +173,7 @@ public class AdventureJobTests
     }
 
     [Fact]
-    public void AreaEntryWithoutStaminaIsRefusedAndTheStarBonusArrivesByPost()
+    public void StarBonusArrivesByPostAndAnEntryWithoutStaminaWaitsForThePotion()
     {
         string prefs = NewPlayer();
         // The first detail cleared on the first try (three stars), the stamina spent.
@@ -182,6 +183,7 @@ public class AdventureJobTests
             cleared.complete_time = cleared.active_time;
             cleared.arguments = "{\"rating\":3}";
             u.data.tp = 4;
+            Harness.Server.Store.AddItem(u, Harness.Server.Tables.Rows("Xml_Item").First(r => Tables.Int(r, "item_index") == 1044));
         });
         Return(prefs);
         OpenMap();
@@ -202,12 +204,21 @@ public class AdventureJobTests
 
         // 4 of the 5 stamina points: refused with "201", which offers the stamina potion; the city stays.
         Harness.Send(AreaInfo, "GotoAdventure");
-        Harness.Until(() => Find(Popup + "/UIPopupConfirmWindow(Clone)") != null);
-        Assert.Equal(LocalizeManager.Instance.GetSystemString("NOT_ENOUGH_TP_USE_ITEM_CHECK_TOP"), Get<UILabel>(Popup + "/UIPopupConfirmWindow(Clone)/typeIcon/LabelExplanation").text);
+        const string Confirm = Popup + "/UIPopupConfirmWindow(Clone)";
+        Harness.Until(() => Find(Confirm) != null);
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("NOT_ENOUGH_TP_USE_ITEM_CHECK_TOP"), Get<UILabel>(Confirm + "/typeIcon/LabelExplanation").text);
         Settle();
         Assert.Equal("CityScene", Application.loadedLevelName);
         Assert.Equal(4, Server(u => u.data.tp));
         Assert.Equal(0, Server(u => u.travel?.map_area_detail_index ?? 0));
+
+        // The potion fills the stamina and is used up; the area can be entered.
+        Harness.Send(Confirm, "YesButton");
+        Harness.Until(() => ElhazData.userDataRenewal.data.tp == 10 && ElhazData.inventory.GetItemData(1044) == null);
+        Assert.Equal(10, Server(u => u.data.tp));
+        OpenArea(1);
+        GoAdventure();
+        Assert.Equal(5, Server(u => u.data.tp));
     }
 
     [Fact]
@@ -226,7 +237,7 @@ public class AdventureJobTests
             leader.position = 2;
             u.team.Single(t => t.team_index == 1 && t.user_item_index == leader.user_item_index).position = 2;
             ItemRow weak = Harness.Server.Store.AddItem(u, Harness.Server.Tables.Rows("Xml_Item").First(r => Tables.Int(r, "item_index") == 10002));
-            weak.health = -150;
+            weak.health = -159;
             weak.team_index = 1;
             weak.position = 1;
             u.team.Add(new TeamRow { user_index = u.data.user_index, team_index = 1, user_item_index = weak.user_item_index, item_index = weak.item_index, position = 1 });

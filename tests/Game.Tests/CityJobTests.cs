@@ -134,14 +134,7 @@ public class CityJobTests
         Harness.Until(() => Find("Manager/city/POSITION" + position + "/" + name) != null && CityManager.Instance.eventReceiveEnable);
     }
 
-    // The text of the newest message popup under the city's popup root.
-    static string LastMessage()
-    {
-        PopupErrorMesage message = Find(Popup).GetComponentsInChildren<PopupErrorMesage>().LastOrDefault();
-        Assert.True(message != null, "no message shown");
-        return message.GetComponentInChildren<Localizer>().Key;
-    }
-
+    // Until a message popup under the city's popup root shows the text.
     static void WaitMessage(string text)
     {
         Harness.Until(() => Find(Popup).GetComponentsInChildren<PopupErrorMesage>().Any(m => m.GetComponentInChildren<Localizer>().Key == text), 600);
@@ -295,196 +288,68 @@ public class CityJobTests
         return result;
     }
 
-    // ---------------------------------------------------------------- J38 shop
+    // ---------------------------------------------------------------- J14 timers and goods
 
-    // The popup scene a HUD button opened, once its manager shows it.
-    static string OpenScene(string hudButton, string prefabName)
-    {
-        Harness.Send(Hud, hudButton);
-        string path = Scene + "/" + prefabName + "(Clone)";
-        Harness.Until(() => Find(path) != null && PopupSceneManger.Instance.isShowView);
-        Settle(10);
-        return path;
-    }
-
-    static void Buy(string shop, int shopItemIndex)
-    {
-        Harness.Until(() => Find(shop + "/draggablePanel/shop_" + shopItemIndex) != null && Find(Popup + "/UIPopupConfirmWindow(Clone)") == null);
-        Harness.Send(shop + "/draggablePanel/shop_" + shopItemIndex, "Buy");
-        Harness.Until(() => Find(Popup + "/UIPopupConfirmWindow(Clone)") != null);
-        Harness.Send(Popup + "/UIPopupConfirmWindow(Clone)", "YesButton");
-    }
+    const string Goods = "Manager/city/POSITION2/OperateRewards/";
 
     [Fact]
-    public void ShopSellsForGoldAndElAndTheCashStoreLeavesItUnpaid()
+    public void GoodsAppearWhenTheTimerRunsOutAndAreCollected()
     {
         NewPlayer();
-        string shop = OpenScene("Shop", "PopupShopScene");
-        Assert.Equal("1,000", Text(shop + "/userGold"));
+        Build(2, 6, "MARKETPLACE");
+        OpenMenu("POSITION2/MARKETPLACE");
+        Harness.Send(Menu, "Operate");
+        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.MARKETPLACE) != null);
+        Assert.Null(Find(Goods + "RewardFirst/RewardMarket1"));
 
-        // The item tab: a stamina potion for 100 gold, into the inventory.
-        Harness.Send(shop, "ItemTab");
-        Buy(shop, 21);
-        WaitMessage(LocalizeManager.Instance.GetSystemString("ITEM_BUY_SUCCESS"));
-        Harness.Until(() => Text(shop + "/userGold") == "900");
-        Assert.Equal(1, Server(Me, u => u.item.Single(i => i.item_index == 1044).quantity));
-        Assert.Equal(1, ElhazData.inventory.GetItemData(1044).quantity);
-
-        // The gold tab sells 1,000 gold for 10 El: refused without El, given with it.
-        Harness.Send(shop, "GoldCharge");
-        Buy(shop, 41);
-        WaitMessage(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_CASH"));
-        Assert.Equal(900, Server(Me, u => u.data.gold));
-        Change(Me, u => u.data.cash = 10);
-        Buy(shop, 41);
-        Harness.Until(() => Text(shop + "/userGold") == "1,900" && Text(shop + "/userCash") == "0");
-
-        // The El tab's products go to the store, whose stand-in answers unpaid: nothing is asked of the server or given.
-        Harness.Send(shop, "CashCharge");
-        Buy(shop, 101);
-        WaitMessage(LocalizeManager.Instance.GetSystemString("PURCHASE_FAILED"));
-        Assert.Equal(0, Server(Me, u => u.data.cash));
-        Assert.Equal("PURCHASE_NOT_PAID", Post("/ItemBuy", "shop_item_index=101"));
-
-        Harness.Send(shop, "Exit");
-        Harness.Until(() => PopupSceneManger.Instance.popupScene == null && Shown("Manager/city"));
-    }
-
-    // ---------------------------------------------------------------- J39 session
-
-    static Session MySession()
-    {
-        lock (Harness.Server.Store) return Harness.Server.Store.sessions.Values.First(s => s.user_index == Me);
-    }
-
-    [Fact]
-    public void SessionPingsKeepsTheCityStayAndTimesOutIdleAndEscapeAsksToQuit()
-    {
-        NewPlayer();
-
-        // In the city the battle session is off (/battleSessionRemove 0); /Ping goes every 60 s of game time.
-        Assert.False(Server(Me, u => u.battle_session));
-        int pings = MySession().pings;
-        Assert.True(pings >= 1);
-        float step = EngineHost.FrameStep;
-        try
-        {
-            EngineHost.FrameStep = 1f;
-            EngineHost.RealTimeFrames = false;
-            Settle(61);
-        }
-        finally
-        {
-            EngineHost.FrameStep = step;
-            EngineHost.RealTimeFrames = true;
-        }
-        Harness.Until(() => MySession().pings > pings, 200);
-
-        // The connection deadline passes while clicks are recent: the stay is posted again with the seconds between them.
-        ClientManager client = ClientManager.Instance;
-        client.connectionTimeLimit = DateTime.Now.AddSeconds(-1);
-        client.currentClickTimeLimit = client.connectionTimeLimit.AddSeconds(20);
-        Harness.Until(() => Server(Me, u => u.battle_session_time_second) == 20);
-
-        // Back from the background: /Pong answers reload when the user's rows changed meanwhile, and the city reloads.
-        CityManager city = CityManager.Instance;
-        Harness.Send("Client", "OnApplicationPause", false);
-        Settle(60);
-        Assert.Same(city, CityManager.Instance);
-        Change(Me, u => u.revision++);
-        Harness.Send("Client", "OnApplicationPause", false);
-        Harness.Until(() => CityManager.Instance != city && CityManager.Instance != null);
-        InCity();
-
-        // A click after 20 idle minutes opens the reset popup.
-        client.currentClickTimeLimit = DateTime.Now.AddSeconds(-1);
-        EngineHost.Tap(null);
-        Harness.Until(() => Find(Popup + "/UIPopupResetApplication(Clone)") != null, 30);
-
-        // Escape: the quit prompt pauses the game; No resumes, Yes quits.
-        EngineHost.PressKey(KeyCode.Escape);
-        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") != null, 30);
-        Assert.Equal(0f, Time.timeScale);
-        Harness.Send("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)", "NoEvent");
-        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") == null, 30);
-        Assert.Equal(1f, Time.timeScale);
-        Assert.False(EngineHost.QuitRequested);
-        EngineHost.PressKey(KeyCode.Escape);
-        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") != null, 30);
-        Harness.Send("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)", "YesEvent");
-        Assert.True(EngineHost.QuitRequested);
-    }
-
-    // ---------------------------------------------------------------- J37 training post
-
-    const string Training = Scene + "/PopupBuildingTrainingScene(Clone)";
-
-    // The training list's row of an area (rows are rebuilt whenever the timers change).
-    static string Area(int trainingIndex)
-    {
-        foreach (ListItemTraining row in Find(Training + "/draggablePanel").GetComponentsInChildren<ListItemTraining>())
-            if (row.trainingCardSlot.TrainingIndex == trainingIndex)
-                return Training + "/draggablePanel/" + row.transform.parent.name + "/" + row.name;
-        return null;
-    }
-
-    static void Confirm(string popup)
-    {
-        Harness.Until(() => Find(Popup + "/" + popup + "(Clone)") != null);
-        Settle(2);
-        Harness.Send(Popup + "/" + popup + "(Clone)", "Ok");
-    }
-
-    [Fact]
-    public void TrainingPutsACardInAnAreaCancelsAndCompletes()
-    {
-        NewPlayer();
-        Change(Me, u => u.data.gold = 2000);
-        FetchUserData();
-        Build(2, 4, "TRAINING_POST");
-        OpenMenu("POSITION2/TRAINING_POST");
-        Harness.Send(Menu, "Enter");
-        Harness.Until(() => Find(Training) != null && PopupSceneManger.Instance.isShowView && Area(1) != null);
-        Assert.Equal("500", Text(Training + "/userGold"));
-        long card = Server(Me, u => u.data.leader);
-        Packet2.ItemData leader = ElhazData.inventory.GetCardData(card).variableData;
-
-        // The card dropped on area 1 (600 s, 100 gold): confirmed, it trains.
-        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
-        Confirm("UIPopupSetTraining");
-        Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING" && r.index == 1)));
-        Assert.Equal(400, Server(Me, u => u.data.gold));
-        Assert.Equal(1, Server(Me, u => u.item.Single(i => i.user_item_index == card).training_index));
-        Harness.Until(() => TimerController.Instance.isTraining && Text(Training + "/userGold") == "400");
-
-        // Cancelled: the card comes back, half the gold too.
-        Harness.Until(() => Area(1) != null);
-        Harness.Send(Area(1), "Cancel");
-        Confirm("UIPopupTrainingSelect");
-        Harness.Until(() => !Server(Me, u => u.continues.Any()) && !TimerController.Instance.isTraining);
-        Assert.Equal(450, Server(Me, u => u.data.gold));
-
-        // Again, and the ten minutes pass: completing gives the card the experience the area shows (100 x 1.1 at
-        // post level 1, rounded up as the game counts it), its second level.
-        Harness.Until(() => Area(1) != null);
-        int shown = int.Parse(Text(Area(1) + "/exp/LabelExp"));
-        Assert.InRange(shown, 110, 111);
-        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
-        Confirm("UIPopupSetTraining");
-        Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING")));
-        Pass(Me, "TRAINING", TimeSpan.FromSeconds(601));
+        // A minute passes: the timers learn it from /ContinueList, the three goods appear with the action mark.
+        Pass(Me, "MARKETPLACE_OPERATE", TimeSpan.FromSeconds(61));
         TimerController.Instance.CallContinueList();
-        Harness.Until(() => TimerController.Instance.isOneMoreEndTraining);
-        Harness.Until(() => Area(1) != null);
+        Harness.Until(() => Find(Goods + "RewardThird/RewardMarket1") != null);
+        Assert.NotNull(Find(Goods + "RewardFirst/RewardMarket1"));
+        Harness.Until(() => Find("Manager/uiSubObj/actionMark_MARKETPLACE") != null);
+
+        // One tap collects one (100 gold into the balance and the HUD); the action mark collects the rest.
+        Harness.Send(Goods + "RewardFirst", "OnClick");
+        Harness.Until(() => Text(Hud + "/userGold") == "600");
+        Assert.Equal(600, Server(Me, u => u.data.gold));
+        Harness.Send("Manager/uiSubObj/actionMark_MARKETPLACE", "OnClick");
+        Harness.Until(() => Text(Hud + "/userGold") == "800");
+        Assert.Empty(Server(Me, u => u.continues));
+        Harness.Until(() => Find("Manager/uiSubObj/actionMark_MARKETPLACE") == null && TimerController.Instance.GetOperateData(BuildingEnum.MARKETPLACE) == null);
+    }
+
+    [Fact]
+    public void SpoiledGoodsGiveNothingUnlessKeptWithASocialPoint()
+    {
+        NewPlayer();
+        Build(2, 7, "PUB");
+        OpenMenu("POSITION2/PUB");
+        Harness.Send(Menu, "Operate");
+        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.PUB) != null);
+        Change(Me, u => u.data.sp = 5);
+        FetchUserData();
+
+        // Past the hour the goods keep: a tap opens the spoiled-goods popup instead of collecting.
+        Pass(Me, "PUB_OPERATE", TimeSpan.FromSeconds(61 + 3600));
+        TimerController.Instance.CallContinueList();
+        Harness.Until(() => Find(Goods + "RewardThird/RewardPub1") != null);
         Settle(5);
-        Harness.Send(Area(1), "Complete");
-        Harness.Until(() => Find(Popup + "/UIPopupTrainingComplete(Clone)") != null);
-        var trained = Server(Me, u => u.item.Single(i => i.user_item_index == card));
-        Assert.Equal(2, trained.level);
-        Assert.Equal(shown, trained.exp);
-        Assert.Equal(0, trained.training_index);
-        Assert.Equal(2, ElhazData.inventory.GetCardData(card).variableData.level);
-        Assert.Equal("Lv. 2", Text(Popup + "/UIPopupTrainingComplete(Clone)/level/Up/LabelNextLevel"));
+        Harness.Send(Goods + "RewardFirst", "OnClick");
+        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") != null);
+
+        // Thrown away: nothing is given, the goods are gone.
+        Harness.Send(Popup + "/UIPopupRewardObject(Clone)", "Expire");
+        Harness.Until(() => Server(Me, u => u.continues.Count(r => r.index > 0)) == 2);
+        Assert.Equal(5, Server(Me, u => u.data.sp));
+
+        // Recovered for a social point: the goods are kept and collected (the pub gives a social point a goods).
+        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") == null);
+        Harness.Send(Goods + "RewardSecond", "OnClick");
+        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") != null);
+        Harness.Send(Popup + "/UIPopupRewardObject(Clone)", "Recovery");
+        Harness.Until(() => Server(Me, u => u.continues.Count(r => r.index > 0)) == 1);
+        Assert.Equal(5 - 1 + 1, Server(Me, u => u.data.sp));
     }
 
     // ---------------------------------------------------------------- J15, J16, J17 help between two cities
@@ -557,6 +422,10 @@ public class CityJobTests
         Harness.Until(() => Find(Supporters + "/supportList") != null && Find(Supporters + "/supportList").GetComponentsInChildren<ListItemSupport>().Length > 0);
         Assert.Equal(friendName, Find(Supporters + "/supportList").GetComponentsInChildren<ListItemSupport>().Single().userName.text);
         Assert.False(Find(Supporters + "/supportListEmpty").activeSelf);
+        // The supporter's profile comes from /userData.
+        Harness.Send(Supporters, "ShowUserInfo", friend);
+        Harness.Until(() => Find(Popup + "/UIPopupUserInfo(Clone)") != null);
+        Assert.Equal(friendName, Text(Popup + "/UIPopupUserInfo(Clone)/userName"));
     }
 
     [Fact]
@@ -739,67 +608,225 @@ public class CityJobTests
         Assert.Empty(Server(Me, u => u.continues));
     }
 
-    // ---------------------------------------------------------------- J14 timers and goods
+    // ---------------------------------------------------------------- J37 training post
 
-    const string Goods = "Manager/city/POSITION2/OperateRewards/";
+    const string Training = Scene + "/PopupBuildingTrainingScene(Clone)";
 
-    [Fact]
-    public void GoodsAppearWhenTheTimerRunsOutAndAreCollected()
+    // The training list's row of an area (rows are rebuilt whenever the timers change).
+    static string Area(int trainingIndex)
     {
-        NewPlayer();
-        Build(2, 6, "MARKETPLACE");
-        OpenMenu("POSITION2/MARKETPLACE");
-        Harness.Send(Menu, "Operate");
-        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.MARKETPLACE) != null);
-        Assert.Null(Find(Goods + "RewardFirst/RewardMarket1"));
+        foreach (ListItemTraining row in Find(Training + "/draggablePanel").GetComponentsInChildren<ListItemTraining>())
+            if (row.trainingCardSlot.TrainingIndex == trainingIndex)
+                return Training + "/draggablePanel/" + row.transform.parent.name + "/" + row.name;
+        return null;
+    }
 
-        // A minute passes: the timers learn it from /ContinueList, the three goods appear with the action mark.
-        Pass(Me, "MARKETPLACE_OPERATE", TimeSpan.FromSeconds(61));
-        TimerController.Instance.CallContinueList();
-        Harness.Until(() => Find(Goods + "RewardThird/RewardMarket1") != null);
-        Assert.NotNull(Find(Goods + "RewardFirst/RewardMarket1"));
-        Harness.Until(() => Find("Manager/uiSubObj/actionMark_MARKETPLACE") != null);
-
-        // One tap collects one (100 gold into the balance and the HUD); the action mark collects the rest.
-        Harness.Send(Goods + "RewardFirst", "OnClick");
-        Harness.Until(() => Text(Hud + "/userGold") == "600");
-        Assert.Equal(600, Server(Me, u => u.data.gold));
-        Harness.Send("Manager/uiSubObj/actionMark_MARKETPLACE", "OnClick");
-        Harness.Until(() => Text(Hud + "/userGold") == "800");
-        Assert.Empty(Server(Me, u => u.continues));
-        Harness.Until(() => Find("Manager/uiSubObj/actionMark_MARKETPLACE") == null && TimerController.Instance.GetOperateData(BuildingEnum.MARKETPLACE) == null);
+    static void Confirm(string popup)
+    {
+        Harness.Until(() => Find(Popup + "/" + popup + "(Clone)") != null);
+        Settle(2);
+        Harness.Send(Popup + "/" + popup + "(Clone)", "Ok");
     }
 
     [Fact]
-    public void SpoiledGoodsGiveNothingUnlessKeptWithASocialPoint()
+    public void TrainingPutsACardInAnAreaCancelsAndCompletes()
     {
         NewPlayer();
-        Build(2, 7, "PUB");
-        OpenMenu("POSITION2/PUB");
-        Harness.Send(Menu, "Operate");
-        Harness.Until(() => TimerController.Instance.GetOperateData(BuildingEnum.PUB) != null);
-        Change(Me, u => u.data.sp = 5);
+        Change(Me, u => u.data.gold = 2000);
         FetchUserData();
+        Build(2, 4, "TRAINING_POST");
+        OpenMenu("POSITION2/TRAINING_POST");
+        Harness.Send(Menu, "Enter");
+        Harness.Until(() => Find(Training) != null && PopupSceneManger.Instance.isShowView && Area(1) != null);
+        Assert.Equal("500", Text(Training + "/userGold"));
+        long card = Server(Me, u => u.data.leader);
+        Packet2.ItemData leader = ElhazData.inventory.GetCardData(card).variableData;
 
-        // Past the hour the goods keep: a tap opens the spoiled-goods popup instead of collecting.
-        Pass(Me, "PUB_OPERATE", TimeSpan.FromSeconds(61 + 3600));
+        // The card dropped on area 1 (600 s, 100 gold): confirmed, it trains.
+        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
+        Confirm("UIPopupSetTraining");
+        Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING" && r.index == 1)));
+        Assert.Equal(400, Server(Me, u => u.data.gold));
+        Assert.Equal(1, Server(Me, u => u.item.Single(i => i.user_item_index == card).training_index));
+        Harness.Until(() => TimerController.Instance.isTraining && Text(Training + "/userGold") == "400");
+
+        // Cancelled: the card comes back, half the gold too.
+        Harness.Until(() => Area(1) != null);
+        Harness.Send(Area(1), "Cancel");
+        Confirm("UIPopupTrainingSelect");
+        Harness.Until(() => !Server(Me, u => u.continues.Any()) && !TimerController.Instance.isTraining);
+        Assert.Equal(450, Server(Me, u => u.data.gold));
+
+        // Again, and the ten minutes pass: completing gives the card the experience the area shows (100 x 1.1 at
+        // post level 1, rounded up as the game counts it), its second level.
+        Harness.Until(() => Area(1) != null);
+        int shown = int.Parse(Text(Area(1) + "/exp/LabelExp"));
+        Assert.InRange(shown, 110, 111);
+        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
+        Confirm("UIPopupSetTraining");
+        Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING")));
+        Pass(Me, "TRAINING", TimeSpan.FromSeconds(601));
         TimerController.Instance.CallContinueList();
-        Harness.Until(() => Find(Goods + "RewardThird/RewardPub1") != null);
+        Harness.Until(() => TimerController.Instance.isOneMoreEndTraining);
+        Harness.Until(() => Area(1) != null);
         Settle(5);
-        Harness.Send(Goods + "RewardFirst", "OnClick");
-        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") != null);
+        Harness.Send(Area(1), "Complete");
+        Harness.Until(() => Find(Popup + "/UIPopupTrainingComplete(Clone)") != null);
+        var trained = Server(Me, u => u.item.Single(i => i.user_item_index == card));
+        Assert.Equal(2, trained.level);
+        Assert.Equal(shown, trained.exp);
+        Assert.Equal(0, trained.training_index);
+        Assert.Equal(2, ElhazData.inventory.GetCardData(card).variableData.level);
+        Assert.Equal("Lv. 2", Text(Popup + "/UIPopupTrainingComplete(Clone)/level/Up/LabelNextLevel"));
+    }
 
-        // Thrown away: nothing is given, the goods are gone.
-        Harness.Send(Popup + "/UIPopupRewardObject(Clone)", "Expire");
-        Harness.Until(() => Server(Me, u => u.continues.Count(r => r.index > 0)) == 2);
-        Assert.Equal(5, Server(Me, u => u.data.sp));
+    // ---------------------------------------------------------------- J38 shop
 
-        // Recovered for a social point: the goods are kept and collected (the pub gives a social point a goods).
-        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") == null);
-        Harness.Send(Goods + "RewardSecond", "OnClick");
-        Harness.Until(() => Find(Popup + "/UIPopupRewardObject(Clone)") != null);
-        Harness.Send(Popup + "/UIPopupRewardObject(Clone)", "Recovery");
-        Harness.Until(() => Server(Me, u => u.continues.Count(r => r.index > 0)) == 1);
-        Assert.Equal(5 - 1 + 1, Server(Me, u => u.data.sp));
+    // The popup scene a HUD button opened, once its manager shows it.
+    static string OpenScene(string hudButton, string prefabName)
+    {
+        Harness.Send(Hud, hudButton);
+        string path = Scene + "/" + prefabName + "(Clone)";
+        Harness.Until(() => Find(path) != null && PopupSceneManger.Instance.isShowView);
+        Settle(10);
+        return path;
+    }
+
+    static void Buy(string shop, int shopItemIndex)
+    {
+        Harness.Until(() => Find(shop + "/draggablePanel/shop_" + shopItemIndex) != null && Find(Popup + "/UIPopupConfirmWindow(Clone)") == null);
+        Harness.Send(shop + "/draggablePanel/shop_" + shopItemIndex, "Buy");
+        Harness.Until(() => Find(Popup + "/UIPopupConfirmWindow(Clone)") != null);
+        Harness.Send(Popup + "/UIPopupConfirmWindow(Clone)", "YesButton");
+    }
+
+    [Fact]
+    public void ShopSellsForGoldAndElAndTheCashStoreLeavesItUnpaid()
+    {
+        NewPlayer();
+        string shop = OpenScene("Shop", "PopupShopScene");
+        Assert.Equal("1,000", Text(shop + "/userGold"));
+
+        // The item tab: a stamina potion for 100 gold, into the inventory.
+        Harness.Send(shop, "ItemTab");
+        Buy(shop, 21);
+        WaitMessage(LocalizeManager.Instance.GetSystemString("ITEM_BUY_SUCCESS"));
+        Harness.Until(() => Text(shop + "/userGold") == "900");
+        Assert.Equal(1, Server(Me, u => u.item.Single(i => i.item_index == 1044).quantity));
+        Assert.Equal(1, ElhazData.inventory.GetItemData(1044).quantity);
+
+        // The gold tab sells 1,000 gold for 10 El: refused without El, given with it.
+        Harness.Send(shop, "GoldCharge");
+        Buy(shop, 41);
+        WaitMessage(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_CASH"));
+        Assert.Equal(900, Server(Me, u => u.data.gold));
+        Change(Me, u => u.data.cash = 10);
+        Buy(shop, 41);
+        Harness.Until(() => Text(shop + "/userGold") == "1,900" && Text(shop + "/userCash") == "0");
+
+        // The El tab's products go to the store, whose stand-in answers unpaid: nothing is asked of the server or given.
+        Harness.Send(shop, "CashCharge");
+        Buy(shop, 101);
+        WaitMessage(LocalizeManager.Instance.GetSystemString("PURCHASE_FAILED"));
+        Assert.Equal(0, Server(Me, u => u.data.cash));
+        Assert.Equal("PURCHASE_NOT_PAID", Post("/ItemBuy", "shop_item_index=101"));
+
+        Harness.Send(shop, "Exit");
+        Harness.Until(() => PopupSceneManger.Instance.popupScene == null && Shown("Manager/city"));
+
+        // The special shop lists the package of Xml_SpecialShopReward with its three contents: a store product too.
+        string special = OpenScene("SpecialShop", "PopupSpecialShopScene");
+        string package = special + "/draggablePanel/UIListItemSpecialShop_401";
+        Harness.Until(() => Find(package) != null);
+        Assert.Equal(3, Find(package).GetComponentsInChildren<ListItemSpecialShopGetItem>().Length);
+        Harness.Until(() => Find(Popup).GetComponentsInChildren<PopupErrorMesage>().Length == 0, 600);
+        Harness.Send(package, "Buy");
+        Harness.Until(() => Find(Popup + "/UIPopupConfirmWindow(Clone)") != null);
+        Harness.Send(Popup + "/UIPopupConfirmWindow(Clone)", "YesButton");
+        WaitMessage(LocalizeManager.Instance.GetSystemString("PURCHASE_FAILED"));
+        Assert.Null(Server(Me, u => u.item.FirstOrDefault(i => i.item_index == 1044 && i.quantity > 1)));
+    }
+
+    // ---------------------------------------------------------------- J39 session
+
+    static Session MySession()
+    {
+        lock (Harness.Server.Store) return Harness.Server.Store.sessions.Values.First(s => s.user_index == Me);
+    }
+
+    [Fact]
+    public void SessionPingsKeepsTheCityStayAndTimesOutIdleAndEscapeAsksToQuit()
+    {
+        NewPlayer();
+
+        // In the city the battle session is off (/battleSessionRemove 0); /Ping goes every 60 s of game time.
+        Assert.False(Server(Me, u => u.battle_session));
+        int pings = MySession().pings;
+        Assert.True(pings >= 1);
+        float step = EngineHost.FrameStep;
+        try
+        {
+            EngineHost.FrameStep = 1f;
+            EngineHost.RealTimeFrames = false;
+            Settle(61);
+        }
+        finally
+        {
+            EngineHost.FrameStep = step;
+            EngineHost.RealTimeFrames = true;
+        }
+        Harness.Until(() => MySession().pings > pings, 200);
+
+        // The connection deadline passes while clicks are recent: the stay is posted again with the seconds between them.
+        ClientManager client = ClientManager.Instance;
+        client.connectionTimeLimit = DateTime.Now.AddSeconds(-1);
+        client.currentClickTimeLimit = client.connectionTimeLimit.AddSeconds(20);
+        Harness.Until(() => Server(Me, u => u.battle_session_time_second) == 20);
+
+        // Back from the background: /Pong answers reload when the user's rows changed meanwhile, and the city reloads.
+        CityManager city = CityManager.Instance;
+        Harness.Send("Client", "OnApplicationPause", false);
+        Settle(60);
+        Assert.Same(city, CityManager.Instance);
+        Change(Me, u => u.revision++);
+        Harness.Send("Client", "OnApplicationPause", false);
+        Harness.Until(() => CityManager.Instance != city && CityManager.Instance != null);
+        InCity();
+
+        // Leaving the city for an adventure starts the battle session (/battleSessionAdd); the city ends it again.
+        const string Map = Scene + "/PopupAdventureMapScene(Clone)";
+        const string AreaInfo = Popup + "/UIPopupAreaInfo(Clone)";
+        OpenMenu("POSITION1/HUNTER_POST");
+        Harness.Send(Menu, "Enter");
+        Harness.Until(() => Find(Map) != null && PopupSceneManger.Instance.isShowView);
+        Settle(10);
+        Transform area = Find(Map).GetComponentsInChildren<ObjectArea>().First().transform;
+        Harness.Send(Map + "/" + area.parent.name + "/" + area.name, "AreaInfoDisplay");
+        Harness.Until(() => Find(AreaInfo) != null);
+        Settle(5);
+        Harness.Send(AreaInfo + "/rankTab[0]", "SelectAreaRank");
+        Harness.Send(AreaInfo, "GotoAdventure");
+        Harness.Until(() => Application.loadedLevelName == "AdventureScene" && Server(Me, u => u.battle_session));
+        FadeInOut.LoadLevel("CityScene", 0f, 0f, Color.black);
+        InCity();
+        Assert.False(Server(Me, u => u.battle_session));
+
+        // A click after 20 idle minutes opens the reset popup.
+        client.currentClickTimeLimit = DateTime.Now.AddSeconds(-1);
+        EngineHost.Tap(null);
+        Harness.Until(() => Find(Popup + "/UIPopupResetApplication(Clone)") != null, 30);
+
+        // Escape: the quit prompt pauses the game; No resumes, Yes quits.
+        EngineHost.PressKey(KeyCode.Escape);
+        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") != null, 30);
+        Assert.Equal(0f, Time.timeScale);
+        Harness.Send("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)", "NoEvent");
+        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") == null, 30);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(EngineHost.QuitRequested);
+        EngineHost.PressKey(KeyCode.Escape);
+        Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") != null, 30);
+        Harness.Send("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)", "YesEvent");
+        Assert.True(EngineHost.QuitRequested);
     }
 }
