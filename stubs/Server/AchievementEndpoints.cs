@@ -47,7 +47,7 @@ namespace GameServer
         /// once the score it names reaches reached_value; a TIER row for each Xml_RankGradeReward tier the battle score
         /// reached.
         /// </summary>
-        public static void Refresh(Ctx c, UserState u)
+        static void Refresh(Ctx c, UserState u)
         {
             foreach (var a in c.Tables.Rows("Xml_Achievement"))
             {

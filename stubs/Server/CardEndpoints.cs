@@ -195,7 +195,7 @@ namespace GameServer
                         }
                         b.exp += addExp;
                         b.soul = Math.Min(b.max_soul, b.soul + addSoul);
-                        b.level = CardLevel(c.Tables, b.exp, Tables.Int(info, "max_level"));
+                        b.level = Math.Max(b.level, CardLevel(c.Tables, b.exp, Tables.Int(info, "max_level")));
                         CityEndpoints.AddScore(u, CARD_UPGRADE_COUNT, 1);
                     }
                     else
@@ -207,7 +207,7 @@ namespace GameServer
                             addExp += diff <= 0 ? 100 : diff <= 1 ? 50 : diff <= 2 ? 25 : diff <= 3 ? 10 : 0;
                         }
                         b.exp += addExp;
-                        b.level = EquipLevel(c.Tables, b.exp);
+                        b.level = Math.Max(b.level, EquipLevel(c.Tables, b.exp));
                         CityEndpoints.AddScore(u, EQUIP_UPGRADE_COUNT, 1);
                     }
                     break;
@@ -247,7 +247,7 @@ namespace GameServer
         }
 
         /// <summary>A card's level from its total experience: level L+1 at Xml_CardLevel's next_exp of L, up to max level.</summary>
-        public static int CardLevel(Tables tables, int exp, int maxLevel)
+        static int CardLevel(Tables tables, int exp, int maxLevel)
         {
             int level = 1;
             while (maxLevel <= 0 || level < maxLevel)

@@ -56,7 +56,7 @@ namespace GameServer
         }
 
         /// <summary>A user's row with the relation fields set.</summary>
-        public static JsonObject Row(Ctx c, UserState o, int friendIndex, string invite)
+        static JsonObject Row(Ctx c, UserState o, int friendIndex, string invite)
         {
             c.Store.Refresh(o, c.Tables);
             var row = JsonSerializer.SerializeToNode(o.data, Json.Options).AsObject();

@@ -227,16 +227,19 @@ public class AdventureJobTests
         NewPlayer();
         int friend = ElhazData.userDataRenewal.data.user_index;
         string prefs = NewPlayer();
-        // A strong leader behind a weak card that falls first, a friend to summon, a piece of each kind.
+        // A strong but slow leader behind a card without strength that falls in the first battle, a friend to summon, a
+        // piece of each kind.
         Change(u =>
         {
             u.friend.Add(friend);
             ItemRow leader = u.item.First(it => it.user_item_index == u.data.leader);
             leader.damage = 1000;
             leader.health = 5000;
+            leader.speed = -9;
             leader.position = 2;
             u.team.Single(t => t.team_index == 1 && t.user_item_index == leader.user_item_index).position = 2;
             ItemRow weak = Harness.Server.Store.AddItem(u, Harness.Server.Tables.Rows("Xml_Item").First(r => Tables.Int(r, "item_index") == 10002));
+            weak.damage = -35;
             weak.health = -159;
             weak.team_index = 1;
             weak.position = 1;

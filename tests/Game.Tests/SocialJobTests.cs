@@ -83,7 +83,7 @@ public class SocialJobTests
         EngineHost.RunUntil(() => false, 10);
     }
 
-    // Runs frames until the server answered the endpoint (its log line), then a few more for the client's handlers.
+    // Runs some frames: a reply arrives and the client's handlers run.
     static void Settle(int frames = 60)
     {
         EngineHost.RunUntil(() => false, frames);
@@ -188,6 +188,27 @@ public class SocialJobTests
         CloseScene();
         OpenScene("FriendList", "PopupFriendScene");
         Assert.Empty(ElhazData.userDataRenewal.friend);
+    }
+
+    [Fact]
+    public void EmptyFriendSearchWarnsAndOffersEveryoneAndAnUnknownNameFindsNoOne()
+    {
+        NewPlayer(Unique("Oth"));
+        int other = ElhazData.userDataRenewal.data.user_index;
+        NewPlayer(Unique("Sea"));
+        OpenScene("FriendList", "PopupFriendScene");
+        FriendTab("checkboxFriendSearch", "ShowFriendSearch");
+        Harness.Send(FriendScene, "GetFriendSearchList");
+        Harness.Until(() => Find(SearchList + "/SearchList_" + other) != null);
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("INPUT_SEARCH_WORD"), LastMessage());
+        Assert.Equal(Harness.Server.Store.users.Count(u => u.data.name != "") - 1, Rows<ListItemFriend>(SearchList).Count());
+
+        Get<UILabel>(FriendScene + "/searchName").text = "nobody" + Guid.NewGuid().ToString("N");
+        Harness.Send(FriendScene, "GetFriendSearchList");
+        Settle(2);
+        // The button comes back with the reply: an empty list.
+        Harness.Until(() => Get<UIImageButton>(FriendScene + "/friendSearchBtn").isEnabled);
+        Assert.Empty(Rows<ListItemFriend>(SearchList));
     }
 
     // ---------------------------------------------------------------- J19, J20 message board and mailbox
@@ -567,7 +588,7 @@ public class SocialJobTests
         Settle();
         Assert.Equal(LocalizeManager.Instance.GetServerSystemString("250"), LastMessage());
         Assert.NotNull(PopupSceneManger.Instance.popupScene);
-        Assert.Single(me.team.Where(t => t.team_index == 1));
+        Assert.Single(me.team, t => t.team_index == 1);
     }
 
     // ---------------------------------------------------------------- J24 card list and card info
