@@ -66,7 +66,8 @@ public static class Program
         return (MonoBehaviour)EngineHost.CreateSceneObject(type.Name, type).GetComponent(type);
     }
 
-    // send <object path> <method> [argument, @<object path> for an object] | type <object path> [text] | key <KeyCode> | press <button label> | wait <frames>
+    // send <object path> <method> [argument, @<object path> for an object] | type <object path> [text] | drop <card row path> <target path> <method>
+    // | key <KeyCode> | press <button label> | wait <frames>
     // | tap [object path] | waitfor <log text> [frames] | tree | quit
     static void Command(string line, ref int waitFrames, ref string waitText)
     {
@@ -101,6 +102,16 @@ public static class Program
                     Console.WriteLine("no object " + part[1]);
                 else
                     EngineHost.Tap(tapped);
+                break;
+            case "drop":
+                // A card dragged from a card list's row and let go on a drop target: DragCardObject hands the target
+                // the row's card (ItemData) through the drop handler named (SetCard, CardInsert, SetData, SetSale).
+                ListItemCard card = part.Length > 3 && EngineHost.Find(part[1]) is GameObject row ? row.GetComponent<ListItemCard>() : null;
+                GameObject onto = part.Length > 3 ? EngineHost.Find(part[2]) : null;
+                if (card == null || card.itemData == null || onto == null)
+                    Console.WriteLine("no card or target " + line.Substring(5));
+                else
+                    onto.SendMessage(part[3], card.itemData.variableData, SendMessageOptions.DontRequireReceiver);
                 break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), part[1]));

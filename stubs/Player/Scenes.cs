@@ -16,6 +16,8 @@ public static class Scenes
                 client.isLog = true;
                 // The message popup's label shows a key it is given as a system string (keys such as GET_LETTER), other text as it is.
                 client.systemErrorMessage.GetComponent<PopupErrorMesage>().GetComponentInChildren<Localizer>().textType = Localizer.TEXTTYPE.SYSTEM;
+                // So does the caution popup of the banned-word and name checks (keys such as INPUT_CAUTION_BOARD_CHARACTER).
+                client.popupBannedWordsObj.GetComponent<PopupSystemMessage>().text.textType = Localizer.TEXTTYPE.SYSTEM;
                 EngineHost.CreateSceneObject("ResolutionManager", typeof(ResolutionManager));
                 UiRoot();
                 EngineHost.CreateSceneObject("CIScene", typeof(CIScene));
@@ -78,6 +80,9 @@ public static class Scenes
                 UiRoot();
                 GameObject adventure = EngineHost.CreateSceneObject("Manager", typeof(AdventureManager), typeof(DataRequest), typeof(ObserverManager));
                 ScenarioLayer(adventure.GetComponent<AdventureManager>().scenarioManager);
+                // The auto and 2x buttons each hold the activation effect their handlers show while switched on.
+                foreach (UICheckbox toggle in new[] { adventure.GetComponent<AdventureManager>().auto, adventure.GetComponent<AdventureManager>().doubleSpeed })
+                    Child(toggle.gameObject, "EffectAdventureButtonActivation");
                 break;
             default:
                 Debug.LogError("Unknown scene " + name);

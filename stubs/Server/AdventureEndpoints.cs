@@ -576,7 +576,8 @@ namespace GameServer
             return changed;
         }
 
-        /// <summary>Experience on a card: a level takes Xml_CardLevel's next_exp of that level, up to the card's max_level.</summary>
+        /// <summary>Experience on a card, a running total as training and mixing keep it: level L+1 at Xml_CardLevel's next_exp
+        /// of L, up to the card's max_level.</summary>
         static bool Experience(Tables tables, ItemRow card, int exp)
         {
             int maxLevel = Tables.Int(tables.Rows("Xml_Item").FirstOrDefault(i => Tables.Int(i, "item_index") == card.item_index), "max_level");
@@ -586,7 +587,6 @@ namespace GameServer
             {
                 int next = Tables.Int(tables.Rows("Xml_CardLevel").FirstOrDefault(l => Tables.Int(l, "level_index") == card.level), "next_exp");
                 if (next <= 0 || card.exp < next) break;
-                card.exp -= next;
                 card.level++;
             }
             return true;

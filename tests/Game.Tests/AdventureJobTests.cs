@@ -248,6 +248,8 @@ public class AdventureJobTests
         });
         Return(prefs);
         int goldBefore = Server(u => u.data.gold);
+        // The journey's steps and results are the replies that replace what an earlier test's journey left in ElhazData.
+        Packet2.TravelResult step = ElhazData.adventureProcess, victory = ElhazData.adventureVictory;
         OpenMap();
         OpenArea(1);
         GoAdventure();
@@ -264,7 +266,6 @@ public class AdventureJobTests
         // Each journey step's event and the gold its find or its battle gave, until the boss is beaten.
         var events = new List<int>();
         int gold = 0;
-        Packet2.TravelResult step = null, victory = ElhazData.adventureVictory;
         Harness.Until(() =>
         {
             if (step != ElhazData.adventureProcess && 0 < ElhazData.adventureProcess.event_index)
