@@ -11,7 +11,6 @@ using Xunit;
 public class AdventureJobTests
 {
     const string Popup = "Manager/uiPopup";
-    const string Expedition = "UI Root (2D)/Camera/UIPopup/UIPopupExpedition(Clone)";
     const string Menu = Popup + "/UIPopupBuildingMenu(Clone)";
     const string MapScene = "Manager/uiPopupScene/PopupAdventureMapScene(Clone)";
     const string AreaInfo = Popup + "/UIPopupAreaInfo(Clone)";
@@ -47,23 +46,7 @@ public class AdventureJobTests
     // A new player: patch, terms, guest account, a name, into the city. Returns the device's prefs folder.
     static string NewPlayer()
     {
-        string prefs = Harness.NewDevice();
-        Scenes.Load("CiScene");
-        Harness.Until(() => Shown("Manager/popupNewPatch"));
-        Harness.Send("Manager/popupNewPatch", "OkButton");
-        Harness.Until(() => Shown("Manager/firstScenario"));
-        Harness.Send("Manager/firstScenario", "SkipScenario");
-        Harness.Until(() => Application.loadedLevelName == "LoginScene" && Shown("Manager/accessTermsMenu"));
-        foreach (string box in new[] { "checkboxAccessTerms", "checkboxPersonalInformation" })
-            if (!Get<UICheckbox>("Manager/accessTermsMenu/" + box).isChecked)
-                Harness.Send("Manager/accessTermsMenu/" + box, "OnClick");
-        Harness.Send("Manager/accessTermsMenu", "OnAgreementCheck");
-        Harness.Until(() => Shown("Manager/LoginManu") || Shown("Manager/initLoginMenu"));
-        Harness.Send("Manager", "MakeGuest");
-        Harness.Send("Manager/guestLoginConfirm", "Ok");
-        Harness.Until(() => Shown(Expedition));
-        Get<UILabel>(Expedition + "/expeditionName").text = "Hunter" + Guid.NewGuid().ToString("N").Substring(0, 6);
-        Harness.Send(Expedition, "SetExpedition");
+        string prefs = Harness.NewPlayer("Hunter" + Guid.NewGuid().ToString("N").Substring(0, 6));
         InCity();
         return prefs;
     }
@@ -71,17 +54,7 @@ public class AdventureJobTests
     // The same device starts again (the server's rows changed): the login menu, into the city.
     static void Return(string prefs)
     {
-        Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
-        EngineHost.Reset();
-        EngineHost.RealTimeFrames = true;
-        EngineHost.LoadLevelHandler = Scenes.Load;
-        Scenes.Load("CiScene");
-        Harness.Until(() =>
-        {
-            if (Shown("Manager/firstScenario")) Harness.Send("Manager/firstScenario", "SkipScenario");
-            return Application.loadedLevelName == "LoginScene" && Shown("Manager/LoginManu");
-        });
-        Harness.Send("Manager", "StartLogin");
+        Harness.Return(prefs);
         InCity();
     }
 

@@ -11,7 +11,6 @@ using Xunit;
 public class BattleTests
 {
     const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    const string Expedition = "UI Root (2D)/Camera/UIPopup/UIPopupExpedition(Clone)";
 
     static GameObject Find(string path) { return EngineHost.Find(path); }
 
@@ -230,23 +229,7 @@ public class BattleTests
     // A new player (patch, guest, name): the tables, the models and the server session a battle scene needs.
     static void NewPlayer()
     {
-        Harness.NewDevice();
-        Scenes.Load("CiScene");
-        Harness.Until(() => Shown("Manager/popupNewPatch"));
-        Harness.Send("Manager/popupNewPatch", "OkButton");
-        Harness.Until(() => Shown("Manager/firstScenario"));
-        Harness.Send("Manager/firstScenario", "SkipScenario");
-        Harness.Until(() => Application.loadedLevelName == "LoginScene" && Shown("Manager/accessTermsMenu"));
-        foreach (string box in new[] { "checkboxAccessTerms", "checkboxPersonalInformation" })
-            if (!Find("Manager/accessTermsMenu/" + box).GetComponent<UICheckbox>().isChecked)
-                Harness.Send("Manager/accessTermsMenu/" + box, "OnClick");
-        Harness.Send("Manager/accessTermsMenu", "OnAgreementCheck");
-        Harness.Until(() => Shown("Manager/LoginManu") || Shown("Manager/initLoginMenu"));
-        Harness.Send("Manager", "MakeGuest");
-        Harness.Send("Manager/guestLoginConfirm", "Ok");
-        Harness.Until(() => Shown(Expedition));
-        Find(Expedition + "/expeditionName").GetComponent<UILabel>().text = "Fighter" + Guid.NewGuid().ToString("N").Substring(0, 6);
-        Harness.Send(Expedition, "SetExpedition");
+        Harness.NewPlayer("Fighter" + Guid.NewGuid().ToString("N").Substring(0, 6));
         Harness.Until(() => Application.loadedLevelName == "CityScene", 3000);
     }
 

@@ -13,7 +13,6 @@ public class CityJobTests
     const string Hud = "Manager/playerUI";
     const string Menu = Popup + "/UIPopupBuildingMenu(Clone)";
     const string Select = Popup + "/UIPopupBuildingSelect(Clone)";
-    const string Expedition = "UI Root (2D)/Camera/UIPopup/UIPopupExpedition(Clone)";
 
     static GameObject Find(string path) { return EngineHost.Find(path); }
 
@@ -46,24 +45,8 @@ public class CityJobTests
     // A new player: patch, terms, guest account, a name, into the city. Returns the device's prefs folder.
     static string NewPlayer()
     {
-        string prefs = Harness.NewDevice();
         ElhazData.otherUserData = new Packet2.UserInfo();
-        Scenes.Load("CiScene");
-        Harness.Until(() => Shown("Manager/popupNewPatch"));
-        Harness.Send("Manager/popupNewPatch", "OkButton");
-        Harness.Until(() => Shown("Manager/firstScenario"));
-        Harness.Send("Manager/firstScenario", "SkipScenario");
-        Harness.Until(() => Application.loadedLevelName == "LoginScene" && Shown("Manager/accessTermsMenu"));
-        foreach (string box in new[] { "checkboxAccessTerms", "checkboxPersonalInformation" })
-            if (!Get<UICheckbox>("Manager/accessTermsMenu/" + box).isChecked)
-                Harness.Send("Manager/accessTermsMenu/" + box, "OnClick");
-        Harness.Send("Manager/accessTermsMenu", "OnAgreementCheck");
-        Harness.Until(() => Shown("Manager/LoginManu") || Shown("Manager/initLoginMenu"));
-        Harness.Send("Manager", "MakeGuest");
-        Harness.Send("Manager/guestLoginConfirm", "Ok");
-        Harness.Until(() => Shown(Expedition));
-        Get<UILabel>(Expedition + "/expeditionName").text = "Mayor" + Guid.NewGuid().ToString("N").Substring(0, 6);
-        Harness.Send(Expedition, "SetExpedition");
+        string prefs = Harness.NewPlayer("Mayor" + Guid.NewGuid().ToString("N").Substring(0, 6));
         InCity();
         return prefs;
     }
@@ -71,18 +54,8 @@ public class CityJobTests
     // The same device starts again: the login menu, into the city.
     static void Return(string prefs)
     {
-        Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
-        EngineHost.Reset();
-        EngineHost.RealTimeFrames = true;
-        EngineHost.LoadLevelHandler = Scenes.Load;
         ElhazData.otherUserData = new Packet2.UserInfo();
-        Scenes.Load("CiScene");
-        Harness.Until(() =>
-        {
-            if (Shown("Manager/firstScenario")) Harness.Send("Manager/firstScenario", "SkipScenario");
-            return Application.loadedLevelName == "LoginScene" && Shown("Manager/LoginManu");
-        });
-        Harness.Send("Manager", "StartLogin");
+        Harness.Return(prefs);
         InCity();
     }
 

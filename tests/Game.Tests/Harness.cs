@@ -36,13 +36,59 @@ public static class Harness
     public static string NewDevice()
     {
         _ = Server;
-        string prefs = Directory.CreateTempSubdirectory("game-prefs").FullName;
+        return Device(Directory.CreateTempSubdirectory("game-prefs").FullName);
+    }
+
+    // The device of a prefs folder, in an empty world with the player's scene loader.
+    static string Device(string prefs)
+    {
         Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
         EngineHost.Reset();
         EngineHost.RealTimeFrames = true;
         EngineHost.LoadLevelHandler = Scenes.Load;
         return prefs;
     }
+
+    // A new player on a new device: patch, terms, a guest account named name, sent on to the city. Returns the device's
+    // prefs folder.
+    public static string NewPlayer(string name)
+    {
+        string prefs = NewDevice();
+        Scenes.Load("CiScene");
+        Until(() => Shown("Manager/popupNewPatch"));
+        Send("Manager/popupNewPatch", "OkButton");
+        Until(() => Shown("Manager/firstScenario"));
+        Send("Manager/firstScenario", "SkipScenario");
+        Until(() => Application.loadedLevelName == "LoginScene" && Shown("Manager/accessTermsMenu"));
+        foreach (string box in new[] { "checkboxAccessTerms", "checkboxPersonalInformation" })
+            if (!EngineHost.Find("Manager/accessTermsMenu/" + box).GetComponent<UICheckbox>().isChecked)
+                Send("Manager/accessTermsMenu/" + box, "OnClick");
+        Send("Manager/accessTermsMenu", "OnAgreementCheck");
+        Until(() => Shown("Manager/LoginManu") || Shown("Manager/initLoginMenu"));
+        Send("Manager", "MakeGuest");
+        Send("Manager/guestLoginConfirm", "Ok");
+        Until(() => Shown(Expedition));
+        EngineHost.Find(Expedition + "/expeditionName").GetComponent<UILabel>().text = name;
+        Send(Expedition, "SetExpedition");
+        return prefs;
+    }
+
+    // The same device starts again: no download, the login menu, its login sent.
+    public static void Return(string prefs)
+    {
+        Device(prefs);
+        Scenes.Load("CiScene");
+        Until(() =>
+        {
+            if (Shown("Manager/firstScenario")) Send("Manager/firstScenario", "SkipScenario");
+            return Application.loadedLevelName == "LoginScene" && Shown("Manager/LoginManu");
+        });
+        Send("Manager", "StartLogin");
+    }
+
+    const string Expedition = "UI Root (2D)/Camera/UIPopup/UIPopupExpedition(Clone)";
+
+    static bool Shown(string path) { GameObject go = EngineHost.Find(path); return go != null && go.activeInHierarchy; }
 
     public static void Until(Func<bool> done, int maxFrames = 3000)
     {

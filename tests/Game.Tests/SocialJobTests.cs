@@ -11,7 +11,6 @@ public class SocialJobTests
     // The scene's NGUI popup layer, which the code also finds by name (Function.Find("UIPopup")).
     const string UIPopup = "UI Root (2D)/Camera/UIPopup";
     const string Scene = "Manager/uiPopupScene";
-    const string Expedition = "UI Root (2D)/Camera/UIPopup/UIPopupExpedition(Clone)";
 
     static GameObject Find(string path) { return EngineHost.Find(path); }
 
@@ -35,24 +34,8 @@ public class SocialJobTests
     // A new player: patch, terms, guest account, a name, into the city. Returns the device's prefs folder.
     static string NewPlayer(string name)
     {
-        string prefs = Harness.NewDevice();
         ElhazData.otherUserData = new Packet2.UserInfo();
-        Scenes.Load("CiScene");
-        Harness.Until(() => Shown("Manager/popupNewPatch"));
-        Harness.Send("Manager/popupNewPatch", "OkButton");
-        Harness.Until(() => Shown("Manager/firstScenario"));
-        Harness.Send("Manager/firstScenario", "SkipScenario");
-        Harness.Until(() => Application.loadedLevelName == "LoginScene" && Shown("Manager/accessTermsMenu"));
-        foreach (string box in new[] { "checkboxAccessTerms", "checkboxPersonalInformation" })
-            if (!Get<UICheckbox>("Manager/accessTermsMenu/" + box).isChecked)
-                Harness.Send("Manager/accessTermsMenu/" + box, "OnClick");
-        Harness.Send("Manager/accessTermsMenu", "OnAgreementCheck");
-        Harness.Until(() => Shown("Manager/LoginManu") || Shown("Manager/initLoginMenu"));
-        Harness.Send("Manager", "MakeGuest");
-        Harness.Send("Manager/guestLoginConfirm", "Ok");
-        Harness.Until(() => Shown(Expedition));
-        Get<UILabel>(Expedition + "/expeditionName").text = name;
-        Harness.Send(Expedition, "SetExpedition");
+        string prefs = Harness.NewPlayer(name);
         InCity();
         return prefs;
     }
@@ -60,18 +43,8 @@ public class SocialJobTests
     // The same device starts again: no download, the login menu, into the city.
     static void Return(string prefs)
     {
-        Environment.SetEnvironmentVariable("GAME_PREFS", prefs);
-        EngineHost.Reset();
-        EngineHost.RealTimeFrames = true;
-        EngineHost.LoadLevelHandler = Scenes.Load;
         ElhazData.otherUserData = new Packet2.UserInfo();
-        Scenes.Load("CiScene");
-        Harness.Until(() =>
-        {
-            if (Shown("Manager/firstScenario")) Harness.Send("Manager/firstScenario", "SkipScenario");
-            return Application.loadedLevelName == "LoginScene" && Shown("Manager/LoginManu");
-        });
-        Harness.Send("Manager", "StartLogin");
+        Harness.Return(prefs);
         InCity();
     }
 
