@@ -104,26 +104,7 @@ public partial class AdventureManager : MonoBehaviour
 			{
 				dataSet.character.transform.localRotation = Quaternion.Euler(new Vector3(0, 180, 0));
 			}
-			SetObjectSpeed(dataSet.character);
-			CharacterMotionPlay(dataSet, CharacterAnimEnum.Wait);
-
-			characterObject[targetIndex] = dataSet.characterObject;
-			characterDataSet.Add(targetIndex, dataSet);
-
-			if ((int)ForcesEnum.ALLY != fighter.forces || null == slotPrefab)
-			{
-				continue;
-			}
-			GameObject slotObject = Instantiate(slotPrefab) as GameObject;
-			slotObject.name = "CardSlot" + characterData.position;
-			Function.AttachChild(playerDeckList, slotObject, false);
-			BattleCardSlot slot = slotObject.GetComponent<BattleCardSlot>();
-			if (null != slot)
-			{
-				slot.SetCardSlot(dataSet);
-				dataSet.cardSlot = slot;
-				cardSlot[targetIndex] = slot;
-			}
+			AddFighter(dataSet, targetIndex, (int)ForcesEnum.ALLY == fighter.forces ? slotPrefab : null);
 		}
 
 		UIGrid grid = playerDeckList.GetComponent<UIGrid>();

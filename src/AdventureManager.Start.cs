@@ -240,33 +240,41 @@ public partial class AdventureManager : MonoBehaviour
 			}
 
 			dataSet.characterHpGauge.gameObject.SetActive(false);
-			SetObjectSpeed(dataSet.character);
-			CharacterMotionPlay(dataSet, CharacterAnimEnum.Wait);
-
-			characterObject[targetIndex] = dataSet.characterObject;
-			characterDataSet.Add(targetIndex, dataSet);
-
-			// 전투 HUD 카드 슬롯
-			if (null == slotPrefab)
-			{
-				continue;
-			}
-			GameObject slotObject = Instantiate(slotPrefab) as GameObject;
-			slotObject.name = "CardSlot" + characterData.position;
-			Function.AttachChild(playerDeckList, slotObject, false);
-			BattleCardSlot slot = slotObject.GetComponent<BattleCardSlot>();
-			if (null != slot)
-			{
-				slot.SetCardSlot(dataSet);
-				dataSet.cardSlot = slot;
-				cardSlot[targetIndex] = slot;
-			}
+			AddFighter(dataSet, targetIndex, slotPrefab);
 		}
 
 		UIGrid grid = playerDeckList.GetComponent<UIGrid>();
 		if (null != grid)
 		{
 			grid.Reposition();
+		}
+	}
+
+	/// <summary>
+	/// A built fighter waits at its place; with a slotPrefab, a HUD card slot shows it.
+	/// </summary>
+	private void AddFighter(CharacterDataSet dataSet, TargetEnum targetIndex, GameObject slotPrefab)
+	{
+		SetObjectSpeed(dataSet.character);
+		CharacterMotionPlay(dataSet, CharacterAnimEnum.Wait);
+
+		characterObject[targetIndex] = dataSet.characterObject;
+		characterDataSet.Add(targetIndex, dataSet);
+
+		// 전투 HUD 카드 슬롯
+		if (null == slotPrefab)
+		{
+			return;
+		}
+		GameObject slotObject = Instantiate(slotPrefab) as GameObject;
+		slotObject.name = "CardSlot" + dataSet.data.position;
+		Function.AttachChild(playerDeckList, slotObject, false);
+		BattleCardSlot slot = slotObject.GetComponent<BattleCardSlot>();
+		if (null != slot)
+		{
+			slot.SetCardSlot(dataSet);
+			dataSet.cardSlot = slot;
+			cardSlot[targetIndex] = slot;
 		}
 	}
 }
