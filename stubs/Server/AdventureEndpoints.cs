@@ -583,12 +583,7 @@ namespace GameServer
             int maxLevel = Tables.Int(tables.Rows("Xml_Item").FirstOrDefault(i => Tables.Int(i, "item_index") == card.item_index), "max_level");
             if (exp <= 0 || (maxLevel > 0 && card.level >= maxLevel)) return false;
             card.exp += exp;
-            while (maxLevel <= 0 || card.level < maxLevel)
-            {
-                int next = Tables.Int(tables.Rows("Xml_CardLevel").FirstOrDefault(l => Tables.Int(l, "level_index") == card.level), "next_exp");
-                if (next <= 0 || card.exp < next) break;
-                card.level++;
-            }
+            card.level = Math.Max(card.level, CardEndpoints.CardLevel(tables, card.exp, maxLevel));
             return true;
         }
 

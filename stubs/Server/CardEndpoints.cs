@@ -247,7 +247,7 @@ namespace GameServer
         }
 
         /// <summary>A card's level from its total experience: level L+1 at Xml_CardLevel's next_exp of L, up to max level.</summary>
-        static int CardLevel(Tables tables, int exp, int maxLevel)
+        internal static int CardLevel(Tables tables, int exp, int maxLevel)
         {
             int level = 1;
             while (maxLevel <= 0 || level < maxLevel)

@@ -235,12 +235,7 @@ namespace GameServer
                 card.training_index = card.training_remaining_time_second = 0;
                 int maxLevel = Tables.Int(c.Tables.Rows("Xml_Item").FirstOrDefault(r => Tables.Int(r, "item_index") == card.item_index), "max_level");
                 card.exp += exp;
-                while (card.level < maxLevel)
-                {
-                    int next = Tables.Int(c.Tables.Rows("Xml_CardLevel").FirstOrDefault(l => Tables.Int(l, "level_index") == card.level), "next_exp");
-                    if (next <= 0 || card.exp < next) break;
-                    card.level++;
-                }
+                card.level = Math.Max(card.level, CardEndpoints.CardLevel(c.Tables, card.exp, maxLevel));
             }
             CityEndpoints.AddScore(u, TRAINING_COUNT, 1);
             c.Changed(u);
