@@ -173,4 +173,10 @@ public class UIPopupList : MonoBehaviour
 			}
 		}
 	}
+
+	/// A tap on a row of the opened list: that item becomes the selection.
+	void Select(int row)
+	{
+		if (row >= 0 && row < items.Count) selection = items[row];
+	}
 }

@@ -13,7 +13,9 @@
 // names of the children of its descendant named after the field ("popupList/items/SORT_COST").
 // "Animation(Wait, Work)" adds an Animation holding clips of those names, in that order (what a model's legacy
 // animation list gives the code that walks its states). "-field" leaves that serialized field of the object's
-// components empty: a reference out of the prefab, which the code sets after instantiating it.
+// components empty: a reference out of the prefab, which the code sets after instantiating it. "field=value" gives that
+// field of the object's components its value: an object path in the prefab ("." the root) for a GameObject or component
+// field, else a plain value of the field's type ("target=., functionName=SetSort" wires a button to its manager).
 // Recognising a spec: Resources.Load reads any "<path>.prefab" file as a spec; an asset bundle (a plain file whose
 // name has lost its extension) is a spec when its first line is exactly "#prefab".
 using System;
@@ -40,6 +42,7 @@ namespace UnityEngine
 		{
 			var root = new GameObject(name, true) { m_Blank = true };
 			var components = new List<KeyValuePair<GameObject, string>>();
+			var values = new List<KeyValuePair<GameObject, string>>();
 			foreach (string raw in text.Split('\n'))
 			{
 				string line = raw;
@@ -53,6 +56,12 @@ namespace UnityEngine
 				if (colon >= 0)
 					foreach (string comp in Split(line.Substring(colon + 1)))
 						if (comp.Trim().StartsWith("-")) (go.m_EmptyFields = go.m_EmptyFields ?? new HashSet<string>()).Add(comp.Trim().Substring(1).Trim());
+						else if (comp.Contains('='))
+						{
+							// Left out of the blank filling, then set once every component exists.
+							(go.m_EmptyFields = go.m_EmptyFields ?? new HashSet<string>()).Add(comp.Substring(0, comp.IndexOf('=')).Trim());
+							values.Add(new KeyValuePair<GameObject, string>(go, comp.Trim()));
+						}
 						else if (comp.Trim() != "") components.Add(new KeyValuePair<GameObject, string>(go, comp.Trim()));
 			}
 			foreach (var p in components)
@@ -70,6 +79,22 @@ namespace UnityEngine
 				else if (p.Key.GetComponentNoAdd(type) == null) p.Key.AddComponentCore(type, true);
 				if (clips != null && type != null && p.Key.GetComponentNoAdd(type) is Animation animation)
 					foreach (string clip in clips) animation.AddClip(new AnimationClip { name = clip }, clip);
+			}
+			foreach (var p in values)
+			{
+				string field = p.Value.Substring(0, p.Value.IndexOf('=')).Trim(), value = p.Value.Substring(p.Value.IndexOf('=') + 1).Trim();
+				bool set = false;
+				foreach (Component c in p.Key.m_Components)
+					foreach (FieldInfo f in Serialized.Fields(c.GetType()))
+					{
+						if (f.Name != field) continue;
+						Type ft = f.FieldType;
+						GameObject named = ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) ? Child(root, value) : null;
+						f.SetValue(c, ft == typeof(GameObject) ? named : named != null ? named.GetComponent(ft)
+							: ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+						set = true;
+					}
+				if (!set) Debug.LogWarning("Prefab " + name + ": no field " + field + " on " + p.Key.name);
 			}
 			return root;
 		}

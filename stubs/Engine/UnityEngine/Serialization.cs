@@ -24,13 +24,14 @@ namespace UnityEngine
 				for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(Flags))
 					{
-						if (f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+						if (f.IsLiteral || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 						if (t.Assembly == s_Engine)
 						{
 							// engine components keep everything; stand-in behaviours (NGUI...) keep their serializable state
+							// (a [NonSerialized] reference of theirs is one that is not filled with a blank object)
 							if (!typeof(MonoBehaviour).IsAssignableFrom(t) || (!f.IsInitOnly && IsSerializable(f.FieldType))) list.Add(f);
 						}
-						else if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType))
+						else if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType))
 							list.Add(f);
 					}
 				return s_Fields[type] = list.ToArray();
@@ -73,7 +74,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in Serialized.Fields(owner.GetType()))
 			{
 				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
-				if (owner.gameObject.m_EmptyFields != null && owner.gameObject.m_EmptyFields.Contains(f.Name)) continue;
+				if (f.IsNotSerialized || (owner.gameObject.m_EmptyFields != null && owner.gameObject.m_EmptyFields.Contains(f.Name))) continue;
 				Type ft = f.FieldType;
 				object v = f.GetValue(owner);
 				if (ft == typeof(GameObject))
