@@ -447,6 +447,7 @@ public class FriendManager : MonoBehaviour {
 		});
 		_friendList.Add(friendData);
 		_friendAcceptList.Remove(friendData);
+		userFriendCount.text = _friendList.Count.ToString();
 		SetInviteCount();
 		GetFriendInviteList();
 	}

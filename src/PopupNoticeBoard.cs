@@ -25,7 +25,7 @@ public class PopupNoticeBoard : MonoBehaviour
 		{
 			if(ClientManager.Instance.CheckBannedWords(writeText.text) == false)
 			{
-				if((writeText.text.Trim().Equals(string.Empty) == false) || (writeText.text.Trim().Length > 100) )
+				if((writeText.text.Trim().Equals(string.Empty) == false) && (writeText.text.Trim().Length <= 100) )
 				{
 					switch(noticeBoardType)
 					{

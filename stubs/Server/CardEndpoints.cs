@@ -78,7 +78,7 @@ namespace GameServer
         /// Checks a mix: the base (user_item_index) and the materials (offer_user_item_index_list, or offer_user_item_index
         /// for one) are the user's, of the base's kind, and free (not locked, in a team, the leader or in training);
         /// upgrade needs a base below max level; promotion and awakening take one copy of the base card, promotion a card
-        /// that has a next card, awakening one below max_awake; the gold the upgrade popup shows must be there.
+        /// that has a next card and a material at max level and max soul, awakening one below max_awake; the gold the upgrade popup shows must be there.
         /// </summary>
         static Reply MixCheck(Ctx c, bool card)
         {
@@ -138,6 +138,8 @@ namespace GameServer
                     break;
                 case PROMOTION:
                     if (offers[0].item_index != b.item_index || Tables.Int(info, "next_item_index") <= 0) return NoPromotion;
+                    // as the popup's list: the material at its max level and max soul
+                    if (offers[0].level < Tables.Int(info, "max_level") || offers[0].soul < offers[0].max_soul) return NoPromotion;
                     price = new[] { 0, 781, 3125, 12500, 50000, 200000, 0 }[Math.Clamp(grade, 0, 6)];
                     break;
                 case AWAKE:

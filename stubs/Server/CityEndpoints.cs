@@ -134,11 +134,9 @@ namespace GameServer
             if (LevelUpScore.TryGetValue(index, out int score)) AddScore(u, score, 1);
             b.level++;
             b.phase = Tables.Int(next, "phase");
-            b.damage = Tables.Int(next, "damage");
             b.defense = Tables.Int(next, "defense");
             b.speed = Tables.Int(next, "speed");
             b.dexterity = Tables.Int(next, "dexterity");
-            b.health = Tables.Int(next, "max_health");
             c.Store.Refresh(u, c.Tables);
             c.Changed(u);
             Console.WriteLine("[server] user " + u.data.user_index + " upgrades building " + index + " to level " + b.level

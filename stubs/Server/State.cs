@@ -273,9 +273,9 @@ namespace GameServer
                     user_building_index = (int)next_row_index++, user_index = d.user_index, building_index = index,
                     // Only the free buildings (price 0) stand at first; the others wait at position 0 for /BuildingAdd.
                     level = 1, phase = Tables.Int(level, "phase"), position = Tables.Int(b, "price") == 0 ? index : 0,
-                    damage = Tables.Int(level, "damage"), defense = Tables.Int(level, "defense"),
-                    speed = Tables.Int(level, "speed"), dexterity = Tables.Int(level, "dexterity"),
-                    health = Tables.Int(level, "max_health"), register_time = Now(),
+                    // damage and health are a bonus on top of the level's own values, which the client adds (none yet)
+                    defense = Tables.Int(level, "defense"), speed = Tables.Int(level, "speed"),
+                    dexterity = Tables.Int(level, "dexterity"), register_time = Now(),
                 });
             }
 

@@ -148,6 +148,7 @@ public class SocialJobTests
         Settle();
         Assert.Equal(LocalizeManager.Instance.GetSystemString("ACCEPT_FRIEND_REQUSET"), LastMessage());
         Assert.Empty(FriendNames());
+        Assert.Equal("1", Text(FriendScene + "/userFriendCount"));
 
         // The next list shows Alice as a friend; removing her empties it, and the list after shows no one.
         CloseScene();
@@ -234,7 +235,7 @@ public class SocialJobTests
     }
 
     [Fact]
-    public void BoardTextWithABannedWordIsRefusedBeforeAnyRequest()
+    public void BoardTextWithABannedWordOrOver100CharactersIsRefusedBeforeAnyRequest()
     {
         NewPlayer(Unique("Ban"));
         OpenScene("Message", "PopupMessageScene");
@@ -243,6 +244,12 @@ public class SocialJobTests
         PopupSystemMessage banned = Rows<PopupSystemMessage>(UIPopup).SingleOrDefault();
         Assert.True(banned != null, "no caution popup");
         Assert.Equal("INPUT_CAUTION_BOARD_CHARACTER", banned.text.Key);
+        Assert.True(Shown(NoticeBoard));
+        // So is a text over 100 characters, with the popup's own message.
+        Get<UILabel>(NoticeBoard + "/writeText").text = new string('a', 120);
+        Harness.Send(NoticeBoard, "WriteText");
+        Settle();
+        Assert.Equal("FILL_OUT_INFOMATION", LastMessage());
         Assert.True(Shown(NoticeBoard));
         Assert.Empty(Me.talk);
     }
@@ -423,6 +430,8 @@ public class SocialJobTests
         ListItemRankReward[] tiers = Rows<ListItemRankReward>(scene + "/itemListDraggablePanel/RankReward").ToArray();
         Assert.Equal(9, tiers.Length);
         Assert.Equal(new[] { true, false }, tiers.Take(2).Select(t => t.getRewardButton.isEnabled));
+        // Each row names the battle points its tier needs.
+        Assert.Equal(Cache.RankGradeReward.data.Select(r => r.battle_point.ToString()), tiers.Select(t => new string(t.rewardText.text.Where(char.IsDigit).ToArray())));
         tiers[0].gameObject.SendMessage("GetRward");
         Harness.Until(() => Me.data.gold == gold + 500);
         Settle();
@@ -525,6 +534,8 @@ public class SocialJobTests
         OpenDeck();
         Assert.Equal(leader, Slot(1).user_item_index);
         Assert.Equal(0, Slot(2).user_item_index);
+        // A new hunter post's bonus is its level's (100%).
+        Assert.Equal("100%", Text(DeckScene + "/buildingInfo/Attack/LabelValue"));
 
         Drop(second, 2);
         Assert.Equal(second, Slot(2).user_item_index);
@@ -602,6 +613,14 @@ public class SocialJobTests
         Harness.Until(() => info.lockObj.activeSelf);
         Assert.Equal(1, me.item.Single(it => it.user_item_index == card).is_lock);
         Assert.Equal(1, ElhazData.inventory.GetCardData(card).variableData.is_lock);
+
+        // The list's sort choice, by health (its fourth row): the leader (200) before the newer card (160).
+        Harness.Send(DeckScene + "/cardListManager/popupList", "Select", 3);
+        Assert.Equal(4, PlayerPrefs.GetInt("CardSortSelected"));
+        Assert.Equal(new[] { me.data.leader, card }, Rows<ListItemCard>(DeckCards).Select(r => r.itemData.variableData.user_item_index));
+        // Its first job tab, the knights: only the leader.
+        Harness.Send(DeckScene + "/cardListManager/sortTab[0]", "OnClick");
+        Assert.Equal(new[] { me.data.leader }, Rows<ListItemCard>(DeckCards).Select(r => r.itemData.variableData.user_item_index));
     }
 
     // ---------------------------------------------------------------- J22 upgrade, promotion, awakening
@@ -614,10 +633,14 @@ public class SocialJobTests
         return Rows<PopupUpgradeManger>(UIPopup).Single(p => p.dropType != CardDropTypeEnum.NONE);
     }
 
-    // A material card dropped on the popup's slot, then the button and the cost confirmation.
+    const string UpgradeSlot = "upgradeInfo/Slot/1/card";
+
+    // A material card dropped on the popup's first upgrade slot (on the popup for a promotion or awakening), then the
+    // button and the cost confirmation.
     static void Mix(PopupUpgradeManger popup, long material, string button)
     {
-        popup.gameObject.SendMessage("SetData", ElhazData.inventory.GetCardData(material).variableData);
+        GameObject slot = popup.dropType == CardDropTypeEnum.CARD_UPGRADE_OFFER ? popup.transform.Find(UpgradeSlot).gameObject : popup.gameObject;
+        slot.SendMessage("SetData", ElhazData.inventory.GetCardData(material).variableData);
         popup.gameObject.SendMessage(button);
         Harness.Until(() => Rows<PopupCardManagementConfirm>(Popup).Any());
         Rows<PopupCardManagementConfirm>(Popup).Single().gameObject.SendMessage("YesButton");
@@ -633,6 +656,11 @@ public class SocialJobTests
         int gold = me.data.gold;
         OpenDeck();
         PopupUpgradeManger popup = OpenUpgrade(CardInfo(leader), "Upgrade");
+        // A material in the slot shows its price; the slot's close takes it out again.
+        popup.transform.Find(UpgradeSlot).gameObject.SendMessage("SetData", ElhazData.inventory.GetCardData(material).variableData);
+        Assert.Equal("50", popup.transform.Find("upgradeInfo/LabelPrice").GetComponent<UILabel>().text);
+        popup.transform.Find(UpgradeSlot + "/closeButton").gameObject.SendMessage("OnClick");
+        Assert.Equal("0", popup.transform.Find("upgradeInfo/LabelPrice").GetComponent<UILabel>().text);
         Mix(popup, material, "SelectUpgrade");
         // The result plays; a tap closes it.
         Harness.Until(() => { EngineHost.Tap(null); return popup == null; }, 1200);
@@ -660,10 +688,16 @@ public class SocialJobTests
         ClaimPost(10001);
         var me = Me;
         long leader = me.data.leader, copy = me.item.Single(it => it.item_index == 10001 && it.user_item_index != leader).user_item_index;
-        // A player who spent all but 100 gold: promotion (781 gold for a normal card) is refused with its message.
+        // A level-1 material is refused; at max level and soul, a player who spent all but 100 gold is refused the
+        // promotion's 781 gold (a normal card).
         me.data.gold = ElhazData.userDataRenewal.data.gold = 100;
         OpenDeck();
         PopupUpgradeManger popup = OpenUpgrade(CardInfo(leader), "Promotion");
+        Mix(popup, copy, "SelectUpgrade");
+        Settle();
+        Assert.Equal(LocalizeManager.Instance.GetServerSystemString("PROMOTION_NOT_POSSIBLE"), LastMessage());
+        var material = me.item.Single(it => it.user_item_index == copy);
+        (material.level, material.soul) = (10, material.max_soul);
         Mix(popup, copy, "SelectUpgrade");
         Settle();
         Assert.Equal(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_GOLD"), LastMessage());
