@@ -251,7 +251,7 @@ public class PopupOption : MonoBehaviour {
 
 
 	private void LogOut() {
-
+		StartCoroutine(CityManager.Instance.Logout());
 	}
 	#endregion
 

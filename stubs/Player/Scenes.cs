@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // CiScene: the persistent "Client" object, the resolution manager and the CI logo scene.
+    // CiScene: the persistent "Client" object, the resolution manager, the store and profile starters and the CI logo scene.
     public static void Load(string name)
     {
         Console.WriteLine("[Scene] " + name);
@@ -19,6 +19,9 @@ public static class Scenes
                 // So does the caution popup of the banned-word and name checks (keys such as INPUT_CAUTION_BOARD_CHARACTER).
                 client.popupBannedWordsObj.GetComponent<PopupSystemMessage>().text.textType = Localizer.TEXTTYPE.SYSTEM;
                 EngineHost.CreateSceneObject("ResolutionManager", typeof(ResolutionManager));
+                // The in-app store and the profile service start with the first scene.
+                EngineHost.CreateSceneObject("InappInit", typeof(InappInit));
+                EngineHost.CreateSceneObject("SoomlaInit", typeof(SoomlaInit));
                 UiRoot();
                 EngineHost.CreateSceneObject("CIScene", typeof(CIScene));
                 break;

@@ -36,7 +36,7 @@ namespace GameServer
             }
             catch (JsonException)
             {
-                // A crash log carries its stack trace unescaped (LogNCrashManager writes the JSON by hand).
+                // A body that is not valid JSON: its level and text as far as they can be read.
                 string level = Regex.Match(body, "\"logLevel\":\"([^\"]*)\"").Groups[1].Value;
                 string text = Regex.Match(body, "\"body\":\"([^\"]*)\"").Groups[1].Value;
                 return level + ": " + text + " (not valid JSON)";

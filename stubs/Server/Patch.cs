@@ -13,13 +13,12 @@ namespace GameServer
 {
     public class PatchSet
     {
-        /// <summary>ClientManager.clientVersion; PatchClient compares the trimmed reply with it.</summary>
-        public const string ClientVersion = "1.0.1";
         public const string PatchVersion = "1.0.1";
         public const string ListPath = "/Patch/AndroidPatchList/AndroidPatchList.txt";
         /// <summary>NetworkStreamDownloader connects to port 80 of this host whatever the URL says.</summary>
         public const string FileFolder = "Android";
         public const string Extension = "unity3d";
+        readonly Settings settings;
 
         /// <summary>
         /// The key string each loader passes to RijndaelAES.DecryptString (src/Cache/*.cs,
@@ -66,8 +65,10 @@ namespace GameServer
         /// encrypted with their key. MD5 and Size are of the bytes served; Version is taken from the
         /// MD5, so a changed file gets a new version.
         /// </summary>
-        public PatchSet(string dir, string host)
+        public PatchSet(string dir, Settings settings)
         {
+            this.settings = settings;
+            string host = settings.PatchHost;
             if (Directory.Exists(dir))
                 foreach (var file in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
                 {
@@ -105,8 +106,9 @@ namespace GameServer
         {
             if (path == "/Patch/client_version")
             {
-                ServerHost.Log(http, "client version " + ClientVersion);
-                await ServerHost.Text(http, ClientVersion, "text/plain");
+                // PatchClient compares the trimmed reply with ClientManager.clientVersion.
+                ServerHost.Log(http, "client version " + settings.ClientVersion);
+                await ServerHost.Text(http, settings.ClientVersion, "text/plain");
                 return;
             }
             if (path == ListPath)

@@ -17,7 +17,7 @@ namespace GameServer
 {
     /// <summary>
     /// Settings: environment variables, overridden by arguments (--port, --data, --state, --patch-port,
-    /// --start-scenario).
+    /// --start-scenario, --maintenance-until, --client-version, --notice-pages).
     /// </summary>
     public class Settings
     {
@@ -27,6 +27,9 @@ namespace GameServer
         public int PatchPort = 80;          // GAME_PATCH_PORT (0 = no second listener)
         public string PatchHost = "127.0.0.1"; // GAME_PATCH_HOST: loopback address named in the patch list
         public int StartScenario = -1;      // GAME_START_SCENARIO (-1 = first row of Xml_Scenario)
+        public string MaintenanceUntil;     // GAME_MAINTENANCE_UNTIL: the status check's maintenance end (empty = open)
+        public string ClientVersion = "1.0.1"; // GAME_CLIENT_VERSION: the client version the patch server names
+        public string[] NoticePages = new string[0]; // GAME_NOTICE_PAGES: the notice pages' addresses, comma-separated
 
         public static Settings Read(string[] args)
         {
@@ -38,6 +41,9 @@ namespace GameServer
                 ["patch-port"] = Environment.GetEnvironmentVariable("GAME_PATCH_PORT"),
                 ["start-scenario"] = Environment.GetEnvironmentVariable("GAME_START_SCENARIO"),
                 ["patch-host"] = Environment.GetEnvironmentVariable("GAME_PATCH_HOST"),
+                ["maintenance-until"] = Environment.GetEnvironmentVariable("GAME_MAINTENANCE_UNTIL"),
+                ["client-version"] = Environment.GetEnvironmentVariable("GAME_CLIENT_VERSION"),
+                ["notice-pages"] = Environment.GetEnvironmentVariable("GAME_NOTICE_PAGES"),
             };
             for (int i = 0; i + 1 < args.Length; i += 2)
                 if (args[i].StartsWith("--")) v[args[i].Substring(2)] = args[i + 1];
@@ -48,6 +54,9 @@ namespace GameServer
             if (!string.IsNullOrEmpty(v["patch-host"])) s.PatchHost = v["patch-host"];
             if (!string.IsNullOrEmpty(v["start-scenario"])) s.StartScenario = int.Parse(v["start-scenario"]);
             s.StateFile = string.IsNullOrEmpty(v["state"]) ? null : v["state"];
+            s.MaintenanceUntil = v["maintenance-until"];
+            if (!string.IsNullOrEmpty(v["client-version"])) s.ClientVersion = v["client-version"];
+            if (!string.IsNullOrEmpty(v["notice-pages"])) s.NoticePages = v["notice-pages"].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
             s.DataDir = string.IsNullOrEmpty(v["data"]) ? FindData() : v["data"];
             return s;
         }
@@ -89,7 +98,7 @@ namespace GameServer
         {
             Settings = settings;
             Tables = new Tables(Path.Combine(settings.DataDir, "Patch"));
-            Patch = new PatchSet(Path.Combine(settings.DataDir, "Patch"), settings.PatchHost);
+            Patch = new PatchSet(Path.Combine(settings.DataDir, "Patch"), settings);
             Store = Store.Load(settings.StateFile);
         }
 
@@ -154,15 +163,16 @@ namespace GameServer
                 await Patch.Serve(http, path);
             else if (path == "/server_condition_check")
             {
-                Log(http, "server status: open");
-                await Text(http, Json.Write(new { is_server_check = false }), "application/json");
+                bool check = !string.IsNullOrEmpty(Settings.MaintenanceUntil);
+                Log(http, "server status: " + (check ? "maintenance until " + Settings.MaintenanceUntil : "open"));
+                await Text(http, Json.Write(new { is_server_check = check, end_datetime = Settings.MaintenanceUntil ?? "" }), "application/json");
             }
             else if (path == LogNCrashEndpoints.Path)
                 await LogNCrashEndpoints.Receive(http);
             else if (path == "/notice/popup.jsp")
             {
-                Log(http, "notice list, no pages");
-                await Text(http, Json.Write(new { notice_url_list = new object[0] }), "application/json");
+                Log(http, "notice list, " + Settings.NoticePages.Length + " pages");
+                await Text(http, Json.Write(new { notice_url_list = Settings.NoticePages.Select(url => new { url }) }), "application/json");
             }
             else
             {

@@ -801,5 +801,9 @@ public class CityJobTests
         Harness.Until(() => Find("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)") != null, 30);
         Harness.Send("UI Root (2D)/Camera/UIPopup/UIPopupEscape(Clone)", "YesEvent");
         Assert.True(EngineHost.QuitRequested);
+
+        // The reset popup's button starts the game again: CiScene, the patch check, the login menu.
+        Harness.Send(Popup + "/UIPopupResetApplication(Clone)/ButtonOk", "OnClick");
+        Harness.Until(() => Application.loadedLevelName == "LoginScene" && Find("Manager/LoginManu") is GameObject menu && menu.activeInHierarchy);
     }
 }

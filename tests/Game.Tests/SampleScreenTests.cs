@@ -144,6 +144,8 @@ public class SampleScreenTests
             string nullArray = Next("NULLPointException");
             Assert.Contains("NullReferenceException", nullArray);
             Assert.Contains("\"AddCustomField\":\"Teltedex\"", nullArray);
+            // Each report is valid JSON, stack traces and all.
+            foreach (string log in Received()) System.Text.Json.JsonDocument.Parse(log);
         });
     }
 

@@ -473,9 +473,18 @@ public class SocialJobTests
     [Fact]
     public void LogoutGoesBackToTheFirstScene()
     {
-        NewPlayer(Unique("Out"));
+        string prefs = NewPlayer(Unique("Out"));
         var me = Me;
         Harness.Send("Manager/playerUI", "Logout");
+        Harness.Until(() => Application.loadedLevelName == "CiScene");
+        Assert.NotEqual("", me.data.last_logout_time);
+
+        // The options popup's log out does the same.
+        Return(prefs);
+        me.data.last_logout_time = "";
+        Harness.Send("Manager/playerUI", "Option");
+        Harness.Until(() => Find(Option) != null);
+        Harness.Send(Option, "LogOut");
         Harness.Until(() => Application.loadedLevelName == "CiScene");
         Assert.NotEqual("", me.data.last_logout_time);
     }

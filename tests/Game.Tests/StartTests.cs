@@ -119,7 +119,7 @@ public class StartTests
     }
 
     [Fact]
-    public void RefusedLoginClearsTheStoredDeviceId()
+    public void RefusedLoginClearsTheStoredDeviceIdAndAnUnreachableServerShowsTheNetworkError()
     {
         Harness.NewDevice();
         StartToTerms();
@@ -138,5 +138,62 @@ public class StartTests
         Assert.Equal(LocalizeManager.Instance.GetServerSystemString("INVALID_AUTH_CODE"), error.GetComponentInChildren<Localizer>().Key);
         Assert.True(Find("Manager").GetComponent<LoginManager>().uiCamera.enabled);
         Assert.Equal("LoginScene", Application.loadedLevelName);
+
+        // The server out of reach: the login's request fails, the network error popup shows its text, and its button
+        // starts the game again.
+        const string NetworkError = "UI Root (2D)/Camera/UIPopup/UIPopupSystemMessage(Clone)";
+        var proxy = (System.Net.WebProxy)System.Net.Http.HttpClient.DefaultProxy;
+        Uri address = proxy.Address;
+        proxy.Address = new Uri("http://127.0.0.1:9");
+        try
+        {
+            Harness.Send("Manager", "StartLogin");
+            Harness.Until(() => Find(NetworkError) != null, 600);
+        }
+        finally
+        {
+            proxy.Address = address;
+        }
+        Assert.Equal("Network Connect Error!!", Find(NetworkError + "/LabelMessage").GetComponent<UILabel>().text);
+        Harness.Send(NetworkError + "/ButtonOk", "OnClick");
+        Harness.Until(() => Application.loadedLevelName == "PatchScene");
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void MaintenanceNewVersionAndNoticePagesComeFromTheServersSettings()
+    {
+        GameServer.Settings settings = Harness.Server.Settings;
+        try
+        {
+            // Under maintenance: the patch stops at the popup that names its end.
+            settings.MaintenanceUntil = "2026-12-19 06:00";
+            Harness.NewDevice();
+            Scenes.Load("CiScene");
+            Harness.Until(() => Shown("Manager/popupNewPatch"));
+            Assert.Contains("2026/12/19 06:00", Find("Manager/popupNewPatch").GetComponent<PopupNewPatch>().dataSizeText.text);
+
+            // A newer client version: the popup that sends the player to the store.
+            settings.MaintenanceUntil = null;
+            settings.ClientVersion = "1.0.2";
+            Harness.NewDevice();
+            Scenes.Load("CiScene");
+            Harness.Until(() => Shown("Manager/popupNewPatch"));
+            Assert.Equal(LocalizeManager.Instance.GetSystemString("VERSION_CHECK"), Find("Manager/popupNewPatch").GetComponent<PopupNewPatch>().dataSizeText.text);
+
+            // Two notice pages: the login screen shows the first, its close the second.
+            settings.ClientVersion = "1.0.1";
+            settings.NoticePages = new[] { "http://notice.example/1", "http://notice.example/2" };
+            Harness.NewDevice();
+            StartToTerms();
+            string Page() => ((Web.WebView)typeof(WebViewManager).GetField("webView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(WebViewManager.Instance))?.url;
+            Harness.Until(() => Page() == "http://notice.example/1");
+            Harness.Send("Manager/newsNoticeViewer", "Close");
+            Harness.Until(() => Page() == "http://notice.example/2");
+        }
+        finally
+        {
+            (settings.MaintenanceUntil, settings.ClientVersion, settings.NoticePages) = (null, "1.0.1", new string[0]);
+        }
     }
 }

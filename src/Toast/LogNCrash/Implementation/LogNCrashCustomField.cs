@@ -27,7 +27,7 @@ namespace Toast.LogNCrash.Implementation
 			string strCustomCustomField = string.Empty;
 			foreach (string key in tbCustomField.Keys)
 			{
-				strCustomCustomField += ",\"" + key + "\":\"" + tbCustomField[key] + "\"";
+				strCustomCustomField += ",\"" + key + "\":\"" + JSONObject.EncodeJsString(tbCustomField[key].ToString()) + "\"";
 			}
 
 			return strCustomCustomField;

@@ -231,7 +231,7 @@ namespace Toast.LogNCrash.Implementation
 				}
 
 				// Log Format
-				string logContent = "{\"body\":\"" + condition + "\",\"projectName\":\"" + LogNCrashSettings.GetterAppKey + "\",\"projectVersion\":\"" + LogNCrashSettings.GetterVersion + "\",\"Platform\":\"" + UnityEngine.SystemInfo.operatingSystem.ToString() + "\",\"DeviceModel\":\"" + deviceModel + "\",\"NetworkType\":\"" + networkType + "\",\"NeloSDK\":\"" + UNITY_PLATFORM + "\",\"logLevel\":\"" + type + "\"";
+				string logContent = "{\"body\":\"" + JSONObject.EncodeJsString(condition) + "\",\"projectName\":\"" + JSONObject.EncodeJsString(LogNCrashSettings.GetterAppKey) + "\",\"projectVersion\":\"" + JSONObject.EncodeJsString(LogNCrashSettings.GetterVersion) + "\",\"Platform\":\"" + JSONObject.EncodeJsString(UnityEngine.SystemInfo.operatingSystem.ToString()) + "\",\"DeviceModel\":\"" + JSONObject.EncodeJsString(deviceModel) + "\",\"NetworkType\":\"" + networkType + "\",\"NeloSDK\":\"" + UNITY_PLATFORM + "\",\"logLevel\":\"" + type + "\"";
 
 				if ( stackTrace != null )
 				{
