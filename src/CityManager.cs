@@ -1109,7 +1109,7 @@ public class CityManager : MonoBehaviour
 	/// </summary>
 	public void Management()
 	{
-		OpenPopupScene("PopupCardManagementScene");
+		OpenPopupScene<CardManagementManager>("PopupCardManagementScene");
 	}
 
 	public void Message()

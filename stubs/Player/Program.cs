@@ -66,7 +66,7 @@ public static class Program
         return (MonoBehaviour)EngineHost.CreateSceneObject(type.Name, type).GetComponent(type);
     }
 
-    // send <object path> <method> [argument, @<object path> for an object] | type <object path> [text] | drop <card row path> <target path> <method>
+    // send <object path> <method> [argument, @<object path> for an object] | type <object path> [text] | drop <card or equipment row path> <target path> <method>
     // | key <KeyCode> | press <button label> | wait <frames>
     // | tap [object path] | waitfor <log text> [frames] | tree | quit
     static void Command(string line, ref int waitFrames, ref string waitText)
@@ -104,14 +104,18 @@ public static class Program
                     EngineHost.Tap(tapped);
                 break;
             case "drop":
-                // A card dragged from a card list's row and let go on a drop target: DragCardObject hands the target
-                // the row's card (ItemData) through the drop handler named (SetCard, CardInsert, SetData, SetSale).
-                ListItemCard card = part.Length > 3 && EngineHost.Find(part[1]) is GameObject row ? row.GetComponent<ListItemCard>() : null;
+                // A card (or an equipment) dragged from a list's row and let go on a drop target: DragCardObject hands
+                // the target the row's item (ItemData) through the drop handler named (SetCard, CardInsert, SetData,
+                // SetSale). An equipment row (ListItemEquipment, ListItemEquipmentThumbnail) keeps its item private.
+                GameObject row = part.Length > 3 ? EngineHost.Find(part[1]) : null;
+                object item = row == null ? null : row.name.StartsWith("ListItemEquipment_")
+                    ? row.GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField("itemData", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(c)).FirstOrDefault(v => v != null)
+                    : row.GetComponent<ListItemCard>()?.itemData?.variableData;
                 GameObject onto = part.Length > 3 ? EngineHost.Find(part[2]) : null;
-                if (card == null || card.itemData == null || onto == null)
+                if (item == null || onto == null)
                     Console.WriteLine("no card or target " + line.Substring(5));
                 else
-                    onto.SendMessage(part[3], card.itemData.variableData, SendMessageOptions.DontRequireReceiver);
+                    onto.SendMessage(part[3], item, SendMessageOptions.DontRequireReceiver);
                 break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), part[1]));
