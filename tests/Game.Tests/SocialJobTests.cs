@@ -685,16 +685,14 @@ public class SocialJobTests
 
     // ---------------------------------------------------------------- J22 equipment, J23 gear on a card
 
-    // The card management screen (missing from the code) holds the equipment slots and opens the equipment upgrade; the
-    // tests do its part: an equipment slot of its placeholder, the upgrade popup for an equipment.
-    static EquipmentSlotData WeaponSlot(long cardUserItemIndex)
+    const string ManagementScene = Scene + "/PopupCardManagementScene(Clone)";
+
+    // A card or an equipment dragged from a list and dropped on a slot of the card management screen (or of its upgrade
+    // popup): the drop hands the slot the item.
+    static void DropOn(string slot, Packet2.ItemData item)
     {
-        GameObject holder = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/UI/ListItem/UIListItemEquipmentSlot"));
-        Function.AttachChild(CityManager.Instance.uiPopup, holder, false);
-        EquipmentSlotData slot = holder.GetComponent<EquipmentSlotData>();
-        slot.itemType = EquipmentSlotData.ITEMTYPE.WEAPON;
-        slot.Init(cardUserItemIndex, 1);
-        return slot;
+        Get<ManagementItemObject>(slot).SetData(item);
+        Settle(2);
     }
 
     static void Confirm()
@@ -713,14 +711,14 @@ public class SocialJobTests
         var me = Me;
         long leader = me.data.leader;
         long weapon = me.item.First(it => it.item_index == 30001).user_item_index;
-        EquipmentSlotData slot = WeaponSlot(leader);
+        OpenScene("Management", "PopupCardManagementScene");
+        DropOn(ManagementScene + "/cardSlot", ElhazData.inventory.GetCardData(leader).variableData);
 
-        // The wrong part is refused by the slot itself.
-        slot.SetData(ElhazData.inventory.weapon[weapon], (int)EquipmentSlotData.ITEMTYPE.ARMOR);
-        Settle(2);
+        // The wrong part (the weapon on the armour slot) is refused by the slot itself.
+        DropOn(ManagementScene + "/equipmentDrop[1]", ElhazData.inventory.weapon[weapon]);
         Assert.Equal(LocalizeManager.Instance.GetSystemString("WRONG_EQUIP_PART"), LastMessage());
 
-        slot.SetData(ElhazData.inventory.weapon[weapon], (int)EquipmentSlotData.ITEMTYPE.WEAPON);
+        DropOn(ManagementScene + "/equipmentDrop[0]", ElhazData.inventory.weapon[weapon]);
         Confirm();
         Assert.Equal(weapon, me.item.Single(it => it.user_item_index == leader).equip1);
         Assert.Equal(1, me.item.Single(it => it.user_item_index == weapon).is_lock);
@@ -732,12 +730,12 @@ public class SocialJobTests
         // Taking it off costs 20 gold (a normal weapon): refused without it, done with it.
         int gold = me.data.gold;
         me.data.gold = 10;
-        slot.gameObject.SendMessage("Remove");
+        Harness.Send(ManagementScene + "/equipmentSlot[0]/closeButton", "OnClick");
         Confirm();
         Assert.Equal(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_GOLD"), LastMessage());
         Assert.Equal(weapon, me.item.Single(it => it.user_item_index == leader).equip1);
         me.data.gold = gold;
-        slot.gameObject.SendMessage("Remove");
+        Harness.Send(ManagementScene + "/equipmentSlot[0]/closeButton", "OnClick");
         Confirm();
         Assert.Equal(0, me.item.Single(it => it.user_item_index == leader).equip1);
         Assert.Equal(0, me.item.Single(it => it.user_item_index == weapon).is_lock);
@@ -754,13 +752,12 @@ public class SocialJobTests
         var me = Me;
         long[] weapons = me.item.Where(it => it.item_index == 30001).Select(it => it.user_item_index).ToArray();
         int gold = me.data.gold;
-        GameObject popupObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefab/UI/Popup/UIPopupUpgrade"));
-        Function.AttachChild(Function.Find("UIPopup"), popupObject);
-        PopupUpgradeManger popup = popupObject.GetComponent<PopupUpgradeManger>();
-        popup.Init(1, ElhazData.inventory.weapon[weapons[0]], CardDropTypeEnum.CARD_UPGRADE_OFFER);
-        Settle(2);
-
-        popup.gameObject.SendMessage("SetData", ElhazData.inventory.weapon[weapons[1]]);
+        // The weapon's upgrade button in the screen's equipment list, the other weapon on the popup's material slot.
+        OpenScene("Management", "PopupCardManagementScene");
+        Harness.Send(ManagementScene + "/equipmentListManager/draggablePanel/Grid/ListItemEquipment_" + weapons[0], "Promotion");
+        Harness.Until(() => Rows<PopupUpgradeManger>(UIPopup).Any());
+        PopupUpgradeManger popup = Rows<PopupUpgradeManger>(UIPopup).Single();
+        DropOn(UIPopup + "/UIPopupUpgrade(Clone)/upgradeInfo/Slot/1/equipment", ElhazData.inventory.weapon[weapons[1]]);
         popup.gameObject.SendMessage("SelectUpgrade");
         Harness.Until(() => Rows<PopupCardManagementConfirm>(Popup).Any());
         Rows<PopupCardManagementConfirm>(Popup).Single().gameObject.SendMessage("YesButton");
