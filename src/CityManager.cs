@@ -227,6 +227,7 @@ public class CityManager : MonoBehaviour
 		SetCityPhase();
 		InitPosition();
 		CreateBuildingObject();
+		CreateResident();
 		TimerController.Instance.Init(buildingObjectList);
 		StartCoroutine(EffectSetListCheckProcess());
 
@@ -427,6 +428,33 @@ public class CityManager : MonoBehaviour
 
 		SetTouchEnable();
 		return createList;
+	}
+
+	/// <summary>
+	/// Puts the residents of the city's phase on their walking paths (AI Path Tool: CityResident.xml lists them by
+	/// city_level, PathType.xml holds the paths); touched, a resident speaks (ResidentDialogue).
+	/// </summary>
+	private void CreateResident()
+	{
+		string path = Application.dataPath + "/AI Path Tool/Xml";
+		System.Xml.XmlDocument residentXML = new System.Xml.XmlDocument();
+		residentXML.Load(path + "/CityResident.xml");
+		System.Xml.XmlDocument pathXML = new System.Xml.XmlDocument();
+		pathXML.Load(path + "/PathType.xml");
+		foreach (System.Xml.XmlNode node in residentXML.SelectSingleNode("Resident"))
+		{
+			if (cityData.data.city_phase != int.Parse(node.Attributes["city_level"].Value))
+			{
+				continue;
+			}
+			string pathID = node.Attributes["path_id"].Value;
+			CResident resident = new CResident(node.Attributes["resident_id"].Value, pathID, node.Attributes["model_id"].Value,
+				float.Parse(node.Attributes["speed"].Value), pathXML.SelectSingleNode("Resident/path[@path_id='" + pathID + "']"));
+			resident.npc = (Instantiate(Resources.Load<GameObject>("Prefab/Resident/" + resident.modelID)) as GameObject).AddComponent<ResidentsFSM>();
+			resident.npc.gameObject.name = resident.residentID;
+			Function.AttachChild(city, resident.npc.gameObject);
+			resident.npc.Init(resident.pathNode, resident.speed, resident.modelID);
+		}
 	}
 
 	private string GetBuildingPrefabName(BuildingEnum buildingEnum)
@@ -1218,9 +1246,12 @@ public class CityManager : MonoBehaviour
 		OpenPopupScene<SpecialShopManager>("PopupSpecialShopScene");
 	}
 
+	/// <summary>
+	/// The trade shop is not open either: the player is told so.
+	/// </summary>
 	public void TradeShop()
 	{
-		OpenPopupScene("PopupTradeShopScene");
+		ClientManager.Instance.SystemErrorMessage(uiPopup, LocalizeManager.Instance.GetSystemString("NOT_AVAILABLE"));
 	}
 
 	/// <summary>

@@ -47,6 +47,7 @@ public class MainUICityPlayer : MonoBehaviour
 
     private ObserverListener buildingListener;
     private ObserverListener attendListener;
+    private ObserverListener actionListener;
 
     private float apDelayTime;
     private float dpDelayTime;
@@ -58,6 +59,7 @@ public class MainUICityPlayer : MonoBehaviour
     {
         buildingListener = new ObserverListener(gameObject, "BuildingList", "BuildingListUpdateUI");
         attendListener = new ObserverListener(gameObject, "AttendList", "UpdateMonthlyFixedAmount");
+        actionListener = new ObserverListener(gameObject, "ActionList", "OnNewRequsetedMark");
 
         if (null != ObserverManager.Instance)
         {
@@ -66,6 +68,7 @@ public class MainUICityPlayer : MonoBehaviour
         if (null != ObserverManager.Instance)
         {
             ObserverManager.Instance.AddListner(attendListener);
+            ObserverManager.Instance.AddListner(actionListener);
         }
 
         if (isInit)
@@ -95,6 +98,7 @@ public class MainUICityPlayer : MonoBehaviour
         if (null != ObserverManager.Instance)
         {
             ObserverManager.Instance.RemoveListner(attendListener);
+            ObserverManager.Instance.RemoveListner(actionListener);
         }
 
         if (isInit)
