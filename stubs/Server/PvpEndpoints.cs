@@ -147,7 +147,8 @@ namespace GameServer
         /// entries whose p2 names the targets and p8 their health afterwards). The outcome follows from it: victory (1)
         /// when every defender ends at 0 health and an attacker stands, defeat (0) the other way round, else a draw (2).
         /// A victory takes one of the wished piece (or a tenth of the gold) from the defender, whose defense points drop
-        /// by one (at 0 the city collapses); scores move; both users get a battle log row; a friend's call for help the
+        /// by one (at 0 the city collapses) and each of whose buildings with a max_collapse (Xml_BuildingLevel) takes a
+        /// damage (dur), collapsing at it; scores move; both users get a battle log row; a friend's call for help the
         /// attack answered is marked answered. Replies Packet.BattlePvpProcess.
         /// </summary>
         static Reply BattlePvpProcess(Ctx c)
@@ -177,6 +178,7 @@ namespace GameServer
 
             int itemIndex = check.piece_index == 0 ? 1 : 20 + check.piece_index;
             int quantity = 0;
+            var collapsed = new List<int>();
             string offense, defense;
             if (victory == 1)
             {
@@ -201,6 +203,16 @@ namespace GameServer
                 {
                     defender.data.city_collapse = 1;
                     battle.collapse = 1;
+                }
+                // Each standing building whose level has a max_collapse takes one damage (dur); at max_collapse it collapses.
+                foreach (var b in defender.building.Where(b => b.position > 0 && b.useable))
+                {
+                    int max = Tables.Int(CityEndpoints.Level(c.Tables, b.building_index, b.level), "max_collapse");
+                    if (max > 0 && ++b.dur >= max)
+                    {
+                        b.useable = false;
+                        collapsed.Add(b.building_index);
+                    }
                 }
             }
             else
@@ -238,7 +250,8 @@ namespace GameServer
             c.Changed(defender);
             Console.WriteLine("[server] battle " + battle.user_battle_index + ": user " + u.data.user_index + " vs user " + defender.data.user_index
                 + ", " + timeline.Count + " steps, " + (victory == 1 ? "victory" : victory == 0 ? "defeat" : "draw")
-                + (quantity > 0 ? ", " + quantity + " of item " + itemIndex + " taken" : "") + (battle.collapse == 1 ? ", city collapsed" : ""));
+                + (quantity > 0 ? ", " + quantity + " of item " + itemIndex + " taken" : "") + (battle.collapse == 1 ? ", city collapsed" : "")
+                + (collapsed.Count > 0 ? ", building " + string.Join(", ", collapsed) + " collapsed" : ""));
 
             var leader = check.character.FirstOrDefault(f => f.forces == 1);
             return Reply.Ok(new
