@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -149,6 +151,22 @@ public class CityJobTests
         Assert.Equal("10", Text(Hud + "/tpProgressBar/LabelMaxValue"));
         Assert.Equal(1f, Get<UISlider>(Hud + "/tpProgressBar").sliderValue);
         Assert.Equal("10", Text(Hud + "/UICityDevelop/LabelDevelopValue"));
+    }
+
+    [Fact]
+    public void ResidentsWalkTheirPathsAndSpeakWhenTouched()
+    {
+        NewPlayer();
+        // Phase 1 places Resident_1 and Resident_2 (AI Path Tool CityResident.xml); Resident_1 walks path 1 to its end.
+        ResidentsFSM resident = Get<ResidentsFSM>("Manager/city/Resident_1");
+        Assert.NotNull(Find("Manager/city/Resident_2"));
+        Harness.Until(() => resident.isArrival);
+        Assert.True(Vector3.Distance(new Vector3(200, 0, 200), resident.transform.localPosition) < 15f);
+
+        // Touched, it speaks one of its lines for the city's phase.
+        Harness.Send("Manager/city/Resident_1", "OnClick");
+        Harness.Until(() => Enumerable.Range(1, 9).Any(n => Text(Hud + "/citizenDialogue/text") == LocalizeManager.Instance.GetCitizenString("MALE_1_" + n)));
+        Assert.Equal(LocalizeManager.Instance.GetCitizenString("MALE"), Text(Hud + "/citizenDialogue/name"));
     }
 
     // ---------------------------------------------------------------- J13 building menu
@@ -383,6 +401,7 @@ public class CityJobTests
         Harness.Until(() => Server(me, u => u.data.dp) == 8);
         Assert.Equal(9, Server(friend, u => u.data.sp));
         Harness.Until(() => Text(Requested + "/socialPoint") == "9");
+        Harness.Until(() => !Shown(Hud + "/newRequsetedMark"));
         Assert.Contains("\"response\":1", Server(friend, u => u.action.Single().arguments));
         Assert.Equal("ALREADY_SUPPORTED", Post("/BuildingSupport", "user_building_index=" + request.index + "&user_action_index=" + request.user_action_index));
 
@@ -470,13 +489,33 @@ public class CityJobTests
         Harness.Until(() => Server(friend, u => u.data.gold) == 600);
     }
 
+    // Another device wins an attack on the user: the battle it reports leaves the defender (side 2, place 1) at 0 health.
+    static void WonAttack(int userIndex)
+    {
+        UserState rival;
+        lock (Harness.Server.Store) rival = Harness.Server.Store.Create(Guid.NewGuid().ToString("N"), Harness.Server.Tables, Harness.Server.Settings);
+        var form = new Dictionary<string, string> { ["user_index"] = userIndex.ToString(), ["piece_index"] = "0",
+            ["timeline"] = Uri.EscapeDataString("[{\"p\":{\"p2\":[201],\"p8\":[0]}}]") };
+        using var http = new HttpClient();
+        foreach (string endpoint in new[] { "/BattlePvpCheck", "/BattlePvpProcess" })
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:" + Harness.Server.Port + "/game" + endpoint) { Content = new FormUrlEncodedContent(form) };
+            request.Headers.Add("UDID", rival.udid);
+            Assert.Contains("\"success\":true", http.Send(request).Content.ReadAsStringAsync().Result);
+        }
+    }
+
     [Fact]
     public void CollapsedBuildingIsRestoredForItsRepairCost()
     {
         NewPlayer();
         Build(2, 3, "DEFENSE_POST");
-        // A lost defence left the post collapsed: it shows its ruin, and a tap offers restoring instead of the menu.
-        Change(Me, u => u.building.Single(b => b.building_index == 3).useable = false);
+        // Three lost defences collapse the post (its level's max_collapse): it shows its ruin, and a tap offers restoring
+        // instead of the menu.
+        WonAttack(Me);
+        WonAttack(Me);
+        Assert.True(Server(Me, u => u.building.Single(b => b.building_index == 3).useable));
+        WonAttack(Me);
         ReloadCity();
         Assert.True(Get<ObjectBuilding>("Manager/city/POSITION2/DEFENSE_POST").effectDestruction.activeSelf);
         const string Restore = Popup + "/UIPopupBuildingSupportRestoration(Clone)";
@@ -706,6 +745,10 @@ public class CityJobTests
 
         Harness.Send(shop, "Exit");
         Harness.Until(() => PopupSceneManger.Instance.popupScene == null && Shown("Manager/city"));
+
+        // The trade shop is not open: the HUD's button says so, and the HUD still answers.
+        Harness.Send(Hud, "TradeShop");
+        WaitMessage(LocalizeManager.Instance.GetSystemString("NOT_AVAILABLE"));
 
         // The special shop lists the package of Xml_SpecialShopReward with its three contents: a store product too.
         string special = OpenScene("SpecialShop", "PopupSpecialShopScene");
