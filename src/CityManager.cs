@@ -851,13 +851,9 @@ public class CityManager : MonoBehaviour
 				{
 					ElhazData.otherUserData.action = actions;
 				}
+				// The HUD's request mark follows this message.
 				ObserverManager.Instance.ExecuteListner(new ObserverMessage(null, "ActionList", actions));
 			}));
-
-		if (isMine && playerUI.gameObject.activeInHierarchy)
-		{
-			playerUI.OnNewRequsetedMark();
-		}
 
 		if (null != callback)
 		{
