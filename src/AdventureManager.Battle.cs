@@ -1180,8 +1180,9 @@ public partial class AdventureManager : MonoBehaviour
 
 	/// <summary>
 	/// After the battle: state reset, the result sent, then the next step. A won minion battle goes
-	/// on with the journey (rewards, AnimationAdventureEnd), a won boss battle shows the result
-	/// popup, a loss or a draw shows the defeat talk.
+	/// on with the journey (rewards, AnimationAdventureEnd), a won boss battle reloads the TRAVEL
+	/// and MAPAREA history (the detail cleared, the next one open, a new area's star bonus) and
+	/// shows the result popup, a loss or a draw shows the defeat talk.
 	/// </summary>
 	private IEnumerator BattleResult(int result)
 	{
@@ -1227,6 +1228,9 @@ public partial class AdventureManager : MonoBehaviour
 			if (isBossBattle)
 			{
 				StartCoroutine(BossEndBGM(true));
+				// 완료 리스트 업데이트 (클리어, 다음 지역)
+				yield return StartCoroutine(DataRequest.Instance.RequestCompleteList(true, "TRAVEL"));
+				yield return StartCoroutine(DataRequest.Instance.RequestCompleteList(true, "MAPAREA"));
 
 				Model.ScenarioData scenarioData = Cache.Scenario.GetData(ElhazData.userDataRenewal.data.current_scenario_index);
 				if (null != scenarioData && (int)ScenarioEventConditionEnum.BOSS_CLEAR == scenarioData.event_condition_index && scenarioData.event_condition_value.Equals(mapAreaData.map_area_detail_index))

@@ -92,13 +92,12 @@ public class AdventureJobTests
         return null;
     }
 
-    // The area's info popup with the tab of the area's first detail chosen.
+    // The area's info popup; the tab it ticks when it opens (the last open detail) is chosen by its box.
     static void OpenArea(int i)
     {
         Harness.Send(Area(i), "AreaInfoDisplay");
         Harness.Until(() => Find(AreaInfo) != null);
         Settle(5);
-        Harness.Send(AreaInfo + "/rankTab[0]", "SelectAreaRank");
     }
 
     // Into the adventure scene of the chosen detail; the frames then run unthrottled, the battles' rolls seeded.
@@ -265,6 +264,18 @@ public class AdventureJobTests
         Assert.True(gold > 0);
         Assert.Equal(goldBefore + gold, Server(u => u.data.gold));
         Assert.Equal(5, Server(u => u.data.tp));
+
+        // The map shows the clear without a new login: the area's info opens on the next detail, the first one's box is
+        // the cleared one, and a tap on it chooses that detail again.
+        Harness.Send(Result, "GotoAdventureMap");
+        Harness.Until(() => Application.loadedLevelName == "CityScene" && Find(MapScene) != null && PopupSceneManger.Instance.isShowView, Journey);
+        Settle(10);
+        OpenArea(1);
+        Assert.Equal(10102, Get<PopupAreaInfo>(AreaInfo).currentAreaMapData.map_area_detail_index);
+        Assert.True(Find(AreaInfo + "/rankTab[0]/clearCheckBox").activeSelf);
+        Harness.Send(AreaInfo + "/rankTab[0]/clearCheckBox", "OnClick");
+        GoAdventure();
+        Assert.Equal(10101, ElhazData.currentMapAreaData.map_area_detail_index);
     }
 
     [Fact]

@@ -522,6 +522,7 @@ public class CityJobTests
         Tap("POSITION2/DEFENSE_POST");
         Harness.Until(() => Find(Restore) != null);
         Assert.True(Shown(Restore + "/ButtonRestoration"));
+        Assert.Equal(LocalizeManager.Instance.GetUIString("DEFENSE_POST"), Text(Restore + "/labelBuildingName"));
         Assert.Null(Find(Menu));
 
         // Level 1 repairs for 100 gold (Xml_BuildingLevel repair_item_index 1): with none the server refuses.
@@ -820,7 +821,6 @@ public class CityJobTests
         Harness.Send(Map + "/" + area.parent.name + "/" + area.name, "AreaInfoDisplay");
         Harness.Until(() => Find(AreaInfo) != null);
         Settle(5);
-        Harness.Send(AreaInfo + "/rankTab[0]", "SelectAreaRank");
         Harness.Send(AreaInfo, "GotoAdventure");
         Harness.Until(() => Application.loadedLevelName == "AdventureScene" && Server(Me, u => u.battle_session));
         FadeInOut.LoadLevel("CityScene", 0f, 0f, Color.black);

@@ -299,6 +299,7 @@ public class StoryPvpJobTests
         ListItemBattleLog log = Find(BattleLogItem).GetComponent<ListItemBattleLog>();
         Harness.Until(() => log.userName.text == rival.data.name, 60);
         Assert.Equal("DEFENSE_FAILURE", log.battleResult.Key);
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("DEFENSE_FAILURE"), log.battleResult.text);
 
         Harness.Send(BattleLogItem, "Replay");
         Harness.Until(() => Application.loadedLevelName == "AdventureScene", 600);
@@ -306,6 +307,7 @@ public class StoryPvpJobTests
         PopupPvpBattleResult result = Fight();
         Assert.True(result.lose.activeSelf);
         Assert.Equal("MISSING_WEALTH", result.itemListLabel.Key);
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("MISSING_WEALTH"), result.itemListLabel.text);
         Assert.Equal("200", result.playerTotalDamage.text);
         GameObject mine = AdventureManager.Instance.GetTargetToCharacterObject(TargetEnum.TEAM2_CHARACTER1);
         Assert.False(Function.FindChild(mine, "Character").activeSelf);       // the defender's card fell
