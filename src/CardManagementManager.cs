@@ -27,8 +27,8 @@ public class CardManagementManager : MonoBehaviour
         }
 
         cardListManager.CardInit(4);
-        cardListManager.CardListRefresh(CardSelectTypeEnum.CARD_MANAGEMENT_OFFER, CardDropTypeEnum.CARD_UPGRADE_OFFER);
-        equipmentListManager.EquipmentInit(4, false, false, null, EquipmentUpgrade);
+        cardListManager.CardListRefresh(CardSelectTypeEnum.CARD_STORAGE, CardDropTypeEnum.CARD_UPGRADE_OFFER);
+        equipmentListManager.EquipmentInit(4, true);
         equipmentListManager.EquipmentListRefresh();
 
         PopupSceneManger.Instance.ViewPopupScene();
@@ -75,7 +75,16 @@ public class CardManagementManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 장비 강화 - 대상 장비는 ElhazData.itemData (장비 목록의 강화 버튼)
+    /// 장착중인 장비 슬롯을 누르면 그 장비의 강화
+    /// </summary>
+    private void EquipmentSelect(GameObject slot)
+    {
+        ElhazData.itemData = slot.GetComponent<EquipmentSlotData>().GetData();
+        EquipmentUpgrade();
+    }
+
+    /// <summary>
+    /// 장비 강화 - 대상 장비는 ElhazData.itemData
     /// </summary>
     private void EquipmentUpgrade()
     {

@@ -1280,6 +1280,9 @@ public class ItemListManager : MonoBehaviour
 
                         break;
 
+                    case CardSelectTypeEnum.CARD_STORAGE: // 카드 창고 (카드 관리): 모든 카드 선택 가능
+                        break;
+
                     default:
                         if (ElhazData.userDataRenewal.data.leader.Equals(cardData.variableData.user_item_index))
                         {
@@ -1584,7 +1587,7 @@ public class ItemListManager : MonoBehaviour
                     {
                         data.isVisible = !(!item.itemData.variableData.team_index.Equals((int)selectTypeEnum) && 0 < item.itemData.variableData.team_index);
                     }
-                    else
+                    else if (!selectTypeEnum.Equals(CardSelectTypeEnum.CARD_STORAGE))
                     {
                         data.isVisible = (0 >= item.itemData.variableData.is_lock && !item.itemData.variableData.user_item_index.Equals(ElhazData.userDataRenewal.data.leader))
                             && 0 >= item.itemData.variableData.team_index;

@@ -106,14 +106,14 @@ public static class Program
             case "drop":
                 // A card (or an equipment) dragged from a list's row and let go on a drop target: DragCardObject hands
                 // the target the row's item (ItemData) through the drop handler named (SetCard, CardInsert, SetData,
-                // SetSale). An equipment row (ListItemEquipment, ListItemEquipmentThumbnail) keeps its item private.
+                // SetSale), when the row's own press starts a drag (Dragged).
                 GameObject row = part.Length > 3 ? EngineHost.Find(part[1]) : null;
-                object item = row == null ? null : row.name.StartsWith("ListItemEquipment_")
-                    ? row.GetComponents<MonoBehaviour>().Select(c => c.GetType().GetField("itemData", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(c)).FirstOrDefault(v => v != null)
-                    : row.GetComponent<ListItemCard>()?.itemData?.variableData;
                 GameObject onto = part.Length > 3 ? EngineHost.Find(part[2]) : null;
-                if (item == null || onto == null)
+                object item = Dragged(row);
+                if (row == null || onto == null)
                     Console.WriteLine("no card or target " + line.Substring(5));
+                else if (item == null)
+                    Console.WriteLine("the row starts no drag " + part[1]);
                 else
                     onto.SendMessage(part[3], item, SendMessageOptions.DontRequireReceiver);
                 break;
@@ -142,6 +142,25 @@ public static class Program
                 Console.WriteLine("unknown command " + part[0]);
                 break;
         }
+    }
+
+    // The item a list row's own Press hands a drag on a long press, or null where it starts none: a ListItemCard row
+    // only while isDrag and not chosen (selected), a ListItemEquipmentThumbnail row of the Select kind with an item and
+    // not chosen; other rows (ListItemEquipment) have no drag. A hidden row is not pressed.
+    public static object Dragged(GameObject row)
+    {
+        if (row == null || !row.activeInHierarchy)
+            return null;
+        MonoBehaviour[] parts = row.GetComponents<MonoBehaviour>();
+        if (parts.OfType<ListItemCard>().FirstOrDefault() is ListItemCard card)
+            return card.isDrag && !card.selected.activeSelf ? card.itemData?.variableData : null;
+        if (parts.OfType<ListItemEquipmentThumbnail>().FirstOrDefault() is ListItemEquipmentThumbnail equipment)
+        {
+            object Field(string name) => typeof(ListItemEquipmentThumbnail).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(equipment);
+            bool chosen = equipment.selected && equipment.selected.activeSelf;
+            return ListItemEquipmentThumbnail.ObjectType.Select.Equals(Field("objectType")) && !chosen ? Field("itemData") : null;
+        }
+        return null;
     }
 
     // The line's words split on spaces, the last one taking the rest of the line; a word in double quotes may hold

@@ -586,27 +586,26 @@ public class CityJobTests
     [Fact]
     public void TrainingAreaLimitsAndFinishingNowForEl()
     {
-        NewPlayer();
+        long card = FreeCard(NewPlayer());
         Change(Me, u => { u.data.gold = 2000; u.data.cash = 1; });
         FetchUserData();
         Build(2, 4, "TRAINING_POST");
         OpenMenu("POSITION2/TRAINING_POST");
         Harness.Send(Menu, "Enter");
         Harness.Until(() => Find(Training) != null && PopupSceneManger.Instance.isShowView && Area(2) != null);
-        Packet2.ItemData leader = ElhazData.inventory.GetCardData(Server(Me, u => u.data.leader)).variableData;
 
         // Area 2 wants a level-2 post and one finished training: it shows locked and a dropped card is not taken.
         Assert.True(Shown(Area(2) + "/unenableArea"));
-        Harness.Send(Area(2) + "/trainingCardSlot", "SetCard", leader);
+        Harness.Drop(TrainingCards + card, Area(2) + "/trainingCardSlot", "SetCard");
         Settle(10);
         Assert.Null(Find(Popup + "/UIPopupSetTraining(Clone)"));
-        Assert.Equal("TRAINING_LOCKED", Post("/TrainingAdd", "training_index=2&user_item_index=" + leader.user_item_index));
+        Assert.Equal("TRAINING_LOCKED", Post("/TrainingAdd", "training_index=2&user_item_index=" + card));
 
         // Area 1, finished at once: one El for the ten minutes left; meanwhile the area takes no other card.
-        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
+        Harness.Drop(TrainingCards + card, Area(1) + "/trainingCardSlot", "SetCard");
         Confirm("UIPopupSetTraining");
         Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING")) && TimerController.Instance.isTraining);
-        Assert.Equal("TRAINING_RUNNING", Post("/TrainingAdd", "training_index=1&user_item_index=" + leader.user_item_index));
+        Assert.Equal("TRAINING_RUNNING", Post("/TrainingAdd", "training_index=1&user_item_index=" + card));
         Assert.Equal("TRAINING_NOT_FINISHED", Post("/TrainingComplete", "training_index=1"));
         Harness.Until(() => Area(1) != null && Find(Area(1)).GetComponent<ListItemTraining>().remainingTimeData > 0);
         Harness.Send(Area(1), "ImmediateCommit");
@@ -623,6 +622,17 @@ public class CityJobTests
     // ---------------------------------------------------------------- J37 training post
 
     const string Training = Scene + "/PopupBuildingTrainingScene(Clone)";
+    const string TrainingCards = Training + "/cardListManager/draggablePanel/Grid/ListItemCard_";
+
+    // A card in no team, which the training list offers (the leader stands in the hunter team): the mailbox's card
+    // 10002, received, and the game started again on the device to load it.
+    static long FreeCard(string prefs)
+    {
+        long post = Server(Me, u => u.itembox.First(b => b.item_index == 10002).user_item_box_index);
+        Assert.Equal("ok", Post("/ItemBoxReceive", "user_item_box_index=" + post));
+        Return(prefs);
+        return Server(Me, u => u.item.Single(i => i.item_index == 10002).user_item_index);
+    }
 
     // The training list's row of an area (rows are rebuilt whenever the timers change).
     static string Area(int trainingIndex)
@@ -643,7 +653,7 @@ public class CityJobTests
     [Fact]
     public void TrainingPutsACardInAnAreaCancelsAndCompletes()
     {
-        NewPlayer();
+        long card = FreeCard(NewPlayer());
         Change(Me, u => u.data.gold = 2000);
         FetchUserData();
         Build(2, 4, "TRAINING_POST");
@@ -651,11 +661,9 @@ public class CityJobTests
         Harness.Send(Menu, "Enter");
         Harness.Until(() => Find(Training) != null && PopupSceneManger.Instance.isShowView && Area(1) != null);
         Assert.Equal("500", Text(Training + "/userGold"));
-        long card = Server(Me, u => u.data.leader);
-        Packet2.ItemData leader = ElhazData.inventory.GetCardData(card).variableData;
 
         // The card dropped on area 1 (600 s, 100 gold): confirmed, it trains.
-        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
+        Harness.Drop(TrainingCards + card, Area(1) + "/trainingCardSlot", "SetCard");
         Confirm("UIPopupSetTraining");
         Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING" && r.index == 1)));
         Assert.Equal(400, Server(Me, u => u.data.gold));
@@ -674,7 +682,7 @@ public class CityJobTests
         Harness.Until(() => Area(1) != null);
         int shown = int.Parse(Text(Area(1) + "/exp/LabelExp"));
         Assert.InRange(shown, 110, 111);
-        Harness.Send(Area(1) + "/trainingCardSlot", "SetCard", leader);
+        Harness.Drop(TrainingCards + card, Area(1) + "/trainingCardSlot", "SetCard");
         Confirm("UIPopupSetTraining");
         Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING")));
         Pass(Me, "TRAINING", TimeSpan.FromSeconds(601));

@@ -105,5 +105,17 @@ public static class Harness
             target.SendMessage(method, argument);
     }
 
+    // A card or an equipment dragged from a list's row (path) and let go on a drop target, as the player's drop: the
+    // target's handler (method) gets the row's item, from a row whose own press starts a drag only.
+    public static void Drop(string row, string target, string method)
+    {
+        GameObject onto = EngineHost.Find(target);
+        Assert.True(onto != null, "no object " + target);
+        Assert.True(Drags(row), "no drag from " + row);
+        onto.SendMessage(method, Program.Dragged(EngineHost.Find(row)));
+    }
+
+    public static bool Drags(string row) { return Program.Dragged(EngineHost.Find(row)) != null; }
+
     static string Folder([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 }

@@ -529,7 +529,7 @@ public class SocialJobTests
     // A card dragged from the list and dropped on a slot: the drop hands the slot the card's data.
     static void Drop(long userItemIndex, int position)
     {
-        Slot(position).CardInsert(ElhazData.inventory.GetCardData(userItemIndex).variableData);
+        Harness.Drop(DeckCards + "/ListItemCard_" + userItemIndex, DeckScene + "/menu/CardSlot/Slot" + position, "CardInsert");
         Settle(5);
     }
 
@@ -626,10 +626,16 @@ public class SocialJobTests
         // The list's sort choice, by health (its fourth row): the leader (200) before the newer card (160).
         Harness.Send(DeckScene + "/cardListManager/popupList", "Select", 3);
         Assert.Equal(4, PlayerPrefs.GetInt("CardSortSelected"));
+        Assert.Equal(LocalizeManager.Instance.GetUIString("SORT_HEALTH"), Get<UIPopupList>(DeckScene + "/cardListManager/popupList").selection);
+        Assert.NotEqual("SORT_HEALTH", Get<UIPopupList>(DeckScene + "/cardListManager/popupList").selection);
         Assert.Equal(new[] { me.data.leader, card }, Rows<ListItemCard>(DeckCards).Select(r => r.itemData.variableData.user_item_index));
         // Its first job tab, the knights: only the leader.
         Harness.Send(DeckScene + "/cardListManager/sortTab[0]", "OnClick");
         Assert.Equal(new[] { me.data.leader }, Rows<ListItemCard>(DeckCards).Select(r => r.itemData.variableData.user_item_index));
+        // The flip button shows the list in its full-size panel.
+        Harness.Send(DeckScene + "/cardListManager/sortBar/ButtonFlip", "OnClick");
+        Assert.True(Shown(DeckScene + "/cardListManager/fullSizDraggablePanel"));
+        Assert.Equal(new[] { me.data.leader }, Rows<ListItemCard>(DeckScene + "/cardListManager/fullSizDraggablePanel/Grid").Select(r => r.itemData.variableData.user_item_index));
     }
 
     // ---------------------------------------------------------------- J22 upgrade, promotion, awakening
@@ -643,13 +649,15 @@ public class SocialJobTests
     }
 
     const string UpgradeSlot = "upgradeInfo/Slot/1/card";
+    const string Upgrade = UIPopup + "/UIPopupUpgrade(Clone)";
+    const string UpgradeCards = Upgrade + "/cardListManager/draggablePanel/Grid/ListItemCard_";
 
-    // A material card dropped on the popup's first upgrade slot (on the popup for a promotion or awakening), then the
-    // button and the cost confirmation.
+    // A material card of the popup's list dropped on its first upgrade slot (on its material slot for a promotion or
+    // awakening), then the button and the cost confirmation.
     static void Mix(PopupUpgradeManger popup, long material, string button)
     {
-        GameObject slot = popup.dropType == CardDropTypeEnum.CARD_UPGRADE_OFFER ? popup.transform.Find(UpgradeSlot).gameObject : popup.gameObject;
-        slot.SendMessage("SetData", ElhazData.inventory.GetCardData(material).variableData);
+        string slot = popup.dropType == CardDropTypeEnum.CARD_UPGRADE_OFFER ? UpgradeSlot : "PromotionInfo/MaterialSlot";
+        Harness.Drop(UpgradeCards + material, Upgrade + "/" + slot, "SetData");
         popup.gameObject.SendMessage(button);
         Harness.Until(() => Rows<PopupCardManagementConfirm>(Popup).Any());
         Rows<PopupCardManagementConfirm>(Popup).Single().gameObject.SendMessage("YesButton");
@@ -666,7 +674,7 @@ public class SocialJobTests
         OpenDeck();
         PopupUpgradeManger popup = OpenUpgrade(CardInfo(leader), "Upgrade");
         // A material in the slot shows its price; the slot's close takes it out again.
-        popup.transform.Find(UpgradeSlot).gameObject.SendMessage("SetData", ElhazData.inventory.GetCardData(material).variableData);
+        Harness.Drop(UpgradeCards + material, Upgrade + "/" + UpgradeSlot, "SetData");
         Assert.Equal("50", popup.transform.Find("upgradeInfo/LabelPrice").GetComponent<UILabel>().text);
         popup.transform.Find(UpgradeSlot + "/closeButton").gameObject.SendMessage("OnClick");
         Assert.Equal("0", popup.transform.Find("upgradeInfo/LabelPrice").GetComponent<UILabel>().text);
@@ -697,16 +705,21 @@ public class SocialJobTests
         ClaimPost(10001);
         var me = Me;
         long leader = me.data.leader, copy = me.item.Single(it => it.item_index == 10001 && it.user_item_index != leader).user_item_index;
-        // A level-1 material is refused; at max level and soul, a player who spent all but 100 gold is refused the
-        // promotion's 781 gold (a normal card).
+        // A level-1 copy is no material: the popup's list offers none, and says so. At max level and soul, a player who
+        // spent all but 100 gold is refused the promotion's 781 gold (a normal card).
         me.data.gold = ElhazData.userDataRenewal.data.gold = 100;
         OpenDeck();
-        PopupUpgradeManger popup = OpenUpgrade(CardInfo(leader), "Promotion");
-        Mix(popup, copy, "SelectUpgrade");
-        Settle();
-        Assert.Equal(LocalizeManager.Instance.GetServerSystemString("PROMOTION_NOT_POSSIBLE"), LastMessage());
+        CardToolTip info = CardInfo(leader);
+        PopupUpgradeManger popup = OpenUpgrade(info, "Promotion");
+        Assert.False(Harness.Drags(UpgradeCards + copy));
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("CARD_PROMOTION__IMPOSSIBLE_TEXT"), Text(Upgrade + "/impossibleText"));
+        popup.gameObject.SendMessage("Exit");
+        Harness.Until(() => popup == null);
         var material = me.item.Single(it => it.user_item_index == copy);
         (material.level, material.soul) = (10, material.max_soul);
+        var shown = ElhazData.inventory.GetCardData(copy).variableData;
+        (shown.level, shown.soul) = (10, shown.max_soul);
+        popup = OpenUpgrade(info, "Promotion");
         Mix(popup, copy, "SelectUpgrade");
         Settle();
         Assert.Equal(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_GOLD"), LastMessage());
@@ -716,7 +729,6 @@ public class SocialJobTests
         Harness.Until(() => popup == null);
 
         // Awakening costs nothing: the copy is used, the card's awake rises by one.
-        CardToolTip info = Rows<CardToolTip>(UIPopup).Single();
         popup = OpenUpgrade(info, "WakeUp");
         Mix(popup, copy, "SelectUpgrade");
         Harness.Until(() => { EngineHost.Tap(null); return popup == null; }, 1200);
@@ -730,13 +742,15 @@ public class SocialJobTests
 
     const string ManagementScene = Scene + "/PopupCardManagementScene(Clone)";
 
-    // A card or an equipment dragged from a list and dropped on a slot of the card management screen (or of its upgrade
-    // popup): the drop hands the slot the item.
-    static void DropOn(string slot, Packet2.ItemData item)
+    // A card or an equipment of the card management screen's lists dropped on one of its slots.
+    static void DropOn(string slot, string row)
     {
-        Get<ManagementItemObject>(slot).SetData(item);
+        Harness.Drop(ManagementScene + row, ManagementScene + slot, "SetData");
         Settle(2);
     }
+
+    const string ManagementCards = "/cardListManager/draggablePanel/Grid/ListItemCard_";
+    const string ManagementEquipment = "/equipmentListManager/draggablePanel/Grid/ListItemEquipment_";
 
     static void Confirm()
     {
@@ -755,13 +769,14 @@ public class SocialJobTests
         long leader = me.data.leader;
         long weapon = me.item.First(it => it.item_index == 30001).user_item_index;
         OpenScene("Management", "PopupCardManagementScene");
-        DropOn(ManagementScene + "/cardSlot", ElhazData.inventory.GetCardData(leader).variableData);
+        // The leader (in the hunter team) is chosen as any card.
+        DropOn("/cardSlot", ManagementCards + leader);
 
         // The wrong part (the weapon on the armour slot) is refused by the slot itself.
-        DropOn(ManagementScene + "/equipmentDrop[1]", ElhazData.inventory.weapon[weapon]);
+        DropOn("/equipmentDrop[1]", ManagementEquipment + weapon);
         Assert.Equal(LocalizeManager.Instance.GetSystemString("WRONG_EQUIP_PART"), LastMessage());
 
-        DropOn(ManagementScene + "/equipmentDrop[0]", ElhazData.inventory.weapon[weapon]);
+        DropOn("/equipmentDrop[0]", ManagementEquipment + weapon);
         Confirm();
         Assert.Equal(weapon, me.item.Single(it => it.user_item_index == leader).equip1);
         Assert.Equal(1, me.item.Single(it => it.user_item_index == weapon).is_lock);
@@ -795,12 +810,15 @@ public class SocialJobTests
         var me = Me;
         long[] weapons = me.item.Where(it => it.item_index == 30001).Select(it => it.user_item_index).ToArray();
         int gold = me.data.gold;
-        // The weapon's upgrade button in the screen's equipment list, the other weapon on the popup's material slot.
+        // The weapon worn by the leader, its slot tapped, the other weapon on the popup's material slot.
         OpenScene("Management", "PopupCardManagementScene");
-        Harness.Send(ManagementScene + "/equipmentListManager/draggablePanel/Grid/ListItemEquipment_" + weapons[0], "Promotion");
+        DropOn("/cardSlot", ManagementCards + me.data.leader);
+        DropOn("/equipmentDrop[0]", ManagementEquipment + weapons[0]);
+        Confirm();
+        Harness.Send(ManagementScene + "/equipmentSlot[0]", "OnClick");
         Harness.Until(() => Rows<PopupUpgradeManger>(UIPopup).Any());
         PopupUpgradeManger popup = Rows<PopupUpgradeManger>(UIPopup).Single();
-        DropOn(UIPopup + "/UIPopupUpgrade(Clone)/upgradeInfo/Slot/1/equipment", ElhazData.inventory.weapon[weapons[1]]);
+        Harness.Drop(Upgrade + "/equipmentListManager/draggablePanel/Grid/ListItemEquipment_" + weapons[1], Upgrade + "/upgradeInfo/Slot/1/equipment", "SetData");
         popup.gameObject.SendMessage("SelectUpgrade");
         Harness.Until(() => Rows<PopupCardManagementConfirm>(Popup).Any());
         Rows<PopupCardManagementConfirm>(Popup).Single().gameObject.SendMessage("YesButton");
