@@ -8,6 +8,8 @@ public class PopupResetApplication : MonoBehaviour
 {
 	void Restart()
 	{
+		// A new idle deadline: the old one would open this popup again at the first tap of the new start.
+		ClientManager.Instance.SetCurrentClickTimeLimit();
 		ClientManager.Instance.StartCoroutine(ClientManager.Instance.ClosedEventSystemMessage());
 		Destroy(gameObject);
 	}

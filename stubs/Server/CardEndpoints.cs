@@ -356,8 +356,9 @@ namespace GameServer
 
         /// <summary>
         /// Sets a post's team (team_index 1 hunter, 2 attack, 3 defense): team_position_list holds a card index or nothing
-        /// for each position. The cards must be the user's, free of other teams and training, at most five, within the
-        /// post level's max_cost; at least one. Packet2.TeamResult: the cards of the team and those that left it.
+        /// for each position. The cards must be the user's, free of other teams (one standing in this team too passes, as
+        /// the leader does in teams 1-3) and training, at most five, within the post level's max_cost; at least one.
+        /// Packet2.TeamResult: the cards of the team and those that left it.
         /// </summary>
         static Reply TeamPositionChoose(Ctx c)
         {
@@ -374,7 +375,8 @@ namespace GameServer
                 var card = u.item.FirstOrDefault(it => it.user_item_index == index);
                 if (card == null || Type(c.Tables, card) != 1 || chosen.Any(x => x.card == card)) return Reply.Fail(Invalid);
                 if (card.training_index > 0) return Reply.Fail(InTraining);
-                if (card.team_index > 0 && card.team_index != team) return Reply.Fail(OtherTeam);
+                if (card.team_index > 0 && card.team_index != team
+                    && !u.team.Any(t => t.team_index == team && t.user_item_index == card.user_item_index)) return Reply.Fail(OtherTeam);
                 chosen.Add((card, i + 1));
             }
             if (chosen.Count == 0) return Reply.Fail(EmptyDeck);

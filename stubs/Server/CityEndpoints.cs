@@ -454,6 +454,7 @@ namespace GameServer
             }
             if (b.building_index == DEFENSE_POST)
             {
+                Store.Refill(owner);
                 owner.data.dp = Math.Min(owner.data.max_dp, owner.data.dp + SupportDp);
                 effect += ", dp " + owner.data.dp;
             }

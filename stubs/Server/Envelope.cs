@@ -113,6 +113,8 @@ namespace GameServer
                 if (!http.Response.HasStarted)
                     http.Response.Headers["Set-Cookie"] = "JSESSIONID=" + Session.id + "; Path=/game";
             }
+            // The user's points refill with the time passed before the request reads or checks them.
+            if (User != null) Store.Refill(User);
         }
 
         public string Param(string name)

@@ -198,6 +198,7 @@ namespace GameServer
                     offense = "BATTLE_PVP_VICTORY_ITEM_FAILED";
                     defense = "BATTLE_PVP_FROM_DEPEAT_ITEM_SPEND_PROTECT";
                 }
+                Store.Refill(defender);
                 defender.data.dp = Math.Max(0, defender.data.dp - 1);
                 if (defender.data.dp == 0 && defender.data.city_collapse == 0)
                 {

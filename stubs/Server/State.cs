@@ -144,6 +144,7 @@ namespace GameServer
         public bool battle_session;
         public int battle_session_time_second;
         public int revision;
+        public string ap_time = "", dp_time = "", tp_time = "";             // since when the points below max refill (Store.Refill)
     }
 
     public class Session
@@ -303,9 +304,31 @@ namespace GameServer
             return it;
         }
 
+        /// <summary>
+        /// Points come back as the HUD adds them (MainUICityPlayer.Update): 5 attack and defence points and 1 stamina point
+        /// a minute, up to the max; the part of a minute passed is kept, a full gauge waits from now.
+        /// </summary>
+        public static void Refill(UserState u)
+        {
+            var now = DateTime.Now;
+            u.ap_time = Refill(ref u.data.ap, u.data.max_ap, 5, u.ap_time, now);
+            u.dp_time = Refill(ref u.data.dp, u.data.max_dp, 5, u.dp_time, now);
+            u.tp_time = Refill(ref u.data.tp, u.data.max_tp, 1, u.tp_time, now);
+        }
+
+        static string Refill(ref int points, int max, int step, string since, DateTime now)
+        {
+            if (points >= max || since == "") return CityEndpoints.Stamp(now);
+            var from = CityEndpoints.Parse(since);
+            int minutes = (int)((now - from).TotalSeconds / 60);
+            points = Math.Min(max, points + minutes * step);
+            return CityEndpoints.Stamp(points >= max ? now : from.AddMinutes(minutes));
+        }
+
         /// <summary>The counts of the user row, from the rows they count.</summary>
         public void Refresh(UserState u, Tables tables)
         {
+            Refill(u);
             var items = tables.Rows("Xml_Item");
             int Type(ItemRow it) => Tables.Int(items.Find(r => Tables.Int(r, "item_index") == it.item_index), "item_type_index");
             u.data.card_count = u.item.Count(it => Type(it) == 1);

@@ -848,5 +848,9 @@ public class CityJobTests
         // The reset popup's button starts the game again: CiScene, the patch check, the login menu.
         Harness.Send(Popup + "/UIPopupResetApplication(Clone)/ButtonOk", "OnClick");
         Harness.Until(() => Application.loadedLevelName == "LoginScene" && Find("Manager/LoginManu") is GameObject menu && menu.activeInHierarchy);
+        // The new start has its own idle deadline: a tap on the login screen opens no second popup.
+        EngineHost.Tap(null);
+        Settle();
+        Assert.True(UnityEngine.Object.FindObjectOfType<PopupResetApplication>() == null);
     }
 }

@@ -560,6 +560,17 @@ public class SocialJobTests
         OpenDeck();
         Assert.Equal(leader, Slot(1).user_item_index);
         Assert.Equal(second, Slot(2).user_item_index);
+
+        // The attack post's deck holds the leader too (it stands in each post's team): saved, back to the attack post.
+        Harness.Send(DeckScene, "Exit");
+        Harness.Until(() => PopupSceneManger.Instance.popupScene == null);
+        string attackPost = OpenScene("EnterAttackPost", "PopupAttackPostScene");
+        Harness.Send(attackPost, "DeckSetting");
+        Harness.Until(() => Find(DeckScene) != null && PopupSceneManger.Instance.isShowView);
+        Settle(10);
+        Assert.Equal(leader, Slot(1).user_item_index);
+        Harness.Send(DeckScene, "Exit");
+        Harness.Until(() => Find(attackPost) != null && Find(DeckScene) == null);
     }
 
     [Fact]

@@ -244,7 +244,8 @@ public class StoryPvpJobTests
         Assert.Equal(58, u.data.ap);
         Assert.Equal("CityScene", Application.loadedLevelName);
 
-        u.data.ap = 100;
+        // A minute later 5 points have come back (63): the attack is accepted.
+        u.ap_time = CityEndpoints.Stamp(CityEndpoints.Parse(u.ap_time).AddMinutes(-1));
         Harness.Send(AttackPost, "PvpStart");
         Harness.Until(() => Application.loadedLevelName == "AdventureScene", 600);
         Assert.Equal(new[] { 1, 2 }, ElhazData.battlePvpCheck.data.Select(c => c.forces));
@@ -258,7 +259,7 @@ public class StoryPvpJobTests
         Assert.Equal(battle.victory == 1, result.win.activeSelf);
         Assert.Equal(battle.victory == 1 ? 1 : 0, u.data.piece6);
         Assert.Equal(battle.victory == 1 ? 2 : 3, rival.data.piece6);
-        Assert.Equal(41, u.data.ap);
+        Assert.Equal(4, u.data.ap);
         Assert.Equal(battle.victory == 1 ? 1 : 0, result.itemList.transform.childCount);
         Assert.Contains(ElhazData.userDataRenewal.action, a => a.index == battle.user_battle_index && a.other_user_index == rival.data.user_index);
         Assert.Contains(rival.action, a => a.index == battle.user_battle_index && a.section.StartsWith("BATTLE_PVP_FROM_"));
