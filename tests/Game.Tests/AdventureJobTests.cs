@@ -71,12 +71,14 @@ public class AdventureJobTests
         EngineHost.RunUntil(() => false, frames);
     }
 
-    // A tap on the hunter post and its menu's enter button: the adventure map.
+    // A tap on the hunter post and its menu's enter button (the menu names the post and the button): the adventure map.
     static void OpenMap()
     {
         Harness.Send("Manager/city/POSITION1/HUNTER_POST", "OnClick");
         Harness.Until(() => Find(Menu) != null);
         Settle(2);
+        Assert.Equal(LocalizeManager.Instance.GetUIString("HUNTER_POST"), Get<UILabel>(Menu + "/labelBuildingName").text);
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("ADVENTURE_ENTER"), Get<UILabel>(Menu + "/buttonEnter").text);
         Harness.Send(Menu, "Enter");
         Harness.Until(() => Find(MapScene) != null && PopupSceneManger.Instance.isShowView);
         Settle(10);

@@ -724,6 +724,8 @@ public class SocialJobTests
         PopupUpgradeManger popup = OpenUpgrade(info, "Promotion");
         Assert.False(Harness.Drags(UpgradeCards + copy));
         Assert.Equal(LocalizeManager.Instance.GetSystemString("CARD_PROMOTION__IMPOSSIBLE_TEXT"), Text(Upgrade + "/impossibleText"));
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("PROMOTION"), Text(Upgrade + "/title"));
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("CARD_PROMOTION_PLAY"), Text(Upgrade + "/PromotionInfo/ButtonPromotion/Label"));
         popup.gameObject.SendMessage("Exit");
         Harness.Until(() => popup == null);
         var material = me.item.Single(it => it.user_item_index == copy);
