@@ -111,8 +111,9 @@ public static class Harness
     {
         GameObject onto = EngineHost.Find(target);
         Assert.True(onto != null, "no object " + target);
-        Assert.True(Drags(row), "no drag from " + row);
-        onto.SendMessage(method, Program.Dragged(EngineHost.Find(row)));
+        object item = Program.Dragged(EngineHost.Find(row));
+        Assert.True(item != null, "no drag from " + row);
+        onto.SendMessage(method, item);
     }
 
     public static bool Drags(string row) { return Program.Dragged(EngineHost.Find(row)) != null; }
