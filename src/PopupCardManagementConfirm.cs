@@ -21,8 +21,6 @@ public class PopupCardManagementConfirm : MonoBehaviour
     /// </summary>
     public void SetChargeConfirm(string cost, CardManagementTypeEnum type, bool isCard)
     {
-        text.textType = Localizer.TEXTTYPE.SYSTEM;
-
         switch (type)
         {
             case CardManagementTypeEnum.CARD_UPGRADE:

@@ -249,6 +249,8 @@ public class CityJobTests
         Harness.Until(() => Find(Popup + "/UIPopupSocialConfirmWindow(Clone)") != null);
         Settle(2);
         Assert.Equal("1", Text(Popup + "/UIPopupSocialConfirmWindow(Clone)/cost"));
+        Assert.Equal(new[] { "IMMEDIATE_COMMIT", "OPERATE_IMMEDIATE_COMMIT_CHECK_TEXT", "OPERATE_IMMEDIATELY_COMPLETE_COST" }.Select(LocalizeManager.Instance.GetSystemString),
+            new[] { "title", "subText", "costMark" }.Select(l => Text(Popup + "/UIPopupSocialConfirmWindow(Clone)/" + l)));
         Harness.Send(Popup + "/UIPopupSocialConfirmWindow(Clone)", "YesButton");
         WaitMessage(LocalizeManager.Instance.GetServerSystemString("NOT_ENOUGH_CASH"));
 
@@ -395,6 +397,8 @@ public class CityJobTests
         Harness.Send(Hud, "Requseted");
         string row = Requested + "/grid/RequestedFriend" + request.user_action_index;
         Harness.Until(() => Find(row) != null);
+        Assert.Equal(LocalizeManager.Instance.GetUIString("ACCEPT"), Text(row + "/buttonName"));
+        Assert.NotEqual("ACCEPT", Text(row + "/buttonName"));
         Harness.Send(row, "Accept");
         Harness.Until(() => Shown(Requested + "/confirmWindow"));
         Harness.Send(Requested + "/confirmWindow", "OK");

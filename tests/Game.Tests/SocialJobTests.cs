@@ -197,6 +197,8 @@ public class SocialJobTests
     {
         Harness.Send(MessageScene, show);
         Harness.Until(() => Find(NoticeBoard) != null);
+        // Its title: the board's write or the profile line's comment.
+        Harness.Until(() => Text(NoticeBoard + "/labelTitle") == LocalizeManager.Instance.GetSystemString(show == "ShowBoardWrite" ? "USER_MESSAGE_ADD" : "USER_COMMENT"));
         Get<UILabel>(NoticeBoard + "/writeText").text = text;
         Harness.Send(NoticeBoard, "WriteText");
         Settle();
@@ -626,6 +628,7 @@ public class SocialJobTests
         CardToolTip info = CardInfo(card);
         Assert.Contains(LocalizeManager.Instance.GetCardString("N10002"), info.cardName.text);
         Assert.Equal(LocalizeManager.Instance.GetUIString("LEVEL_DOT") + " 1", info.cardLevel.text);
+        Assert.Equal(LocalizeManager.Instance.GetUIString("HUNTER"), info.cardJob.text);
         Assert.True(info.menu.activeSelf);
         Assert.False(info.lockObj.activeSelf);
 
@@ -690,7 +693,9 @@ public class SocialJobTests
         popup.transform.Find(UpgradeSlot + "/closeButton").gameObject.SendMessage("OnClick");
         Assert.Equal("0", popup.transform.Find("upgradeInfo/LabelPrice").GetComponent<UILabel>().text);
         Mix(popup, material, "SelectUpgrade");
-        // The result plays; a tap closes it.
+        // The result plays, titled, with the card's info; a tap closes it.
+        Harness.Until(() => Rows<PopupCardUpgradeResult>(UIPopup).Any(r => r.resultTitle.text == LocalizeManager.Instance.GetSystemString("UPGRADE")), 1200);
+        Assert.Equal(LocalizeManager.Instance.GetUIString("KNIGHT"), Rows<PopupCardUpgradeResult>(UIPopup).Single().resultTooltip.cardJob.text);
         Harness.Until(() => { EngineHost.Tap(null); return popup == null; }, 1200);
         Settle();
 
@@ -834,8 +839,15 @@ public class SocialJobTests
         Harness.Drop(Upgrade + "/equipmentListManager/draggablePanel/Grid/ListItemEquipment_" + weapons[1], Upgrade + "/upgradeInfo/Slot/1/equipment", "SetData");
         popup.gameObject.SendMessage("SelectUpgrade");
         Harness.Until(() => Rows<PopupCardManagementConfirm>(Popup).Any());
-        Rows<PopupCardManagementConfirm>(Popup).Single().gameObject.SendMessage("YesButton");
-        // The upgrade plays and waits for a touch; the popup stays for the next upgrade of the same weapon.
+        PopupCardManagementConfirm confirm = Rows<PopupCardManagementConfirm>(Popup).Single();
+        Assert.Equal((LocalizeManager.Instance.GetSystemString("UPGRADE"), LocalizeManager.Instance.GetSystemString("EQUIP_UPGRADE_CHECK_TEXT")), (confirm.title.text, confirm.text.text));
+        confirm.gameObject.SendMessage("YesButton");
+        // The upgrade plays and waits for a touch, showing the weapon's part and job; the popup stays for the next
+        // upgrade of the same weapon.
+        EquipUpgradeEffect result = null;
+        Harness.Until(() => (result = Rows<EquipUpgradeEffect>(UIPopup).FirstOrDefault(e => !string.IsNullOrEmpty(e.limitPart.text))) != null, 1200);
+        Assert.Equal((LocalizeManager.Instance.GetUIString("WEAPON"), LocalizeManager.Instance.GetUIString("KNIGHT")), (result.limitPart.text, result.limitJob.text));
+        Assert.NotEqual("WEAPON", result.limitPart.text);
         Harness.Until(() => { EngineHost.Tap(null); return me.item.All(it => it.user_item_index != weapons[1]) && ElhazData.itemData != null && ElhazData.itemData.level == 2; }, 1200);
         Settle();
 
