@@ -86,6 +86,8 @@ public static class Scenes
                 // The auto and 2x buttons each hold the activation effect their handlers show while switched on.
                 foreach (UICheckbox toggle in new[] { adventure.GetComponent<AdventureManager>().auto, adventure.GetComponent<AdventureManager>().doubleSpeed })
                     Child(toggle.gameObject, "EffectAdventureButtonActivation");
+                // The area name shows its key (the map area's name) as an adventure string.
+                adventure.GetComponent<AdventureManager>().areaName.textType = Localizer.TEXTTYPE.ADVENTURE;
                 break;
             default:
                 Debug.LogError("Unknown scene " + name);

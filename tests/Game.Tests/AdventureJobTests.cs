@@ -139,7 +139,9 @@ public class AdventureJobTests
         Assert.True(Find(AreaInfo + "/rankTab[0]/normalCheckBox").activeSelf);
         Assert.True(Find(AreaInfo + "/rankTab[1]/disableCheckBox").activeSelf);
 
+        // The journey shows the area's name.
         GoAdventure();
+        Harness.Until(() => Get<UILabel>("Manager/areaName").text == LocalizeManager.Instance.GetAdventureAreaString("AREA101"));
         Assert.Equal(10101, ElhazData.currentMapAreaData.map_area_detail_index);
         Assert.Equal(10101, ElhazData.adventureEnter.map_area_detail_index);
         Assert.Equal(5, Server(u => u.data.tp));

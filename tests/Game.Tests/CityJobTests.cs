@@ -595,8 +595,9 @@ public class CityJobTests
         Harness.Send(Menu, "Enter");
         Harness.Until(() => Find(Training) != null && PopupSceneManger.Instance.isShowView && Area(2) != null);
 
-        // Area 2 wants a level-2 post and one finished training: it shows locked and a dropped card is not taken.
+        // Area 2 wants a level-2 post and one finished training: it shows locked (and says so) and a dropped card is not taken.
         Assert.True(Shown(Area(2) + "/unenableArea"));
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("TRAINING_LIMIT_TEXT"), Text(Area(2) + "/text/LabelText"));
         Harness.Drop(TrainingCards + card, Area(2) + "/trainingCardSlot", "SetCard");
         Settle(10);
         Assert.Null(Find(Popup + "/UIPopupSetTraining(Clone)"));
@@ -613,6 +614,9 @@ public class CityJobTests
         Harness.Until(() => Find(Popup + "/UIPopupTrainingSelect(Clone)") != null);
         Settle(2);
         Assert.Equal("1", Text(Popup + "/UIPopupTrainingSelect(Clone)/cost/LabelValue"));
+        Assert.Equal(LocalizeManager.Instance.GetAdventureAreaString("TRAINING_AREA1"), Text(Popup + "/UIPopupTrainingSelect(Clone)/title"));
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("TRAINING_IMMEDIATE_COMMIT_CHECK_TEXT"), Text(Popup + "/UIPopupTrainingSelect(Clone)/cost/LabelText"));
+        Assert.Equal(LocalizeManager.Instance.GetUIString("YES"), Text(Popup + "/UIPopupTrainingSelect(Clone)/cashButton/labelCashButton"));
         Harness.Send(Popup + "/UIPopupTrainingSelect(Clone)", "Ok");
         Harness.Until(() => Find(Popup + "/UIPopupTrainingComplete(Clone)") != null);
         Assert.Equal(0, Server(Me, u => u.data.cash));
@@ -674,6 +678,8 @@ public class CityJobTests
         // Cancelled: the card comes back, half the gold too.
         Harness.Until(() => Area(1) != null);
         Harness.Send(Area(1), "Cancel");
+        Harness.Until(() => Find(Popup + "/UIPopupTrainingSelect(Clone)") != null);
+        Assert.Equal(LocalizeManager.Instance.GetUIString("TRAINING_CANCLE"), Text(Popup + "/UIPopupTrainingSelect(Clone)/normalButton/labelNormalButton"));
         Confirm("UIPopupTrainingSelect");
         Harness.Until(() => !Server(Me, u => u.continues.Any()) && !TimerController.Instance.isTraining);
         Assert.Equal(450, Server(Me, u => u.data.gold));
@@ -718,6 +724,8 @@ public class CityJobTests
         Harness.Until(() => Find(shop + "/draggablePanel/shop_" + shopItemIndex) != null && Find(Popup + "/UIPopupConfirmWindow(Clone)") == null);
         Harness.Send(shop + "/draggablePanel/shop_" + shopItemIndex, "Buy");
         Harness.Until(() => Find(Popup + "/UIPopupConfirmWindow(Clone)") != null);
+        Assert.Equal(LocalizeManager.Instance.GetUIString("BUY"), Text(Popup + "/UIPopupConfirmWindow(Clone)/button/ButtonYes/Label"));
+        Harness.Until(() => Text(Popup + "/UIPopupConfirmWindow(Clone)/button/ButtonNo/Label") == LocalizeManager.Instance.GetUIString("CANCEL"));
         Harness.Send(Popup + "/UIPopupConfirmWindow(Clone)", "YesButton");
     }
 

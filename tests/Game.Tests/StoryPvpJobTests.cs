@@ -229,11 +229,12 @@ public class StoryPvpJobTests
         Harness.Send("Manager/playerUI", "EnterAttackPost");
         Harness.Until(() => Find(AttackPost) != null && ElhazData.battlePvpUserData.user_index > 0, 600);
 
-        // The relic piece 6: only the users holding it are offered; the first is shown with its defense team.
+        // The relic piece 6: only the users holding it are offered; the first is shown with its defense team (an even match).
         Harness.Send(AttackPost, "PieceSelect", 6);
         Harness.Until(() => ElhazData.wishPieceIndex == 6 && Find(AttackPost + "/otherDeckInfo/LabelOtherUserName").GetComponent<UILabel>().text == rival.data.name, 600);
         Assert.Equal(rival.data.user_index, ElhazData.battlePvpUserData.user_index);
         Assert.Equal("59", Find(AttackPost + "/needAp").GetComponent<UILabel>().text);
+        Assert.Equal(LocalizeManager.Instance.GetSystemString("EQUALITY"), Find(AttackPost + "/labelMatchCompare").GetComponent<UILabel>().text);
         Assert.True(Find(AttackPost + "/pvpStart").GetComponent<UIImageButton>().isEnabled);
 
         // Attack points below the cost (50 + 3 x card cost 3): refused with the server's reason, nothing spent.
