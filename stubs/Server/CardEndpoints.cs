@@ -77,8 +77,9 @@ namespace GameServer
         /// <summary>
         /// Checks a mix: the base (user_item_index) and the materials (offer_user_item_index_list, or offer_user_item_index
         /// for one) are the user's, of the base's kind, and free (not locked, in a team, the leader or in training);
-        /// upgrade needs a base below max level; promotion and awakening take one copy of the base card, promotion a card
-        /// that has a next card and a material at max level and max soul, awakening one below max_awake; the gold the upgrade popup shows must be there.
+        /// upgrade needs a base below max level; promotion and awakening take one card, awakening a copy of a base below
+        /// max_awake, promotion a card of the base's grade at max level and max soul (a copy only of a card that has a next
+        /// card, another card only where the tables hold a card of the next grade); the gold the upgrade popup shows must be there.
         /// </summary>
         static Reply MixCheck(Ctx c, bool card)
         {
@@ -137,9 +138,11 @@ namespace GameServer
                                    : new[] { 0, 25, 63, 144, 280, 400, 800 }[Math.Clamp(grade, 0, 6)];
                     break;
                 case PROMOTION:
-                    if (offers[0].item_index != b.item_index || Tables.Int(info, "next_item_index") <= 0) return NoPromotion;
-                    // as the popup's list: the material at its max level and max soul
-                    if (offers[0].level < Tables.Int(info, "max_level") || offers[0].soul < offers[0].max_soul) return NoPromotion;
+                    // as the popup's list: a card of the base's grade with a job, at its max level and max soul; a copy of
+                    // the base only when it has a next card, another card when the tables hold a card of the next grade
+                    var oi = Info(c.Tables, offers[0].item_index);
+                    if (Tables.Int(oi, "grade_index") != grade || Tables.Int(oi, "job_index") == 0 || Promotions(c.Tables, info, offers[0]).Count == 0) return NoPromotion;
+                    if (offers[0].level < Tables.Int(oi, "max_level") || offers[0].soul < offers[0].max_soul) return NoPromotion;
                     price = new[] { 0, 781, 3125, 12500, 50000, 200000, 0 }[Math.Clamp(grade, 0, 6)];
                     break;
                 case AWAKE:
@@ -153,6 +156,14 @@ namespace GameServer
             return null;
         }
 
+        /// <summary>What a promotion makes of the base card: with a copy, its next card; with another card, a card of the next grade.</summary>
+        static List<Dictionary<string, string>> Promotions(Tables tables, Dictionary<string, string> info, ItemRow offer)
+        {
+            bool copy = offer.item_index == Tables.Int(info, "item_index");
+            return tables.Rows("Xml_Item").Where(r => copy ? Tables.Int(r, "item_index") == Tables.Int(info, "next_item_index")
+                : Tables.Int(r, "item_type_index") == 1 && Tables.Int(r, "grade_index") == Tables.Int(info, "grade_index") + 1).ToList();
+        }
+
         static bool Equipped(UserState u, long index)
         {
             return u.item.Any(it => it.equip1 == index || it.equip2 == index || it.equip3 == index || it.equip4 == index);
@@ -162,7 +173,8 @@ namespace GameServer
         /// Processes the checked mix (checked again): the gold is paid, the materials are used up and the base changes.
         /// Upgrade: a card gains the experience and soul the upgrade popup expects, an equipment 100/50/25/10 experience
         /// a material by grade; levels follow from the experience (Xml_CardLevel, Xml_EquipLevel). Promotion: the card
-        /// becomes its next card at level 1. Awakening: awake + 1. Packet2.MixResult.
+        /// becomes its next card (with a copy) or a card of the next grade drawn from the tables (with another card) at
+        /// level 1. Awakening: awake + 1. Packet2.MixResult.
         /// </summary>
         static Reply MixProcess(Ctx c, bool card)
         {
@@ -214,8 +226,9 @@ namespace GameServer
                     }
                     break;
                 case PROMOTION:
-                    b.item_index = Tables.Int(info, "next_item_index");
-                    var next = Info(c.Tables, b.item_index);
+                    var drawn = Promotions(c.Tables, info, offers[0]);
+                    var next = drawn[Random.Shared.Next(drawn.Count)];
+                    b.item_index = Tables.Int(next, "item_index");
                     b.level = 1;
                     b.exp = 0;
                     b.awake = Math.Max(b.awake, offers[0].awake);

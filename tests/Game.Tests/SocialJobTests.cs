@@ -710,10 +710,11 @@ public class SocialJobTests
     }
 
     [Fact]
-    public void PromotionNeedsItsGoldAndAwakeningTakesACopyOfTheCard()
+    public void PromotionNeedsItsGoldAwakeningTakesACopyAndAnotherCardPromotesToTheNextGrade()
     {
         NewPlayer(Unique("Awk"));
         ClaimPost(10001);
+        ClaimPost(10002);
         var me = Me;
         long leader = me.data.leader, copy = me.item.Single(it => it.item_index == 10001 && it.user_item_index != leader).user_item_index;
         // A level-1 copy is no material: the popup's list offers none, and says so. At max level and soul, a player who
@@ -749,6 +750,19 @@ public class SocialJobTests
         Assert.DoesNotContain(me.item, it => it.user_item_index == copy);
         Assert.Equal(100, me.data.gold);
         Assert.Equal(1, ElhazData.inventory.GetCardData(leader).variableData.awake);
+
+        // Another card of its grade at max level and soul: the card becomes one of the next grade.
+        material = me.item.Single(it => it.item_index == 10002);
+        long other = material.user_item_index;
+        (material.level, material.soul, me.data.gold) = (10, material.max_soul, 1000);
+        shown = ElhazData.inventory.GetCardData(other).variableData;
+        (shown.level, shown.soul) = (10, shown.max_soul);
+        popup = OpenUpgrade(info, "Promotion");
+        Mix(popup, other, "SelectUpgrade");
+        Harness.Until(() => { EngineHost.Tap(null); return popup == null; }, 1200);
+        Assert.Equal(2, Cache.Item.GetData(me.item.Single(it => it.user_item_index == leader).item_index).grade_index);
+        Assert.DoesNotContain(me.item, it => it.user_item_index == other);
+        Assert.Equal(1000 - 781, me.data.gold);
     }
 
     // ---------------------------------------------------------------- J22 equipment, J23 gear on a card
@@ -818,7 +832,7 @@ public class SocialJobTests
     [Fact]
     public void WeaponIsUpgradedWithAnotherWeapon()
     {
-        NewPlayer(Unique("Fus"));
+        string prefs = NewPlayer(Unique("Fus"));
         ClaimPost(30001);
         var me = Me;
         long[] weapons = me.item.Where(it => it.item_index == 30001).Select(it => it.user_item_index).ToArray();
@@ -831,6 +845,9 @@ public class SocialJobTests
         Harness.Send(ManagementScene + "/equipmentSlot[0]", "OnClick");
         Harness.Until(() => Rows<PopupUpgradeManger>(UIPopup).Any());
         PopupUpgradeManger popup = Rows<PopupUpgradeManger>(UIPopup).Single();
+        // The popup's equipment sort, by grade (its fourth row), is kept for the management screen.
+        Harness.Send(Upgrade + "/equipmentListManager/popupList", "Select", 3);
+        string sort = Get<UIPopupList>(Upgrade + "/equipmentListManager/popupList").selection;
         Harness.Drop(Upgrade + "/equipmentListManager/draggablePanel/Grid/ListItemEquipment_" + weapons[1], Upgrade + "/upgradeInfo/Slot/1/equipment", "SetData");
         popup.gameObject.SendMessage("SelectUpgrade");
         Harness.Until(() => Rows<PopupCardManagementConfirm>(Popup).Any());
@@ -845,5 +862,11 @@ public class SocialJobTests
         Assert.Equal(gold - 25, me.data.gold);
         Assert.False(ElhazData.inventory.weapon.ContainsKey(weapons[1]));
         Assert.Equal(2, ElhazData.inventory.weapon[weapons[0]].level);
+
+        // The next start's management screen shows the same sort.
+        Return(prefs);
+        OpenScene("Management", "PopupCardManagementScene");
+        Assert.Equal(LocalizeManager.Instance.GetUIString("SORT_GRADE"), sort);
+        Assert.Equal(sort, Get<UIPopupList>(ManagementScene + "/equipmentListManager/popupList").selection);
     }
 }
