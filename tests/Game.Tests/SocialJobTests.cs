@@ -734,10 +734,15 @@ public class SocialJobTests
         Assert.Equal(LocalizeManager.Instance.GetSystemString("CARD_PROMOTION_PLAY"), Text(Upgrade + "/PromotionInfo/ButtonPromotion/Label"));
         popup.gameObject.SendMessage("Exit");
         Harness.Until(() => popup == null);
-        var material = me.item.Single(it => it.user_item_index == copy);
-        (material.level, material.soul) = (10, material.max_soul);
-        var shown = ElhazData.inventory.GetCardData(copy).variableData;
-        (shown.level, shown.soul) = (10, shown.max_soul);
+        // A material at max level and soul, on the server and as the client holds it.
+        void AtMax(long card)
+        {
+            var row = me.item.Single(it => it.user_item_index == card);
+            (row.level, row.soul) = (10, row.max_soul);
+            var shown = ElhazData.inventory.GetCardData(card).variableData;
+            (shown.level, shown.soul) = (10, shown.max_soul);
+        }
+        AtMax(copy);
         popup = OpenUpgrade(info, "Promotion");
         Mix(popup, copy, "SelectUpgrade");
         Settle();
@@ -757,11 +762,9 @@ public class SocialJobTests
         Assert.Equal(1, ElhazData.inventory.GetCardData(leader).variableData.awake);
 
         // Another card of its grade at max level and soul: the card becomes one of the next grade.
-        material = me.item.Single(it => it.item_index == 10002);
-        long other = material.user_item_index;
-        (material.level, material.soul, me.data.gold) = (10, material.max_soul, 1000);
-        shown = ElhazData.inventory.GetCardData(other).variableData;
-        (shown.level, shown.soul) = (10, shown.max_soul);
+        long other = me.item.Single(it => it.item_index == 10002).user_item_index;
+        AtMax(other);
+        me.data.gold = 1000;
         popup = OpenUpgrade(info, "Promotion");
         Mix(popup, other, "SelectUpgrade");
         Harness.Until(() => { EngineHost.Tap(null); return popup == null; }, 1200);
