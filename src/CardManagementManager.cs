@@ -83,6 +83,11 @@ public class CardManagementManager : MonoBehaviour
         EquipmentUpgrade();
     }
 
+    private void Exit()
+    {
+        PopupSceneManger.Instance.CloseScene();
+    }
+
     /// <summary>
     /// 장비 강화 - 대상 장비는 ElhazData.itemData
     /// </summary>

@@ -720,6 +720,7 @@ public class SocialJobTests
         NewPlayer(Unique("Awk"));
         ClaimPost(10001);
         ClaimPost(10002);
+        ClaimPost(30001);
         var me = Me;
         long leader = me.data.leader, copy = me.item.Single(it => it.item_index == 10001 && it.user_item_index != leader).user_item_index;
         // A level-1 copy is no material: the popup's list offers none, and says so. At max level and soul, a player who
@@ -761,15 +762,22 @@ public class SocialJobTests
         Assert.Equal(100, me.data.gold);
         Assert.Equal(1, ElhazData.inventory.GetCardData(leader).variableData.awake);
 
-        // Another card of its grade at max level and soul: the card becomes one of the next grade.
+        // Another card of its grade at max level and soul, wearing a weapon: the expected card is "???" with no awake;
+        // the card becomes one of the next grade with the higher awake plus one, and the weapon is free again.
         long other = me.item.Single(it => it.item_index == 10002).user_item_index;
         AtMax(other);
+        var weapon = me.item.First(it => it.item_index == 30001);
+        (me.item.Single(it => it.user_item_index == other).equip1, weapon.is_lock) = (weapon.user_item_index, 1);
         me.data.gold = 1000;
         popup = OpenUpgrade(info, "Promotion");
         Mix(popup, other, "SelectUpgrade");
+        Assert.Equal("???", Text(Upgrade + "/PromotionInfo/MaterialSlot/SetImage/name"));
+        Assert.False(Shown(Upgrade + "/PromotionInfo/MaterialSlot/SetImage/awakeInfo/awake"));
         Harness.Until(() => { EngineHost.Tap(null); return popup == null; }, 1200);
         Assert.Equal(2, Cache.Item.GetData(me.item.Single(it => it.user_item_index == leader).item_index).grade_index);
+        Assert.Equal(2, me.item.Single(it => it.user_item_index == leader).awake);
         Assert.DoesNotContain(me.item, it => it.user_item_index == other);
+        Assert.Equal(0, weapon.is_lock);
         Assert.Equal(1000 - 781, me.data.gold);
     }
 
@@ -835,6 +843,12 @@ public class SocialJobTests
         Assert.Equal(0, ElhazData.inventory.GetCardData(leader).variableData.equip1);
         Assert.Equal(0, ElhazData.inventory.weapon[weapon].is_lock);
         Assert.Equal(gold - 20, me.data.gold);
+
+        // Its exit returns to the city, and the HUD opens it again.
+        GameObject screen = Find(ManagementScene);
+        Harness.Send(ManagementScene, "Exit");
+        Harness.Until(() => PopupSceneManger.Instance.popupScene == null && screen == null);
+        OpenScene("Management", "PopupCardManagementScene");
     }
 
     [Fact]
