@@ -174,7 +174,8 @@ namespace GameServer
         /// Upgrade: a card gains the experience and soul the upgrade popup expects, an equipment 100/50/25/10 experience
         /// a material by grade; levels follow from the experience (Xml_CardLevel, Xml_EquipLevel). Promotion: the card
         /// becomes its next card (with a copy) or a card of the next grade drawn from the tables (with another card) at
-        /// level 1; both take the higher awake of the two, plus one. A used material's gear comes off. Packet2.MixResult.
+        /// level 1. Promotion and awakening: the higher awake of the two cards plus one, up to max_awake. A used material's
+        /// gear comes off. Packet2.MixResult.
         /// </summary>
         static Reply MixProcess(Ctx c, bool card)
         {
@@ -244,7 +245,8 @@ namespace GameServer
             foreach (var o in offers)
             {
                 if (Type(c.Tables, o) == 1 && !u.card_book.Contains(o.item_index)) u.card_book.Add(o.item_index);
-                foreach (var worn in u.item.Where(it => it.user_item_index > 0 && new[] { o.equip1, o.equip2, o.equip3, o.equip4 }.Contains(it.user_item_index))) worn.is_lock = 0;
+                long[] worn = { o.equip1, o.equip2, o.equip3, o.equip4 };
+                foreach (var gear in u.item.Where(it => worn.Contains(it.user_item_index))) gear.is_lock = 0;
                 u.item.Remove(o);
             }
             if (Type(c.Tables, b) == 1 && !u.card_book.Contains(preItem)) u.card_book.Add(preItem);
