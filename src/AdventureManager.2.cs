@@ -111,6 +111,7 @@ public partial class AdventureManager : MonoBehaviour
 			{
 				if (!objEffectPool.ContainsKey(objEffect[i]))
 				{
+					yield return StartCoroutine(LoadEffect(objEffect[i]));
 					if(ElhazData.characterModel.effect.ContainsKey(objEffect[i]))
 					{
 						ObjectPool effectPool = new ObjectPool(10, ElhazData.characterModel.effect[objEffect[i]] as UnityEngine.Object);
