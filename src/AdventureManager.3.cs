@@ -613,7 +613,7 @@ public partial class AdventureManager : MonoBehaviour
 			Debug.Log(illustName+" :: "+teamData.intro_repr_item_index);
 			
 			yield return StartCoroutine(Download.Instance.LoadData<Texture>(illustName));
-			Debug.Log(illustName + " / " + Download.Instance.GetData(illustName).Equals(null));
+			Debug.Log(illustName + " / " + (null == Download.Instance.GetData(illustName)));
 			uiPopupMonsterTalk.SetActive(true);
 			Function.FindChild(uiPopupMonsterTalk, "IllustrationTexture").GetComponent<UITexture>().mainTexture = Download.Instance.GetData(illustName) as Texture;
 			Function.FindChild(uiPopupMonsterTalk, "LabelTalk").GetComponent<UILabel>().text = LocalizeManager.Instance.GetMonsterTalkString(teamData.intro_text);
@@ -731,6 +731,7 @@ public partial class AdventureManager : MonoBehaviour
 
 		battleTurn.text = "0";
 		int playerMaxHp = 0;
+		int playerCurrHp = 0;
 		int otherMaxHp = 0;
 
 		foreach ( CharacterDataSet dataSet in characterDataSet.Values ) {
@@ -738,6 +739,7 @@ public partial class AdventureManager : MonoBehaviour
 			if ( dataSet.data.forces == (int)ForcesEnum.ALLY && false == dataSet.isDead ) {
 				
 				playerMaxHp += dataSet.data.max_health;
+				playerCurrHp += dataSet.data.current_health;
 				Function.ProgressBarNoneText(dataSet.characterHpGauge.hpProgressBar, dataSet.data.current_health, dataSet.data.max_health);
 				dataSet.characterHpGauge.gameObject.SetActive(true);
 				dataSet.characterHpGauge.skillText.SetActive(false);
@@ -752,7 +754,7 @@ public partial class AdventureManager : MonoBehaviour
 			}
 		}
 		
-		Function.ProgressBar(playerHpProgressBar, playerMaxHp, playerMaxHp);
+		Function.ProgressBar(playerHpProgressBar, playerCurrHp, playerMaxHp);
 		Function.ProgressBar(otherHpProgressBar, otherMaxHp, otherMaxHp);
 
 		// 전투개시 !!..
