@@ -155,7 +155,12 @@ public partial class AdventureManager : MonoBehaviour {
             }
         }
         else {
-            Function.ProgressBar(progressBar, currentValue, maxValue);
+            if (isNonText) {
+                Function.ProgressBarNoneText(progressBar, currentValue, maxValue);
+            }
+            else {
+                Function.ProgressBar(progressBar, currentValue, maxValue);
+            }
         }
     }
 
@@ -327,10 +332,10 @@ public partial class AdventureManager : MonoBehaviour {
 		TargetEnum moveTargetIndex = (TargetEnum)Convert.ToInt32(p["p1"]);
 		int abilityLevelIndex = p.ContainsKey("p3") ? Convert.ToInt32(p["p3"]) : 0;
 		int motionType = 0;
-		Packet2.CharacterData characterData = (characterDataSet[moveTargetIndex] as CharacterDataSet).data;
 		if (TargetEnum.NONE == moveTargetIndex) {
 			yield break;
 		}
+		Packet2.CharacterData characterData = (characterDataSet[moveTargetIndex] as CharacterDataSet).data;
 		if (0 < abilityLevelIndex) {
 			// 스킬일 때
 			motionType = Cache.AbilityLevel.GetData(abilityLevelIndex).motion;
