@@ -246,14 +246,14 @@ public class AdventureMapManager : MonoBehaviour
             adventureMapPrefab.Add(mapData.map_index, adventureMapObj);
         }
 
-        if (0 >= mapIndexData.Count)
+        if (0 >= setMapIndex)
         {
             Exit();
             yield break;
         }
 
         // 마지막 맵 정보 추가
-        int lastPreIndex = mapIndexData[mapIndexData.Count - 1].thisIndex;
+        int lastPreIndex = (0 < mapIndexData.Count) ? mapIndexData[mapIndexData.Count - 1].thisIndex : 0;
         mapIndexData.Add(new MapIndexData(setMapIndex, lastPreIndex, 0));
 
         if (currentMapIndex.Equals(0))
