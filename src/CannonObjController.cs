@@ -43,8 +43,8 @@ public class CannonObjController : MonoBehaviour
 	{
 		isPlaying = false;
 		
-		StopCoroutine (PlayCannonAni ());
-		StartCoroutine (PlayCannonAni ());
+		StopCoroutine ("PlayCannonAni");
+		StartCoroutine ("PlayCannonAni");
 	}
 
 	private IEnumerator PlayCannonAni ()
