@@ -125,7 +125,7 @@ public class CharacterHpGauge : MonoBehaviour {
 			AdventureManager.Instance.SetObjectSpeed(this.skillText);
 		}
 		
-		private void OnEnabled()
+		private void OnEnable()
 		{
 			this.skillText.SetActive(false);
 		}
