@@ -283,7 +283,7 @@ public class Client : MonoBehaviour
         while (true)
         {
             int currCount = Download.Instance.loadThisCount + this.loadXmlCount;
-            int maxCount = Download.Instance.loadMaxCount + 39;
+            int maxCount = Download.Instance.loadMaxCount + 40;
             float result = (float)currCount / (float)maxCount;
 
             if (EventFunc != null)
