@@ -518,8 +518,8 @@ public class ClientManager : MonoBehaviour
 
                 // dx1 and dx2 are how far content passes the left and right clip edges, each
                 // turned into a fraction of content length and clamped to 0..1.
-                float dx1 = (clipRange.x - scaleHalfX) - b.min.x;
-                float dx2 = b.max.x - scaleHalfX - clipRange.x;
+                float dx1 = (clipRange.x - scaleHalfX) - min.x;
+                float dx2 = max.x - scaleHalfX - clipRange.x;
                 float lengthX = (max.x - min.x);
 
                 dx1 = Mathf.Clamp01(dx1 / lengthX);
