@@ -552,8 +552,10 @@ public class CreateCharacter : MonoBehaviour
 			if (objEffect[i] > 0)
 			{
 				// Object effects are not instantiated per character. One pool of 10 per effect
-				// index is shared through objEffectPool, and dataSet keeps only the index. A pool
-				// is created only when that effect is already cached.
+				// index is shared through objEffectPool, and dataSet keeps only the index. The
+				// effect is downloaded if needed before its pool is created.
+				yield return StartCoroutine(LoadEffect(objEffect[i]));
+
 				if (!objEffectPool.ContainsKey(objEffect[i]))
 				{
 					if (ElhazData.characterModel.effect.ContainsKey(objEffect[i]))
