@@ -283,6 +283,7 @@ public class CreateCharacterTool : MonoBehaviour
             dataSet.boundForward = Function.FindChild(dataSet.character, "BOUND_FORWARD").GetComponent<SphereCollider>();
             dataSet.boundSlow = Function.FindChild(dataSet.character, "BOUND_SLOW").GetComponent<SphereCollider>();
 
+            yield return StartCoroutine(SetEffect(groundEffect, headEffect, bodyEffect, weaponLeftEffect, weaponRightEffect, shadowEffect, objEffect, projEffect, dataSet));
             yield return StartCoroutine(SetAnimation(animation, dataSet.character));
         }
         yield break;
@@ -314,9 +315,14 @@ public class CreateCharacterTool : MonoBehaviour
         Animation anim = characterObject.GetComponent<Animation>();
         if (0 < anim.GetClipCount())
         {
+            List<string> clipNames = new List<string>();
             foreach (AnimationState animState in anim)
             {
-                anim.RemoveClip(animState.name);
+                clipNames.Add(animState.name);
+            }
+            foreach (string clipName in clipNames)
+            {
+                anim.RemoveClip(clipName);
             }
         }
 
