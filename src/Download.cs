@@ -421,12 +421,12 @@ public class Download : MonoBehaviour
                     yield break;
 
                 case PatchState.FAIL:
-                    isLogRun = true;
+                    isLogRun = false;
                     yield break;
 
                 case PatchState.NONE:
                 case PatchState.INVALID_STATE:
-                    isLogRun = true;
+                    isLogRun = false;
 
                     if (CallbackProcessError != null)
                         CallbackProcessError ("Invalid State Error!!");
@@ -536,7 +536,7 @@ public class Download : MonoBehaviour
                 patchState = PatchState.DOWNLOAD;
             else if (code.Equals (0))
             {
-                progress = 1f;
+                Progress = 1f;
                 patchState = PatchState.END_PROCESS;
             }
             else
@@ -643,6 +643,7 @@ public class Download : MonoBehaviour
                 if (CallbackProcessError != null)
                     CallbackProcessError("patch file checksum error!");
 
+                isPatchRun = false;
                 patchState = PatchState.FAIL;
                 yield break;
             }
@@ -671,6 +672,7 @@ public class Download : MonoBehaviour
                 if (CallbackProcessError != null)
                     CallbackProcessError(e.Message);
 
+                isPatchRun = false;
                 patchState = PatchState.FAIL;
                 yield break;
             }
@@ -678,7 +680,7 @@ public class Download : MonoBehaviour
 
         isLogRun = false;
         isPatchRun = false;
-        progress = 1f;
+        Progress = 1f;
 
         patchState = PatchState.END_PROCESS;
     }
@@ -715,7 +717,6 @@ public class Download : MonoBehaviour
             doc.XmlResolver = null;
             doc.PreserveWhitespace = true;
             XmlAESHelper.AESLoadXml (doc, xmlStr);
-            doc.InnerXml = doc.InnerXml.Replace ("&", "&amp;");
 
             XmlNode rootNode = doc.DocumentElement;
             XmlNodeList dataNodes = doc.SelectNodes ("PatchDatabase/Data");
