@@ -21,6 +21,8 @@ public class EquipmentToolTip : MonoBehaviour
 
     private long tickTime;
 
+    private IEnumerator closeRoutine = null;
+
     public void SetPosition(Vector2 offset)
     {
         pivot.localPosition = offset;
@@ -72,7 +74,11 @@ public class EquipmentToolTip : MonoBehaviour
     /// <summary> Tab을 유지할 시간을 현재 시간으로 refresh /// </summary>
     public void SetOnTime()
     {
-        StopCoroutine(Close());
+        if (null != closeRoutine)
+        {
+            StopCoroutine(closeRoutine);
+            closeRoutine = null;
+        }
 
         if (!gameObject.activeSelf)
         {
@@ -123,7 +129,8 @@ public class EquipmentToolTip : MonoBehaviour
             if (rateTime <= addTime)
             {
                 isClose = true;
-                StartCoroutine(Close());
+                closeRoutine = Close();
+                StartCoroutine(closeRoutine);
             }
         }
     }
