@@ -56,6 +56,7 @@ public class ExpectGetCardInfo : MonoBehaviour {
 		}
 		else
 		{
+			awakeInfo.gameObject.SetActive(true);
 			// When the thumbnail is missing, the name label is not written either and keeps its
 			// previous text.
 			if(ElhazData.cardThumbnail.ContainsKey(itemIndex))
