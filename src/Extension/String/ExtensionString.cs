@@ -67,7 +67,7 @@ namespace Extension.String
             // Compares part by part as integers. "1.2.3" against "1.3" differs at the second part
             // and returns "1.3". If the larger side's first part is "0", the result becomes
             // "1.0.0". If all shared parts are equal, such as "1.2" against "1.2.1", the result is
-            // version unless the first part checked is "0". Any part that is not a number makes
+            // the longer one unless the first part checked is "0". Any part that is not a number makes
             // int.Parse throw, which is caught and turned into "1.0.0".
             string[] sourceVersion = version.Split('.');
             string[] targetVersion = value.Split('.');
@@ -101,7 +101,7 @@ namespace Extension.String
                     {
                         n = sourceVersion[0].Equals("0");
                     }
-                    result = n ? "1.0.0" : version;
+                    result = n ? "1.0.0" : (sourceVersion.Length < targetVersion.Length ? value : version);
                 }
             }
             catch
