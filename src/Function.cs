@@ -215,10 +215,11 @@ public static class Function
 
     public static void SystemMessage(GameObject parent, UnityEngine.Object child, string message)
     {
-        GameObject tempObject = Find("UIPopupSystemMessage");
+        GameObject tempObject = Find("UIPopupSystemMessage(Clone)");
 
         if (tempObject != null)
         {
+            tempObject.transform.parent = null;
             UnityEngine.Object.Destroy(tempObject);
         }
 
