@@ -241,7 +241,7 @@ public class GoodsInfo
 	{
 		if(isExpired == false)
 		{
-			double gap 		= 	(DateTime.Now.Ticks - tick) / TimeSpan.TicksPerSecond;
+			double gap 		= 	(double)(DateTime.Now.Ticks - tick) / TimeSpan.TicksPerSecond;
 
 			if(0.5f <=  gap  )
 			{
