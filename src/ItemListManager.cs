@@ -1003,6 +1003,7 @@ public class ItemListManager : MonoBehaviour
             {
                 if (listItemObj == null || listItemObj.Length < itemDataList.Count)
                 {
+                    if (listItemObj != null) { foreach (GameObject oldObj in listItemObj) { if (oldObj != null) Destroy(oldObj); } }
                     listItemObj = new GameObject[itemDataList.Count];
 
                     GameObject obj = null;
@@ -1019,6 +1020,7 @@ public class ItemListManager : MonoBehaviour
             {
                 if (multiListItemObj == null || multiListItemObj.Length < itemDataList.Count)
                 {
+                    if (multiListItemObj != null) { foreach (GameObject oldObj in multiListItemObj) { if (oldObj != null) Destroy(oldObj); } }
                     multiListItemObj = new GameObject[itemDataList.Count];
 
                     GameObject obj = null;
@@ -1036,6 +1038,7 @@ public class ItemListManager : MonoBehaviour
         {
             if (listItemObj == null || listItemObj.Length < itemDataList.Count)
             {
+                if (listItemObj != null) { foreach (GameObject oldObj in listItemObj) { if (oldObj != null) Destroy(oldObj); } }
                 listItemObj = new GameObject[itemDataList.Count];
 
                 GameObject obj = null;
@@ -1147,7 +1150,7 @@ public class ItemListManager : MonoBehaviour
         grid.Reposition();
         if (isResetPosition)
         {
-            draggablePanel.ResetPosition();
+            currDraggablePanel.ResetPosition();
         }
 
         if (!sortTab[currentSortIndex].isChecked)
@@ -1368,7 +1371,7 @@ public class ItemListManager : MonoBehaviour
         grid.Reposition();
         if (isResetPosition)
         {
-            draggablePanel.ResetPosition();
+            currDraggablePanel.ResetPosition();
         }
     }
 
@@ -1589,7 +1592,8 @@ public class ItemListManager : MonoBehaviour
                     }
                     else if (!selectTypeEnum.Equals(CardSelectTypeEnum.CARD_STORAGE))
                     {
-                        data.isVisible = (0 >= item.itemData.variableData.is_lock && !item.itemData.variableData.user_item_index.Equals(ElhazData.userDataRenewal.data.leader))
+                        data.isVisible = (0 >= item.itemData.variableData.is_lock && !item.itemData.variableData.user_item_index.Equals(ElhazData.userDataRenewal.data.leader)
+                            && !item.itemData.variableData.user_item_index.Equals(ElhazData.userDataRenewal.data.sub_leader))
                             && 0 >= item.itemData.variableData.team_index;
                     }
                     item.CardAble(data.isVisible);
@@ -1718,7 +1722,7 @@ public class ItemListManager : MonoBehaviour
             Function.AttachChild(CityManager.Instance.uiPopup, equipThumbnailTooltip);
         }
 
-        StopCoroutine(EquipThumbnailTooltipCloseChecker());
+        StopCoroutine("EquipThumbnailTooltipCloseChecker");
 
         //★ tooltip
         equipThumbnailTooltip.SetActive(true);
@@ -1765,7 +1769,7 @@ public class ItemListManager : MonoBehaviour
 
         equipThumbnailTooltip.transform.localPosition += Vector3.back * 100f;
 
-        StartCoroutine(EquipThumbnailTooltipCloseChecker());
+        StartCoroutine("EquipThumbnailTooltipCloseChecker");
 
         EquipToolTip tooltip = equipThumbnailTooltip.GetComponent<EquipToolTip>();
         string strength = string.Empty;
@@ -1784,7 +1788,7 @@ public class ItemListManager : MonoBehaviour
             tmp = itemData.health + data.health;
             if (0 < tmp)
             {
-                strength = (LocalizeManager.Instance.GetUIString("HEALTH") + " +" + tmp);
+                strength += (string.IsNullOrEmpty(strength) ? string.Empty : "\n") + (LocalizeManager.Instance.GetUIString("HEALTH") + " +" + tmp);
             }
 
             if (0 < itemData.effect_set_index)
@@ -1836,7 +1840,7 @@ public class ItemListManager : MonoBehaviour
             return;
         }
 
-        StopCoroutine(EquipThumbnailTooltipCloseChecker());
+        StopCoroutine("EquipThumbnailTooltipCloseChecker");
 
         //★ tooltip close
         equipThumbnailTooltip.animation.Stop();
