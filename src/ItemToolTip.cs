@@ -17,6 +17,7 @@ public class ItemToolTip : MonoBehaviour
 	private long tickTime = 0;
 	
 	private bool isClose = false;
+	private IEnumerator closeRoutine = null;
 	private ListItemReward listItemReward = null;
 	
 	private UILabel labelText;
@@ -109,7 +110,10 @@ public class ItemToolTip : MonoBehaviour
 	{
 		isClose = false;
 		tickTime = System.DateTime.Now.Ticks;
-		StopCoroutine (OnClose ());
+		if (null != closeRoutine) {
+			StopCoroutine (closeRoutine);
+			closeRoutine = null;
+		}
 		
 		if (null != animation) {
 			animation.Stop ();
@@ -178,7 +182,8 @@ public class ItemToolTip : MonoBehaviour
 	private void Close ()
 	{
 		isClose = true;
-		StartCoroutine (OnClose ());
+		closeRoutine = OnClose ();
+		StartCoroutine (closeRoutine);
 	}
 	
 	private IEnumerator OnClose ()
