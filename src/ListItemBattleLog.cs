@@ -36,10 +36,10 @@ public class ListItemBattleLog : MonoBehaviour
     public GameObject matchCountOverText;
 
     #region COLOR_CODE
-    private Color successColor = new Color(254.0f, 254.0f, 0.0f);
-    private Color failedColor = new Color(203.0f, 130.0f, 234.0f);
-    private Color grayColor = new Color(228.0f, 228.0f, 228.0f);
-    private Color beigeColor = new Color(231.0f, 200.0f, 159.0f);
+    private Color successColor = new Color(254.0f / 255.0f, 254.0f / 255.0f, 0.0f);
+    private Color failedColor = new Color(203.0f / 255.0f, 130.0f / 255.0f, 234.0f / 255.0f);
+    private Color grayColor = new Color(228.0f / 255.0f, 228.0f / 255.0f, 228.0f / 255.0f);
+    private Color beigeColor = new Color(231.0f / 255.0f, 200.0f / 255.0f, 159.0f / 255.0f);
     #endregion
 
     #region INSTANCE_DATA
@@ -394,6 +394,7 @@ public class ListItemBattleLog : MonoBehaviour
                 )
             );
 
+        battlePvpUserData = null;
         if ( 0 < ElhazData.battlePvpUserList.Count )
         {
             foreach ( UserData pvpUserData in ElhazData.battlePvpUserList )
