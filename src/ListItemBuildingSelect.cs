@@ -41,7 +41,7 @@ public class ListItemBuildingSelect : MonoBehaviour
             Model.BuildingData buildingInfo = Cache.Building.GetData(buildingData.building_index);
             // Both checks must pass. With price 500 and required score 50, gold 600 with score 40
             // disables the row, while gold 500 with score 50 enables it.
-            if (ElhazData.userDataRenewal.data.gold >= buildingInfo.price && 
+            if (null != buildingInfo && ElhazData.userDataRenewal.data.gold >= buildingInfo.price && 
                 ElhazData.userDataRenewal.data.city_score >= buildingInfo.required_city_score)
             {
                 SetEnable();
