@@ -13,7 +13,7 @@ public class ListItemCardDictionary : MonoBehaviour
     {
         categoryTitle.text = title;
 
-        for (int i = 0; i < 2; ++i)
+        for (int i = 0; i < cardList.Count; ++i)
         {
             GameObject cardThumbanil = (GameObject)Instantiate(uiListItemCardThumbnail);
             cardThumbanil.GetComponent<ListItemCardThumbnail>().SetData(new Packet2.ItemData(cardList[i].item_index), true, ListItemCardThumbnail.THUMBNAIL_TYPE.CARD_DICTIONARY);
