@@ -45,7 +45,7 @@ public class ListItemCardThumbnail : MonoBehaviour
 
     public void SetData(Packet2.ItemData itemData, PopupThumbnailModify popupThumbnailModify)
     {
-        SetData(itemData, popupThumbnailModify, THUMBNAIL_TYPE.NONE);
+        SetData(itemData, popupThumbnailModify, THUMBNAIL_TYPE.USER_THUMBNAIL_MODIFYCARD);
     }
 
 	public void SetData(Packet2.ItemData itemData, PopupThumbnailModify popupThumbnailModify, THUMBNAIL_TYPE thumbnailType)
@@ -56,7 +56,7 @@ public class ListItemCardThumbnail : MonoBehaviour
 
 	public void SetData(Packet2.ItemData itemData, CardDictionaryManager cardDictionarymanager)
 	{
-		SetData(itemData, cardDictionarymanager, THUMBNAIL_TYPE.NONE, true);
+		SetData(itemData, cardDictionarymanager, THUMBNAIL_TYPE.CARD_DICTIONARY, true);
 	}
 
 	public void SetData(Packet2.ItemData itemData, CardDictionaryManager cardDictionarymanager, THUMBNAIL_TYPE thumbnailType, bool isGetCard)
