@@ -62,7 +62,7 @@ public class ListItemRankReward : MonoBehaviour {
 		RankGradeEnum rankGrade = (RankGradeEnum)System.Enum.Parse(typeof(RankGradeEnum), rankGradeString);	
 		this.userItemBoxIndex = userItemBoxIndex;
 		this.manager = manager;
-		rankIconSprite.spriteName = "trophy_" + ((int)rankGrade + 1);	
+		rankIconSprite.spriteName = "trophy_" + (int)rankGrade;	
 		rankGradeName.text = LocalizeManager.Instance.GetUIString(rankGrade.ToString());		
 		int battlePoint = 0;
 		int quantity = 10;
