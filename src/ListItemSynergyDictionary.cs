@@ -67,15 +67,15 @@ public class ListItemSynergyDictionary : MonoBehaviour {
             {
                 itemData = item;
             }           
-            if (manager.cardItemList.ContainsKey(itemData.item_index))
+            if (manager.cardItemList.ContainsKey(item.item_index))
             {
-                if (!isExist.ContainsKey(itemData.item_index))
-                    isExist.Add(itemData.item_index, true);
+                if (!isExist.ContainsKey(item.item_index))
+                    isExist.Add(item.item_index, true);
                 haveCard = true;
             }
-            else if (!isExist.ContainsKey(itemData.item_index))
+            else if (!isExist.ContainsKey(item.item_index))
             {
-                isExist.Add(itemData.item_index, false);
+                isExist.Add(item.item_index, false);
             }
         }
         // Runs after the loop because the tooltip reads the ownership flags stored in isExist.
