@@ -137,7 +137,7 @@ public class ListItemTraining : MonoBehaviour
 			effectArrow.SetActive(false);
 		}
 
-		int remainingTime = data.trainingSecond;
+		remainingTime = data.trainingSecond;
 		labelExp.pivot = UIWidget.Pivot.Center;
 		labelExp.transform.localPosition = Vector3.back * 12f;
 		labelCost.text = Function.MonetaryUnit(data.costGold);
