@@ -103,7 +103,10 @@ public class LoadGameMenuManager : MonoBehaviour
 	IEnumerator Ok(GameObject button)
 	{
 		button.collider.enabled = false;
-		yield return StartCoroutine(OK_Button_Event());
+		if (null != OK_Button_Event)
+		{
+			yield return StartCoroutine(OK_Button_Event());
+		}
 		yield return null;
 		button.collider.enabled = true;
 	}
