@@ -92,11 +92,10 @@ public class LoginManager : MonoBehaviour
 
         int dayOfYear = DateTime.Today.DayOfYear;
 
-        // Clears the list of notice pages the player hid, once a day: when the stored day is
-        // earlier than today, or on day 1 of the year. For example, stored 40 and today 41 clears
-        // it, and stored 365 and today 1 clears it through the second test, since 365 is not less
-        // than 1.
-        if (PlayerPrefs.GetInt("DayOfYear", 0) < dayOfYear || dayOfYear.Equals(1))
+        // Clears the list of notice pages the player hid, once a day: when the stored day
+        // differs from today, or on day 1 of the year. For example, stored 40 and today 41 clears
+        // it, and stored 360 and today 5 clears it too, since 360 differs from 5.
+        if (PlayerPrefs.GetInt("DayOfYear", 0) != dayOfYear || dayOfYear.Equals(1))
         {
             PlayerPrefs.SetInt("DayOfYear", dayOfYear);
             PlayerPrefs.SetString("DontOpenWebView", string.Empty);
