@@ -208,11 +208,11 @@ public class MainUICityFriend : MonoBehaviour
 	{
 		if (!this.currDp.Equals(curr) && 0 < this.maxDp)
 		{
-			StopCoroutine(this.DpAnimation());
+			StopCoroutine("DpAnimation");
 			this.preDp = this.currDp;
 			this.currDp = curr;
 			this.maxDp = max;
-			StartCoroutine(this.DpAnimation());
+			StartCoroutine("DpAnimation");
 		}
 		else
 		{
