@@ -119,7 +119,7 @@ public class ManagementItemObject : MonoBehaviour
                     texture = Download.Instance.GetData("Image_" + itemIndex) as Texture;
                 }
                 
-                if(null != texture)
+                if(null != texture && null != itemData && itemData.item_index == itemIndex)
                 {
                     itemIcon.mainTexture = texture;
                 }
