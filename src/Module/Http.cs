@@ -194,9 +194,18 @@ namespace Module
             }
           }
 
-          Packet2.Result rst = JsonReader.Deserialize<Packet2.Result>(www.text);
+          Packet2.Result rst = null;
+          try { rst = JsonReader.Deserialize<Packet2.Result>(www.text); }
+          catch (Exception e) { Debug.Log(e.Message); }
 
-          if (rst.success == true)
+          if (rst == null)
+          {
+            if (error != null)
+            {
+              yield return StartCoroutine(error("Invalid response"));
+            }
+          }
+          else if (rst.success == true)
           {
             if (success != null)
             {
@@ -243,6 +252,8 @@ namespace Module
           yield return StartCoroutine(error(www.error));
         }
       }
+
+      www.Dispose();
     }
 
     public static string LowercaseFirst(string s)
@@ -372,9 +383,18 @@ namespace Module
             }
           }
 
-          Packet2.Result rst = JsonReader.Deserialize<Packet2.Result>(www.text);
+          Packet2.Result rst = null;
+          try { rst = JsonReader.Deserialize<Packet2.Result>(www.text); }
+          catch (Exception e) { Debug.Log(e.Message); }
 
-          if (rst.success == true)
+          if (rst == null)
+          {
+            if (error != null)
+            {
+              error("Invalid response");
+            }
+          }
+          else if (rst.success == true)
           {
             if (success != null)
             {
@@ -423,6 +443,8 @@ namespace Module
           error(www.error);
         }
       }
+
+      www.Dispose();
     }
 
     public delegate void CallbackEvent(string text);

@@ -66,6 +66,14 @@ public class LibraryJobTests
         http.servletUrl = "http://game-lb.example/none";
         Run(http, http.Request("/Login").DoPost(null, null, e => { error = e; return Nothing(); }));
         Assert.StartsWith("404", error);
+
+        // A reply that is not JSON (the patch server's version text) takes the error path in both forms.
+        http.servletUrl = "http://patch.example/Patch";
+        Run(http, http.Request("/client_version").DoPost(null, null, e => { error = e; return Nothing(); }));
+        Assert.Equal("Invalid response", error);
+        error = null;
+        Run(http, http.Request("/client_version").DoPostVoidFunction(null, null, e => error = e));
+        Assert.Equal("Invalid response", error);
     }
 
     [Fact]
