@@ -68,7 +68,10 @@ namespace Module
 				// Removing the name only after its callback runs means a callback that posts its
 				// own name again is ignored; posts of other names made during a callback wait for
 				// the next frame.
-				this.events.Remove(e.eventName);
+				lock(this.eventLock)
+				{
+					this.events.Remove(e.eventName);
+				}
 			}
 		}
 
