@@ -47,9 +47,9 @@ public class NewsNoticeViewer : MonoBehaviour
             yield return null;
         }
 
-		NoticeUrlList urlList = Function.JsonDeserialize<NoticeUrlList>(www.text);
+		NoticeUrlList urlList = string.IsNullOrEmpty(www.error) ? Function.JsonDeserialize<NoticeUrlList>(www.text) : null;
 
-		if (urlList.notice_url_list != null)
+		if (urlList != null && urlList.notice_url_list != null)
 		{
 			for(int i = 0; i < urlList.notice_url_list.Count; i++)
 			{
