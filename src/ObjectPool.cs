@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ObjectPool : MonoBehaviour {
+public class ObjectPool {
     short bufferCount { get; set; }
     short maxBuffer { get; set; }
     private Stack<GameObject> objectStack;
@@ -24,7 +24,7 @@ public class ObjectPool : MonoBehaviour {
         objectStack = new Stack<GameObject>();
         for(int i = 0; i < bufferCount; i++)
         {
-            GameObject obj = Instantiate(baseObject) as GameObject;
+            GameObject obj = Object.Instantiate(baseObject) as GameObject;
             obj.SetActive(false);
             objectStack.Push(obj);
         }
