@@ -46,6 +46,9 @@ public class ObjectScenarioCharacter : MonoBehaviour
 			GameObject beforeFace = (GameObject)faceList[currentFaceIndex];
 			GameObject currentFace = (GameObject)faceList[faceIndex];
 
+			if (beforeFace == currentFace)
+				yield break;
+
 			currentFaceIndex = faceIndex;
 
 			Color beforeColor = beforeFace.GetComponent<UITexture>().color;
@@ -60,7 +63,7 @@ public class ObjectScenarioCharacter : MonoBehaviour
 			currentFace.SetActive(true);
 
 			int count = 1;
-			while(count < 20)
+			while(count <= 20)
 			{
 				beforeColor.a -= 0.05f;
 				currentColor.a += 0.05f;
