@@ -60,6 +60,10 @@ public class OperateGoodsClickMessager : MonoBehaviour
             {
                 TimerController.Instance.FriendSupportPopup(new PopupRewardSupport.ButtonEvent(RewardSupport), new PopupRewardSupport.ButtonEvent(CloseButton), buildingEnum);
             }
+            else
+            {
+                collider.enabled = true;
+            }
         }
     }
 
@@ -77,6 +81,7 @@ public class OperateGoodsClickMessager : MonoBehaviour
                                     .AddParam("seed", (goodsIndex + 1).ToString())
                                     .DoPost(CompleteSuccess, Failure));
         CityManager.Instance.EventReceive(true);
+        collider.enabled = true;
     }
     IEnumerator CompleteSuccess(string text)
     {
