@@ -220,6 +220,7 @@ namespace Packet
       this.SetItemData(sesstionItemData.item_index);
 
       this.session_item_index = sesstionItemData.session_item_index;
+      this.variableData = new BaseItemData(sesstionItemData);
       this.SetEquipData(); // 장착 아이템 정보를 찾아 TotalStatus 에 반영해줌
     }
 
@@ -228,6 +229,7 @@ namespace Packet
       this.SetItemData(systemItemData.item_index);
 
       this.system_item_index = systemItemData.system_item_index;
+      this.variableData = new BaseItemData(systemItemData);
       this.SetEquipData(); // 장착 아이템 정보를 찾아 TotalStatus 에 반영해줌
     }
 
