@@ -53,19 +53,19 @@ namespace Packet2
 			ability = new CharacterAbilityLevelData();
 			if (cardData.variableData.ability1 > 0)
 			{
-				ability.ability1 = new EffectSetData(cardData.variableData.ability1);
+				ability.ability1 = ability1 = new EffectSetData(cardData.variableData.ability1);
 			}
 			if (cardData.variableData.ability2 > 0)
 			{
-				ability.ability2 = new EffectSetData(cardData.variableData.ability2);
+				ability.ability2 = ability2 = new EffectSetData(cardData.variableData.ability2);
 			}
 			if (cardData.variableData.ability3 > 0)
 			{
-				ability.ability3 = new EffectSetData(cardData.variableData.ability3);
+				ability.ability3 = ability3 = new EffectSetData(cardData.variableData.ability3);
 			}
 			if (cardData.variableData.ability4 > 0)
 			{
-				ability.ability4 = new EffectSetData(cardData.variableData.ability4);
+				ability.ability4 = ability4 = new EffectSetData(cardData.variableData.ability4);
 			}
 		}
 
