@@ -436,6 +436,7 @@ public class PopupAreaInfo : MonoBehaviour
 			PopupSceneManger.Instance.SystemErrorMessageOnUIPanel(LocalizeManager.Instance.GetServerSystemString(result.reason));
 
 		PopupSceneManger.Instance.EventReceiveOnly2DActive();
+		controllerTrigger = true;
 		Close();
 		yield break;
 	}
