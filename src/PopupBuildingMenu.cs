@@ -340,6 +340,7 @@ public class PopupBuildingMenu : MonoBehaviour
 			} else {
 				operateProgress.sliderValue = 1f;
 				labelRemainingTime.text = Function.GetRemainingTime(0);
+				SetButtonEnable(operateWork, false);
 			}
 		}
 	}
