@@ -32,7 +32,7 @@ public class PopupCardMixResult : MonoBehaviour
 
     IEnumerator SetClosing()
     {
-        if (!effectResult.activeSelf && isClosing) {
+        if (isClosing) {
             yield break;
         }
         isClosing = true;
