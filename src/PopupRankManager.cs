@@ -136,6 +136,7 @@ public class PopupRankManager : MonoBehaviour
         }
 
         List<Model.RankGradeRewardData> rewardList = Cache.RankGradeReward.data;
+        bool hasNewReward = false;
         for (int i = 0; i < rewardList.Count; i++)
         {
             GameObject o = Instantiate(uiListItemRankReward) as GameObject;
@@ -152,10 +153,11 @@ public class PopupRankManager : MonoBehaviour
                 o.GetComponent<ListItemRankReward>().SetRankReward(data);
 
                 bool isComplete = !string.IsNullOrEmpty(data.active_time) && string.IsNullOrEmpty(data.complete_time);
-                rewardNewMark.SetActive(isComplete);
+                hasNewReward |= isComplete;
             }
 
         }
+        rewardNewMark.SetActive(hasNewReward);
     }
 
     void OnTab(RankMenuTabEnum tab)
