@@ -70,6 +70,7 @@ public class PopupRewardObject : MonoBehaviour
         if (null != CloseFunc)
         {
             CloseFunc();
+            CloseFunc = null;
         }
         Destroy(this.gameObject);
     }
