@@ -17,7 +17,7 @@ public class PopupTrainingComplete : MonoBehaviour {
 	public void SetData(List<Packet2.RewardData> reward, Packet2.ItemData preCardData, Packet2.ItemData nextCardData, int trainingIndex) {
 		if (0 < trainingIndex) {
 			labelTitle.textType	= Localizer.TEXTTYPE.ADVENTURE;
-			labelTitle.Key		= LocalizeManager.Instance.GetAdventureAreaString("TRAINING_AREA" + Cache.Training.data.Find(ctData => ctData.training_index.Equals(trainingIndex)).training_index);
+			labelTitle.Key		= "TRAINING_AREA" + Cache.Training.data.Find(ctData => ctData.training_index.Equals(trainingIndex)).training_index;
 
 			//  카드.
 			UITexture cardImage = Function.FindChild(cardSlot, "TextureCardImage").GetComponent<UITexture>();
