@@ -178,7 +178,9 @@ public class PopupTrainingSelect : MonoBehaviour {
 			buyEffect.SetActive(true);
 			TextureCardImage.gameObject.SetActive(true);
 
-			labelCardName.text	= data.name;
+			if (null != data) {
+				labelCardName.text	= data.name;
+			}
 		}
 
 		// Set button.
