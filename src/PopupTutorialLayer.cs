@@ -109,17 +109,17 @@ public class PopupTutorialLayer : MonoBehaviour
                         go != leftBlock.gameObject &&
                         go != rightBlock.gameObject)
                     {
-                        // The collider is turned off before the message is sent. It is turned back
-                        // on only when a UIButtonMessage is present; otherwise it stays off.
+                        // The collider is turned off before the message is sent and turned back
+                        // on afterwards.
                         go.collider.enabled = false;
                         UIButtonMessage msg = go.GetComponent<UIButtonMessage>();
                         if (msg != null)
                         {
                             // Calls the button's handler on its target directly by name, instead
                             // of through the normal NGUI click path.
-                            msg.target.SendMessage(msg.functionName);
-                            go.collider.enabled = true;
+                            (msg.target != null ? msg.target : go).SendMessage(msg.functionName);
                         }
+                        go.collider.enabled = true;
                         // One tap per activation; the scenario must set the flag again for the
                         // next step.
                         manager.isTutorialLayerActive = false;
