@@ -894,7 +894,7 @@ public class PopupUpgradeManger : MonoBehaviour
     IEnumerator MixProcessSuccess(string text)
     {
         MixResult data = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<MixResult>(text);
-        if (0 >= baseData.user_item_index)
+        if (0 >= data.user_item_index)
         {
             data.user_item_index = baseData.user_item_index;
         }
@@ -1058,7 +1058,7 @@ public class PopupUpgradeManger : MonoBehaviour
                 plus = itemdata.health + currBaseData.health;
                 if (0 < plus)
                 {
-                    skill = LocalizeManager.Instance.GetUIString("HEALTH") + " +" + plus;
+                    skill += (string.IsNullOrEmpty(skill) ? string.Empty : "\n") + LocalizeManager.Instance.GetUIString("HEALTH") + " +" + plus;
                 }
 
                 if (0 < itemdata.effect_set_index)
@@ -1107,7 +1107,7 @@ public class PopupUpgradeManger : MonoBehaviour
 
     IEnumerator RequestFailure(string text, Result result)
     {
-        PopupSceneManger.Instance.SystemErrorMessageOnUIPanel(LocalizeManager.Instance.GetServerSystemString(LocalizeManager.Instance.GetServerSystemString(result.reason)));
+        PopupSceneManger.Instance.SystemErrorMessageOnUIPanel(LocalizeManager.Instance.GetServerSystemString(result.reason));
         ClientManager.Instance.DestroyCommonLoading();
         PopupSceneManger.Instance.EventReceiveOnly2DActive();
         yield break;
