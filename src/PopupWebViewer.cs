@@ -43,6 +43,7 @@ public class PopupWebViewer : MonoBehaviour
     public void SetWebViewer(List<string> urlList, bool isShowDontOpen)
     {
         webUrl = urlList;
+        urlIndex = 1;
         StartCoroutine(StartView());
     }
 
