@@ -121,7 +121,7 @@ public class ProjectileObject : MonoBehaviour {
 					Vector3 direction = ( focusTargetPos - moveTargetPos ).normalized;
 					
 					// 거리 검증
-					float distance = Vector3.Distance( moveTargetPos, focusTargetPos ) - distOffset;
+					float distance = Mathf.Max( 0f, Vector3.Distance( moveTargetPos, focusTargetPos ) - distOffset );
 					float speed = 0f;
 					
 					// 정면 시선 변경
