@@ -280,7 +280,10 @@ public class ResidentsFSM : MonoBehaviour
         }
 
         CityManager.Instance.ResidentDialogue(modeID);
-        audioSource.Play();
+        if (audioSource != null)
+        {
+            audioSource.Play();
+        }
         animation.CrossFade(modeID + "Hello");
         // After the Hello animation, Greeting hands control back to Preparation, which starts a
         // new walk or wait.
