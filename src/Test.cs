@@ -38,6 +38,18 @@ public class Test : MonoBehaviour {
 		SoomlaProfile.Initialize();
 	}
 	
+	void OnDestroy ()
+	{
+		ProfileEvents.OnLoginStarted -= OnLoginStarted;
+		ProfileEvents.OnLoginFinished -= OnLoginFinished;
+		ProfileEvents.OnLoginCancelled -= OnLoginCancelled;
+		ProfileEvents.OnLoginFailed -= OnLoginFailed;
+		
+		ProfileEvents.OnGetContactsStarted -= OnGetContactsStarted;
+		ProfileEvents.OnGetContactsFinished -= OnGetContactsFinished;
+		ProfileEvents.OnGetContactsFailed -= OnGetContactsFailed;
+	}
+	
 	void Update ()
 	{
 	}
