@@ -139,7 +139,7 @@ public class TimerController : MonoBehaviour {
 			}
 			this.trainingList[trainingData.training_index].SetData(trainingData, currentData, trainingTick);
 
-			if (null != currentData && 0 < currentData.end_time_second) {
+			if (null != currentData && passedTime < currentData.end_time_second) {
 				if (trainingEndTime.Equals(0) || trainingEndTime > currentData.end_time_second) {
 					trainingEndTime = currentData.end_time_second;
 				}
@@ -407,7 +407,7 @@ public class TimerController : MonoBehaviour {
 		trainingList.Sort((TrainingInfo x, TrainingInfo y) => {
 			if (!x.isAvailable) {
 				if (!y.isAvailable) {
-					return (x.shopItemIndex < y.shopItemIndex ? -1 : 1);
+					return x.shopItemIndex.CompareTo(y.shopItemIndex);
 				} else {
 					return 1;
 				}
@@ -580,9 +580,8 @@ public class TimerController : MonoBehaviour {
 		}
 
 		if (0 < trainingRemaining) {
-			if (0 < trainingRemaining) {
-				trainingRemaining = (int)((this.trainingTickTime.Ticks - System.DateTime.Now.Ticks) / TimeSpan.TicksPerSecond);
-			} else {
+			trainingRemaining = (int)((this.trainingTickTime.Ticks - System.DateTime.Now.Ticks) / TimeSpan.TicksPerSecond);
+			if (0 >= trainingRemaining) {
 				trainingRemaining = 0;
 				SetRemainingTime(ElhazData.userDataRenewal.continues);
 

@@ -696,9 +696,11 @@ public class CityJobTests
         Harness.Drop(TrainingCards + card, Area(1) + "/trainingCardSlot", "SetCard");
         Confirm("UIPopupSetTraining");
         Harness.Until(() => Server(Me, u => u.continues.Any(r => r.section == "TRAINING")));
-        Pass(Me, "TRAINING", TimeSpan.FromSeconds(601));
+        // Fetched three seconds before the end, the training runs out in the city: the post shows its mark.
+        Pass(Me, "TRAINING", TimeSpan.FromSeconds(597));
         TimerController.Instance.CallContinueList();
-        Harness.Until(() => TimerController.Instance.isOneMoreEndTraining);
+        Harness.Until(() => CityManager.Instance.uiSubObj.transform.Find("actionMark_TRAINING_POST") != null);
+        Assert.True(TimerController.Instance.isOneMoreEndTraining);
         Harness.Until(() => Area(1) != null);
         Settle(5);
         Harness.Send(Area(1), "Complete");
