@@ -49,12 +49,18 @@ namespace Toast.LogNCrash.Implementation
 			if(stacktrace != null)
 				stacktrace = stacktrace.Replace ("\n","<br>");
 			
-			string content = "{\"type\":\"" + type + "\",\"condition\":\"" + condition +  "\",\"stacktrace\":\"" + stacktrace +  "\"}";
+			string content = "{\"type\":\"" + EscapeJson(type) + "\",\"condition\":\"" + EscapeJson(condition) +  "\",\"stacktrace\":\"" + EscapeJson(stacktrace) +  "\"}";
 			streamWriter.WriteLine(content);
 
 			streamWriter.Flush();
 			streamWriter.Close();
 			fileStream.Close();
+		}
+		private static string EscapeJson(string s)
+		{
+			if (s == null)
+				return string.Empty;
+			return s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t");
 		}
 		public void Dequeue()
 		{
