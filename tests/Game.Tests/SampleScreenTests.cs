@@ -138,12 +138,12 @@ public class SampleScreenTests
             Assert.Contains("Function4", divide);
             Assert.Contains("\"AddCustomField\":\"Teltedex\"", divide);
 
-            // RemoveCustomField removes "Your Game", a field never added: the custom field stays.
+            // RemoveCustomField removes the field AddCustomField added.
             Press(screen, "RemoveCustomField");
             Harness.Until(() => Received().Any(log => log.Contains("LogNCrash Auto Init")), 300);
             string nullArray = Next("NULLPointException");
             Assert.Contains("NullReferenceException", nullArray);
-            Assert.Contains("\"AddCustomField\":\"Teltedex\"", nullArray);
+            Assert.DoesNotContain("\"AddCustomField\":\"Teltedex\"", nullArray);
             // Each report is valid JSON, stack traces and all.
             foreach (string log in Received()) System.Text.Json.JsonDocument.Parse(log);
         });

@@ -57,7 +57,7 @@ namespace Toast.LogNCrash {
 			
 			if(GUI.Button(new Rect(250, 170, 200, 80), "RemoveCustomField")) {
 				
-				LogNCrash.RemoveCustomField("Your Game");
+				LogNCrash.RemoveCustomField("AddCustomField");
 			}
 
 			if(GUI.Button(new Rect(250, 0, 200, 80), "SendMessage")) {
