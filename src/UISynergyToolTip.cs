@@ -10,6 +10,17 @@ public class UISynergyToolTip : MonoBehaviour {
 	Color color1 = new Color(0.930f,0.730f,0.098f);
 	Color color2 = new Color(0.84f,0.84f,0.83f);
 	
+	Vector3 defaultScale;
+	UIWidget.Pivot namePivot;
+	UIWidget.Pivot contentsPivot;
+	
+	void Awake()
+	{
+		defaultScale = transform.localScale;
+		namePivot = name.pivot;
+		contentsPivot = contents.pivot;
+	}
+	
 	void OnEnable()
 	{
 		SetPosition();
@@ -40,6 +51,10 @@ public class UISynergyToolTip : MonoBehaviour {
 		background.localScale = new Vector2(width, 86);
 		
 		background.localEulerAngles = Vector3.zero;
+		
+		transform.localScale = defaultScale;
+		name.pivot = namePivot;
+		contents.pivot = contentsPivot;
 		
 		int num = 1;
 		if(forces.Equals(ForcesEnum.ENEMY))
