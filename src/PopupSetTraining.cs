@@ -49,7 +49,7 @@ public class PopupSetTraining : MonoBehaviour {
 			if (null != trainingData) {
 				// 지역 이름.
 				title.textType	= Localizer.TEXTTYPE.ADVENTURE;
-				title.Key		= LocalizeManager.Instance.GetAdventureAreaString("TRAINING_AREA" + trainingData.training_index);
+				title.Key		= "TRAINING_AREA" + trainingData.training_index;
 				
 				// 수련 골드.
 				this.cost.text	= Function.MonetaryUnit(trainingData.gold);
