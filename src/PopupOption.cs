@@ -98,7 +98,7 @@ public class PopupOption : MonoBehaviour {
 
 	private void ScreenCanDarken(bool isCheck) {
 		PlayerPrefs.SetString("ScreenDarken", isCheck.ToString());
-		Screen.sleepTimeout = (isCheck) ? -1 : -2;
+		Screen.sleepTimeout = (isCheck) ? SleepTimeout.NeverSleep : SleepTimeout.SystemSetting;
 	}
 
 
