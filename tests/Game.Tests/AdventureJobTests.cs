@@ -6,7 +6,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// J31–J34: the hunter post's map, an adventure run and its events, its battles and the result screens, as a new
+// The hunter post's map, an adventure run and its events, its battles and the result screens, as a new
 // player meets them, against the server stand-in.
 public class AdventureJobTests
 {

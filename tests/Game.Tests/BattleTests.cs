@@ -7,7 +7,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the adventure's local battle (AdventureManager's battle coroutines, CharacterDataSet) and its rules.
+// The adventure's local battle (AdventureManager's battle coroutines, CharacterDataSet) and its rules.
 public class BattleTests
 {
     const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

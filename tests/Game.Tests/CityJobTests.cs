@@ -6,7 +6,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// J12–J17, J37–J39: the city home, its buildings, operations and goods, help between two players' cities, the training
+// The city home, its buildings, operations and goods, help between two players' cities, the training
 // post, the shop and the session, as a new player meets them after the start, against the server stand-in.
 public class CityJobTests
 {
@@ -129,7 +129,7 @@ public class CityJobTests
         });
     }
 
-    // ---------------------------------------------------------------- J12 city home
+    // ---------------------------------------------------------------- city home
 
     [Fact]
     public void CityHomeIsBuiltFromTheBuildingListWithTheHudBalances()
@@ -169,7 +169,7 @@ public class CityJobTests
         Assert.Equal(LocalizeManager.Instance.GetCitizenString("MALE"), Text(Hud + "/citizenDialogue/name"));
     }
 
-    // ---------------------------------------------------------------- J13 building menu
+    // ---------------------------------------------------------------- building menu
 
     [Fact]
     public void BuildingIsPlacedOnAFreePositionOperatedCancelledAndUpgraded()
@@ -281,7 +281,7 @@ public class CityJobTests
         return result;
     }
 
-    // ---------------------------------------------------------------- J14 timers and goods
+    // ---------------------------------------------------------------- timers and goods
 
     const string Goods = "Manager/city/POSITION2/OperateRewards/";
 
@@ -345,7 +345,7 @@ public class CityJobTests
         Assert.Equal(5 - 1 + 1, Server(Me, u => u.data.sp));
     }
 
-    // ---------------------------------------------------------------- J15, J16, J17 help between two cities
+    // ---------------------------------------------------------------- help between two cities
 
     // Two players who are on each other's friend list (as accepting a request on the friends screen leaves them).
     static void Friends(int a, int b)
@@ -375,7 +375,7 @@ public class CityJobTests
         Change(me, u => u.data.dp = 3);
         ReloadCity();
 
-        // J15: the defense post's menu asks the friends checked in the list.
+        // The defense post's menu asks the friends checked in the list.
         const string Ask = Popup + "/UIPopupSupportRequestFriendList";
         OpenMenu("POSITION2/DEFENSE_POST");
         Harness.Send(Menu, "RecoveryRequest");
@@ -390,7 +390,7 @@ public class CityJobTests
         // Until answered, the friend is not offered again.
         Harness.Until(() => ElhazData.supportRequestFriendList.Single(f => f.user_index == friend).support_count == 1);
 
-        // J16: the friend's HUD marks the request; accepting it supports the post for a social point.
+        // The friend's HUD marks the request; accepting it supports the post for a social point.
         Return(friendPrefs);
         Assert.True(Shown(Hud + "/newRequsetedMark"));
         const string Requested = Popup + "/UIPopupRequestedFriendList";
@@ -442,7 +442,7 @@ public class CityJobTests
         string myName = ElhazData.userDataRenewal.data.name;
         Friends(me, friend);
 
-        // J17: the friends screen's row leads to the friend's city: the friend's HUD, buildings and goods.
+        // The friends screen's row leads to the friend's city: the friend's HUD, buildings and goods.
         string friends = OpenScene("FriendList", "PopupFriendScene");
         Harness.Until(() => Find(friends + "/uiFriendList/ScrollView/List").GetComponentsInChildren<ListItemFriend>().Length == 1);
         ListItemFriend row = Find(friends + "/uiFriendList/ScrollView/List").GetComponentsInChildren<ListItemFriend>().Single();
@@ -456,7 +456,7 @@ public class CityJobTests
         Assert.NotNull(Find("Manager/city/POSITION2/MARKETPLACE"));
         Harness.Until(() => Find(Goods + "RewardFirst/RewardMarket1") != null);
 
-        // J16: the friend's hunter post is supported for a social point.
+        // The friend's hunter post is supported for a social point.
         Tap("POSITION1/HUNTER_POST");
         const string Support = Popup + "/UIPopupBuildingSupportRestoration(Clone)";
         Harness.Until(() => Find(Support) != null);
@@ -628,7 +628,7 @@ public class CityJobTests
         Assert.Empty(Server(Me, u => u.continues));
     }
 
-    // ---------------------------------------------------------------- J37 training post
+    // ---------------------------------------------------------------- training post
 
     const string Training = Scene + "/PopupBuildingTrainingScene(Clone)";
     const string TrainingCards = Training + "/cardListManager/draggablePanel/Grid/ListItemCard_";
@@ -713,7 +713,7 @@ public class CityJobTests
         Assert.Equal("Lv. 2", Text(Popup + "/UIPopupTrainingComplete(Clone)/level/Up/LabelNextLevel"));
     }
 
-    // ---------------------------------------------------------------- J38 shop
+    // ---------------------------------------------------------------- shop
 
     // The popup scene a HUD button opened, once its manager shows it.
     static string OpenScene(string hudButton, string prefabName)
@@ -786,7 +786,7 @@ public class CityJobTests
         Assert.Null(Server(Me, u => u.item.FirstOrDefault(i => i.item_index == 1044 && i.quantity > 1)));
     }
 
-    // ---------------------------------------------------------------- J39 session
+    // ---------------------------------------------------------------- session
 
     static Session MySession()
     {

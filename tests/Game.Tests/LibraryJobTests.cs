@@ -12,7 +12,7 @@ using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 using Xunit;
 
-// J40–J45: the library parts a caller uses directly (HTTP and WebSocket clients, packet envelope, observer bus, data
+// The library parts a caller uses directly (HTTP and WebSocket clients, packet envelope, observer bus, data
 // refresh, downloader, tables and state, localization, conditions and converters, crash and analytics reporting),
 // through the game's own classes.
 public class LibraryJobTests
@@ -33,7 +33,6 @@ public class LibraryJobTests
         Harness.Until(() => done, maxFrames);
     }
 
-    // ---- J40 ----
 
     [Fact]
     public void HttpTakesTheSuccessFailureAndErrorPathsAndKeepsTheSessionCookie()
@@ -221,7 +220,6 @@ public class LibraryJobTests
         Assert.Equal("refresh again", ran.Last());
     }
 
-    // ---- J41 ----
 
     static string patchedPrefs;
 
@@ -312,7 +310,6 @@ public class LibraryJobTests
         }
     }
 
-    // ---- J42 ----
 
     // The tables as the game loads them: the patch's tables (encrypted as served) through Download, the localized
     // strings first (CiScene, PatchScene), then Client.CacheInitialize (at /Enter).
@@ -546,7 +543,6 @@ public class LibraryJobTests
         Assert.Equal(Stat(item[20003], "health") + 100 + 7 + Stat(item[Stat(slot, "item_index")], "health") + Stat(slot, "health"), monster.health);
     }
 
-    // ---- J43 ----
 
     // The localization as CiScene and PatchScene set it up: Init (fonts and the Resources strings) for the language,
     // then the server-side strings of the patch.
@@ -625,7 +621,6 @@ public class LibraryJobTests
         Assert.Equal("NO_SUCH_KEY", localizer.text);
     }
 
-    // ---- J44 ----
 
     // Runs one of Trigger's checks on the list its setter stored (the checks are private: no public method of the
     // class evaluates a condition).
@@ -734,7 +729,6 @@ public class LibraryJobTests
         Assert.Equal(new[] { 8 }, statistics.team2.damage);
     }
 
-    // ---- J45 ----
 
     [Fact]
     public void LogNCrashSendsItsInitItsOfflineQueueAndTheLogsToTheCollector()

@@ -6,7 +6,7 @@ using Extension.String;
 using Extension.Xml;
 using Xunit;
 
-// J41: checksums, string and XML helpers, table encryption.
+// Checksums, string and XML helpers, table encryption.
 public class LibraryTests
 {
     static readonly byte[] Check = Encoding.ASCII.GetBytes("123456789");

@@ -8,7 +8,7 @@ using Soomla.Profile;
 using UnityEngine;
 using Xunit;
 
-// The sample screens (jobs.md §5) as the player starts them with --screen: the scene holding just that script, its
+// The sample screens as the player starts them with --screen: the scene holding just that script, its
 // OnGUI called each frame, its IMGUI buttons pressed by label.
 public class SampleScreenTests
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J18–J30: the city's social, item and card jobs as a new player meets them, against the server stand-in.
+// The city's social, item and card jobs as a new player meets them, against the server stand-in.
 public class SocialJobTests
 {
     const string Popup = "Manager/uiPopup";
@@ -94,7 +94,7 @@ public class SocialJobTests
         return Find(list).GetComponentsInChildren<T>();
     }
 
-    // ---------------------------------------------------------------- J18 friends
+    // ---------------------------------------------------------------- friends
 
     const string FriendScene = Scene + "/PopupFriendScene(Clone)";
     const string FriendList = FriendScene + "/uiFriendList/ScrollView/List";
@@ -185,7 +185,7 @@ public class SocialJobTests
         Assert.Empty(Rows<ListItemFriend>(SearchList));
     }
 
-    // ---------------------------------------------------------------- J19, J20 message board and mailbox
+    // ---------------------------------------------------------------- message board and mailbox
 
     const string MessageScene = Scene + "/PopupMessageScene(Clone)";
     const string BoardList = MessageScene + "/boardGroup/BoardPanel/boardList";
@@ -309,7 +309,7 @@ public class SocialJobTests
         Assert.Equal(cash + 30, me.data.cash);
     }
 
-    // ---------------------------------------------------------------- J21 inventory
+    // ---------------------------------------------------------------- inventory
 
     const string InventoryScene = Scene + "/PopupInventoryScene(Clone)";
 
@@ -355,7 +355,7 @@ public class SocialJobTests
         Assert.Equal(cards + 1, me.item.Count(it => it.item_index / 10000 == 1 || it.item_index / 10000 == 2));
     }
 
-    // ---------------------------------------------------------------- J26 card dictionary
+    // ---------------------------------------------------------------- card dictionary
 
     [Fact]
     public void CardDictionaryLightsTheCardsThePlayerHas()
@@ -373,7 +373,7 @@ public class SocialJobTests
             Assert.Equal(pair.Key == 10001 || pair.Key == 10002 ? Color.white : Color.gray, pair.Value.thumbnail.GetComponent<UITexture>().color);
     }
 
-    // ---------------------------------------------------------------- J27 achievements
+    // ---------------------------------------------------------------- achievements
 
     const string AchievementScene = Scene + "/PopupAchievementScene(Clone)";
     const string AchievementList = AchievementScene + "/uiDraggablePanel/achievement";
@@ -410,7 +410,7 @@ public class SocialJobTests
         Harness.Until(() => Find(Scene + "/PopupFriendScene(Clone)") != null);
     }
 
-    // ---------------------------------------------------------------- J28 ranking
+    // ---------------------------------------------------------------- ranking
 
     [Fact]
     public void RankingShowsThePlayersAndItsTierRewardIsReceivedOnce()
@@ -442,7 +442,7 @@ public class SocialJobTests
         Assert.NotEqual("", ElhazData.userDataRenewal.complete.Single(c => c.section == "TIER" && c.index == 1).complete_time);
     }
 
-    // ---------------------------------------------------------------- J29 options
+    // ---------------------------------------------------------------- options
 
     const string Option = Popup + "/UIPopupOption";
 
@@ -491,7 +491,7 @@ public class SocialJobTests
         Assert.NotEqual("", me.data.last_logout_time);
     }
 
-    // ---------------------------------------------------------------- J30 thumbnail
+    // ---------------------------------------------------------------- thumbnail
 
     [Fact]
     public void ProfileThumbnailBecomesAnotherOwnedCard()
@@ -511,7 +511,7 @@ public class SocialJobTests
         Assert.Equal(10002, Me.data.thumbnail);
     }
 
-    // ---------------------------------------------------------------- J25 deck
+    // ---------------------------------------------------------------- deck
 
     const string DeckScene = Scene + "/PopupBuildingDeckScene(Clone)";
 
@@ -597,7 +597,7 @@ public class SocialJobTests
         Assert.Single(me.team, t => t.team_index == 1);
     }
 
-    // ---------------------------------------------------------------- J24 card list and card info
+    // ---------------------------------------------------------------- card list and card info
 
     const string DeckCards = DeckScene + "/cardListManager/draggablePanel/Grid";
 
@@ -652,7 +652,7 @@ public class SocialJobTests
         Assert.Equal(new[] { me.data.leader }, Rows<ListItemCard>(DeckScene + "/cardListManager/fullSizDraggablePanel/Grid").Select(r => r.itemData.variableData.user_item_index));
     }
 
-    // ---------------------------------------------------------------- J22 upgrade, promotion, awakening
+    // ---------------------------------------------------------------- upgrade, promotion, awakening
 
     // The info popup's Upgrade, Promotion or WakeUp button: the upgrade popup for that card.
     static PopupUpgradeManger OpenUpgrade(CardToolTip info, string button)
@@ -781,7 +781,7 @@ public class SocialJobTests
         Assert.Equal(1000 - 781, me.data.gold);
     }
 
-    // ---------------------------------------------------------------- J22 equipment, J23 gear on a card
+    // ---------------------------------------------------------------- equipment, gear on a card
 
     const string ManagementScene = Scene + "/PopupCardManagementScene(Clone)";
 

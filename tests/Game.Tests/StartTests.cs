@@ -8,7 +8,7 @@ using System.Xml;
 using UnityEngine;
 using Xunit;
 
-// J01–J07: the start as a new player meets it (CiScene, patch, login, naming, tables), the patch compare, a refused login.
+// The start as a new player meets it (CiScene, patch, login, naming, tables), the patch compare, a refused login.
 public class StartTests
 {
     const string Expedition = "UI Root (2D)/Camera/UIPopup/UIPopupExpedition(Clone)";

@@ -8,8 +8,8 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// J10, J11, J35, J36 as a new player meets them: the prologue and the city's story with its tutorial mask, a story
-// replayed, the attack post's battle against another user of the server, and the battle log's replay and revenge.
+// The prologue and the city's story with its tutorial mask, a story replayed, the attack post's battle
+// against another user of the server, and the battle log's replay and revenge, as a new player meets them.
 public class StoryPvpJobTests
 {
     const string Expedition = "UI Root (2D)/Camera/UIPopup/UIPopupExpedition(Clone)";
@@ -139,7 +139,7 @@ public class StoryPvpJobTests
     }
 
     [Fact]
-    public void J10_PrologueTellsItsStoryGivesItsRewardAndOpensTheCity()
+    public void PrologueTellsItsStoryGivesItsRewardAndOpensTheCity()
     {
         UserState u = Join("Prologue", 1);
         int gold = u.data.gold, cash = u.data.cash;
@@ -164,7 +164,7 @@ public class StoryPvpJobTests
     }
 
     [Fact]
-    public void J11_CityStoryLetsOneTapThroughItsMaskAndAStoryIsReplayed()
+    public void CityStoryLetsOneTapThroughItsMaskAndAStoryIsReplayed()
     {
         UserState u = Join("Story", 2);
         Assert.Equal("PrologueScene", Application.loadedLevelName);     // a story index of 1 to 6 passes the prologue
@@ -222,7 +222,7 @@ public class StoryPvpJobTests
     }
 
     [Fact]
-    public void J35_AttackPostPicksAnOpponentFightsAndTheServerDecides()
+    public void AttackPostPicksAnOpponentFightsAndTheServerDecides()
     {
         UserState rival = Opponent(3);
         UserState u = Join("Attacker", 0);
@@ -271,7 +271,7 @@ public class StoryPvpJobTests
     }
 
     [Fact]
-    public void J36_BattleLogReplaysTheStoredBattleAndRevengeOpensTheAttackPost()
+    public void BattleLogReplaysTheStoredBattleAndRevengeOpensTheAttackPost()
     {
         UserState u = Join("Defender", 0);
         string prefs = Environment.GetEnvironmentVariable("GAME_PREFS");
