@@ -15,13 +15,13 @@ public partial class BuildingDeckManager
 		this.totalCost = 0;
 		this.character.Clear();
 		this.synergyEffect.Clear();
-		foreach (GameObject current in this.deckSlot.Values)
+		foreach (GameObject slot in this.deckSlot.Values)
 		{
-			current.GetComponent<ListItemCardDeck>().Init();
+			slot.GetComponent<ListItemCardDeck>().Init();
 		}
-		foreach (GameObject current2 in this.modelSlot.Values)
+		foreach (GameObject slotModel in this.modelSlot.Values)
 		{
-			Function.RemoveChilds(current2);
+			Function.RemoveChilds(slotModel);
 		}
 		List<Packet2.TeamData> list = new List<Packet2.TeamData>(this.teamList);
 		foreach (Packet2.TeamData teamData in list)
@@ -47,11 +47,11 @@ public partial class BuildingDeckManager
 				yield return base.StartCoroutine(this.CreateCharacterSet(cardData));
 			}
 		}
-		foreach (GameObject current3 in this.character)
+		foreach (GameObject model in this.character)
 		{
-			if (current3 && null != current3.animation)
+			if (model && null != model.animation)
 			{
-				current3.animation.Play(CharacterAnimEnum.Wait.ToString());
+				model.animation.Play(CharacterAnimEnum.Wait.ToString());
 			}
 		}
 		this.SetDeckData();

@@ -1181,11 +1181,11 @@ public class ItemListManager : MonoBehaviour
 
         cardDataList.Clear();
 		
-        Model.ItemData knightCache = null;
+        Model.ItemData baseCache = null;
 
         if (null != baseData)
         {
-            knightCache = Cache.Item.GetData(baseData.item_index);
+            baseCache = Cache.Item.GetData(baseData.item_index);
         }
 
         foreach (CardData cardData in ElhazData.inventory.card.Values)
@@ -1195,13 +1195,13 @@ public class ItemListManager : MonoBehaviour
                 var ableFlag = true;
                 var visibleFlag = true;
 
-                if (knightCache != null)
+                if (baseCache != null)
                 {
                     bool isAble = !baseData.user_item_index.Equals(cardData.variableData.user_item_index);
 
                     if (dropTypeEnum.Equals((CardDropTypeEnum.CARD_UPGRADE_OFFER)))
                     {
-                        if (knightCache.grade_index - 2 > cardData.baseData.grade_index)
+                        if (baseCache.grade_index - 2 > cardData.baseData.grade_index)
                         {
                             isAble = false;
                         }
@@ -1218,7 +1218,7 @@ public class ItemListManager : MonoBehaviour
                             isAble = false;
                         }
 
-                        if (!knightCache.grade_index.Equals(cardData.baseData.grade_index))
+                        if (!baseCache.grade_index.Equals(cardData.baseData.grade_index))
                         {
                             isAble = false;
                         }
@@ -1241,7 +1241,7 @@ public class ItemListManager : MonoBehaviour
                             isAble = false;
                         }
 
-                        if (!knightCache.grade_index.Equals(cardData.baseData.grade_index))
+                        if (!baseCache.grade_index.Equals(cardData.baseData.grade_index))
                         {
                             isAble = false;
                         }

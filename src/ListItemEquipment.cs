@@ -83,14 +83,14 @@ public class ListItemEquipment : MonoBehaviour
 		equipName.text = grade + " [E6C69B]" + LocalizeManager.Instance.GetEquipString ("N" + itemData.item_index) + "[-]" + level;
 		
 		string state = string.Empty;
-		int tmp = cache.damage + itemData.damage;
-		if (0 < tmp) {
-			state = LocalizeManager.Instance.GetUIString ("STRIKING_POWER") + " +" + tmp;
+		int damage = cache.damage + itemData.damage;
+		if (0 < damage) {
+			state = LocalizeManager.Instance.GetUIString ("STRIKING_POWER") + " +" + damage;
 		}
 		
-		tmp = cache.health + itemData.health;
-		if (0 < tmp) {
-			state += (string.IsNullOrEmpty (state) ? string.Empty : "\n") + LocalizeManager.Instance.GetUIString ("HEALTH") + " +" + tmp;
+		int health = cache.health + itemData.health;
+		if (0 < health) {
+			state += (string.IsNullOrEmpty (state) ? string.Empty : "\n") + LocalizeManager.Instance.GetUIString ("HEALTH") + " +" + health;
 		}
 		equipState.text = state;
 		

@@ -117,17 +117,17 @@ public class ListItemEquipmentThumbnail : MonoBehaviour
         Ray ray = camera.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
 
-        GameObject tmpObj = null;
+        GameObject hitObject = null;
         if (Physics.Raycast(ray, out hit, 1000))
         {
-            tmpObj = hit.transform.gameObject;
+            hitObject = hit.transform.gameObject;
         }
 
         Vector3 afterPos = Input.mousePosition;
         bool isSamePos = beforePos.x - 15 < afterPos.x && afterPos.x < beforePos.x + 15 &&
                          beforePos.y - 15 < afterPos.y && afterPos.y < beforePos.y + 15;
 
-        if (isSamePos && tmpObj == gameObject)
+        if (isSamePos && hitObject == gameObject)
         {
             GameObject dragObject = Instantiate(Resources.Load<GameObject>("Prefab/UI/ListItem/UIListItemDragCardObject")) as GameObject;
             Function.AttachChild(CityManager.Instance.uiPopup, dragObject, false);

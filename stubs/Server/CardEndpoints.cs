@@ -204,8 +204,8 @@ namespace GameServer
                             int diff = baseGrade - Tables.Int(oi, "grade_index");
                             float exp = o.exp * (diff <= 0 ? 0.8f : diff <= 1 ? 0.4f : diff <= 2 ? 0.2f : diff <= 3 ? 0.1f : 1f);
                             addSoul += diff <= 0 ? 8 : diff <= 1 ? 4 : diff <= 2 ? 2 : 0;
-                            float price2 = Tables.Int(oi, "cost") * 20 + 30 * Math.Clamp(Tables.Int(oi, "grade_index"), 0, 6);
-                            addExp += (int)Math.Round(exp + price2 + Tables.Int(oi, "enchant_exp"), MidpointRounding.ToEven);
+                            float offerPrice = Tables.Int(oi, "cost") * 20 + 30 * Math.Clamp(Tables.Int(oi, "grade_index"), 0, 6);
+                            addExp += (int)Math.Round(exp + offerPrice + Tables.Int(oi, "enchant_exp"), MidpointRounding.ToEven);
                             addSoul += Tables.Int(oi, "enchant_soul");
                         }
                         b.exp += addExp;

@@ -476,17 +476,17 @@ public class LibraryJobTests
 
         // Buildings, matched by building_index: C appends, U replaces the match, D removes it, R changes nothing.
         ElhazData.userDataRenewal.building = new List<Packet2.BuildingData>();
-        var hall = new Packet2.BuildingData { u = 'C', building_index = 1, level = 1 };
-        var farm = new Packet2.BuildingData { u = 'C', building_index = 2, level = 1 };
-        ElhazData.SetBuildingData(hall);
-        ElhazData.SetBuildingData(farm);
-        var farm2 = new Packet2.BuildingData { u = 'U', building_index = 2, level = 2 };
-        ElhazData.SetBuildingData(farm2);
-        Assert.Equal(new[] { hall, farm2 }, ElhazData.userDataRenewal.building);
-        Assert.Same(farm2, ElhazData.GetBuildingData(2));
+        var hunterPost = new Packet2.BuildingData { u = 'C', building_index = 1, level = 1 };
+        var attackPost = new Packet2.BuildingData { u = 'C', building_index = 2, level = 1 };
+        ElhazData.SetBuildingData(hunterPost);
+        ElhazData.SetBuildingData(attackPost);
+        var attackPostUpgraded = new Packet2.BuildingData { u = 'U', building_index = 2, level = 2 };
+        ElhazData.SetBuildingData(attackPostUpgraded);
+        Assert.Equal(new[] { hunterPost, attackPostUpgraded }, ElhazData.userDataRenewal.building);
+        Assert.Same(attackPostUpgraded, ElhazData.GetBuildingData(2));
         ElhazData.SetBuildingData(new Packet2.BuildingData { u = 'R', building_index = 2, level = 7 });
         ElhazData.SetBuildingData(new Packet2.BuildingData { u = 'D', building_index = 1 });
-        Assert.Equal(new[] { farm2 }, ElhazData.userDataRenewal.building);
+        Assert.Equal(new[] { attackPostUpgraded }, ElhazData.userDataRenewal.building);
         Assert.Null(ElhazData.GetBuildingData(1));
         // An update or delete of a building the list does not hold throws; a second create of one appends a double.
         Assert.Throws<ArgumentOutOfRangeException>(() => ElhazData.SetBuildingData(new Packet2.BuildingData { u = 'U', building_index = 5 }));
