@@ -790,8 +790,8 @@ public partial class AdventureManager : MonoBehaviour
         reserveAbilityList.Clear();
         activeLineBuff.Clear();
 
-        yield return StartCoroutine(CharacterInitialize(1));
-        yield return StartCoroutine(CharacterInitialize(2));
+        yield return StartCoroutine(CharacterInitialize((int)ForcesEnum.ALLY));
+        yield return StartCoroutine(CharacterInitialize((int)ForcesEnum.ENEMY));
 
         isSynergyAction = false;
 

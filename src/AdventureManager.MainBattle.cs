@@ -31,8 +31,8 @@ public partial class AdventureManager : MonoBehaviour
         // Character Initialize
         ClientManager.Instance.Log("Start Character Initialize");
         // The teams are initialized one after the other, and team 1 finishes before team 2 starts.
-        yield return StartCoroutine(CharacterInitialize(1));
-        yield return StartCoroutine(CharacterInitialize(2));
+        yield return StartCoroutine(CharacterInitialize((int)ForcesEnum.ALLY));
+        yield return StartCoroutine(CharacterInitialize((int)ForcesEnum.ENEMY));
         isSynergyAction = false;
         ClientManager.Instance.Log("End Character Initialize");
 

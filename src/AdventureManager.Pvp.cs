@@ -52,8 +52,8 @@ public partial class AdventureManager : MonoBehaviour
 			vsProcess.timeline = ElhazData.battleLog.timeline;
 			vsProcess.collapse = ElhazData.battleLog.collapse;
 
-			yield return StartCoroutine(CharacterInitialize(1));
-			yield return StartCoroutine(CharacterInitialize(2));
+			yield return StartCoroutine(CharacterInitialize((int)ForcesEnum.ALLY));
+			yield return StartCoroutine(CharacterInitialize((int)ForcesEnum.ENEMY));
 			uiMain.GetComponent<Animator>().SetTrigger("SwitchBattle");
 			StartCoroutine(BattleTeamHealth());
 			yield return StartCoroutine(RunAnimationBattle());

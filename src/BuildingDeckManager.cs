@@ -91,7 +91,7 @@ public partial class BuildingDeckManager : MonoBehaviour
 	}
 	private IEnumerator Start()
 	{
-		this.cardListManager.CardInit(4);
+		this.cardListManager.CardInit((int)CardListSortEnum.ALL);
 		this.cardListManager.CardListRefresh((CardSelectTypeEnum)this.buildingIndex, CardDropTypeEnum.CARD_DECK);
 		switch (ElhazData.enterBuildingEnum)
 		{

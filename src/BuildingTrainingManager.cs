@@ -74,7 +74,7 @@ public class BuildingTrainingManager : MonoBehaviour {
 		PopupSceneManger.Instance.ViewPopupScene();
 		isInit	= true;
 
-		cardListManager.CardInit(4);
+		cardListManager.CardInit((int)CardListSortEnum.ALL);
 		cardListManager.CardListRefresh(CardSelectTypeEnum.TRAINING_POST_DECK, CardDropTypeEnum.CARD_TRAINING);
 	}
 	#endregion

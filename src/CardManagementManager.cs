@@ -26,7 +26,7 @@ public class CardManagementManager : MonoBehaviour
             slot.SlotClear();
         }
 
-        cardListManager.CardInit(4);
+        cardListManager.CardInit((int)CardListSortEnum.ALL);
         cardListManager.CardListRefresh(CardSelectTypeEnum.CARD_STORAGE, CardDropTypeEnum.CARD_UPGRADE_OFFER);
         equipmentListManager.EquipmentInit(4, true);
         equipmentListManager.EquipmentListRefresh();

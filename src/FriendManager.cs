@@ -339,24 +339,24 @@ public class FriendManager : MonoBehaviour {
 	
 		
 	public void OnButtonEvent(int type, int value) {
-		// Maps button types to actions: 1 adds, 2 accepts, 3 cancels a sent request, 4 rejects a
-		// received one and 5 removes a friend. value is the target user index, and any other type
-		// is ignored.
+		// Maps button types to actions: REQUEST adds, ACCEPT accepts, CANCEL cancels a sent request,
+		// REJECT rejects a received one and REMOVE removes a friend. value is the target user index,
+		// and any other type is ignored.
 		EventFunc eventFunc = null;
 		switch(type) {
-		case 1:
+		case BtnType.REQUEST:
 			eventFunc = FriendAddProcess;
 			break;
-		case 2:
+		case BtnType.ACCEPT:
 			eventFunc = FriendAcceptProcess;
 			break;
-		case 3:
+		case BtnType.CANCEL:
 			eventFunc = FriendRequestCancelProcess;
 			break;
-		case 4:
+		case BtnType.REJECT:
 			eventFunc = FriendRejectProcess;
 			break;
-		case 5:
+		case BtnType.REMOVE:
 			eventFunc = FriendRemoveProcess;
 			break;
 		default:

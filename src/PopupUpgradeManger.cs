@@ -145,7 +145,7 @@ public class PopupUpgradeManger : MonoBehaviour
             cardListManager.gameObject.SetActive(true);
             cardListManager.SetBase(baseData);
             cardListManager.FlipEvent = FlipEvent;
-            cardListManager.CardInit(4);
+            cardListManager.CardInit((int)CardListSortEnum.ALL);
             cardListManager.CardListRefresh(CardSelectTypeEnum.CARD_MANAGEMENT_OFFER, cardDropTypeEnum);
             if (impossibleText.gameObject.activeSelf)
             {

@@ -55,7 +55,7 @@ namespace GameServer
         // TeamEnum
         const int ATTACK_TEAM = 2, DEFENSE_TEAM = 3;
         // ScoreEnum rows the ranking reads: offense, defense, victory and defeat counts.
-        const int OFFENSE_COUNT = 3, DEFENSE_COUNT = 4, VICTORY_COUNT = 9, DEFEAT_COUNT = 10;
+        internal const int OFFENSE_COUNT = 3, DEFENSE_COUNT = 4, VICTORY_COUNT = 9, DEFEAT_COUNT = 10;
         // Match and battle score won by a victory and lost by a defeat.
         const int WIN_SCORE = 20, LOSE_SCORE = 10;
 
