@@ -34,7 +34,7 @@ public class SoundManager : MonoBehaviour
 					{
 						GameObject soundManager = new GameObject();
 						soundManager.name = "SoundManager";
-						instance = (SoundManager)soundManager.AddComponent<SoundManager>();
+						instance = soundManager.AddComponent<SoundManager>();
 					}
 				}
 				return instance;

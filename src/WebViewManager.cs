@@ -33,7 +33,7 @@ public class WebViewManager : MonoBehaviour
 					{
 						GameObject webViewManager = new GameObject();
 						webViewManager.name = "WebViewManager";
-						instance = (WebViewManager)webViewManager.AddComponent<WebViewManager>();
+						instance = webViewManager.AddComponent<WebViewManager>();
 					}
 				}
 				return instance;

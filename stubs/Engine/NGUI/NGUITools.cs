@@ -45,7 +45,6 @@ static class NGUIMath
 			}
 		}
 
-		Bounds b = new Bounds((min + max) * 0.5f, max - min);
-		return b;
+		return new Bounds((min + max) * 0.5f, max - min);
 	}
 }
