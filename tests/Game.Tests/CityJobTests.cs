@@ -701,6 +701,8 @@ public class CityJobTests
         TimerController.Instance.CallContinueList();
         Harness.Until(() => CityManager.Instance.uiSubObj.transform.Find("actionMark_TRAINING_POST") != null);
         Assert.True(TimerController.Instance.isOneMoreEndTraining);
+        // The client counts whole seconds: the server's end is passed too before completing.
+        Pass(Me, "TRAINING", TimeSpan.FromSeconds(4));
         Harness.Until(() => Area(1) != null);
         Settle(5);
         Harness.Send(Area(1), "Complete");
