@@ -65,6 +65,7 @@ namespace Downloader
             catch (Exception e)
             {
                 Error = e.Message;
+                CloseSocket();
             }
         }
 
@@ -140,6 +141,8 @@ namespace Downloader
 
                     recived += line + "\r\n";
                 } while (line.Length > 0);
+                if (!Regex.IsMatch(recived, @"^HTTP/\d\.\d 200\b")) // an error reply is not saved as the file
+                    throw new Exception(recived.Substring(0, recived.IndexOf('\r')));
                 Regex reg = new Regex(@"(?<=Content-Length:\s)\d+", RegexOptions.IgnoreCase); // Size 확인
                 Regex reg2 = new Regex(@"(?<=Connection:\s)([a-z]*[a-z])", RegexOptions.IgnoreCase); // state확인
                 _contentLength = uint.Parse(reg.Match(recived).Value);
@@ -158,6 +161,7 @@ namespace Downloader
             catch (Exception e)
             {
                 Error = e.Message;
+                isCloseSocket = true; // a socket that may hold unread data is not reused
                 Reset();
                 return false;
             }
@@ -171,6 +175,8 @@ namespace Downloader
             try
             {
                 int received = networkStream.EndRead(result);
+                if (received == 0 && _bytesDownloaded < _contentLength) // the connection ended before the whole body
+                    throw new EndOfStreamException();
                 fileStream.Write(_buffer, 0, received);
                 _bytesDownloaded += received;
                 readbytes += received;
@@ -179,6 +185,7 @@ namespace Downloader
             catch (Exception e)
             {
                 Error = e.Message;
+                isCloseSocket = true; // a socket that may hold unread data is not reused
                 Reset();
                 return;
             }

@@ -236,7 +236,7 @@ namespace Module
         {
             if (socket.State == WebSocketState.Closed)
             {
-                yield return StartCoroutine(Connect(new OpenedEvent(openEvent), new ClosedEvent(closeEvent), new ErrorEvent(errorEvent)));
+                yield return StartCoroutine(Connect(openEvent, closeEvent, errorEvent));
             }
 
             yield return StartCoroutine(Process(packet, null, true));
@@ -254,7 +254,7 @@ namespace Module
         {
             if (socket.State == WebSocketState.Closed)
             {
-                yield return StartCoroutine(Connect(new OpenedEvent(openEvent), new ClosedEvent(closeEvent), new ErrorEvent(errorEvent)));
+                yield return StartCoroutine(Connect(openEvent, closeEvent, errorEvent));
             }
 
             yield return StartCoroutine(Process(packet, userCallbackEvent, true));
@@ -265,7 +265,7 @@ namespace Module
         {
             if (socket.State == WebSocketState.Closed)
             {
-                yield return StartCoroutine(Connect(new OpenedEvent(openEvent), new ClosedEvent(closeEvent), new ErrorEvent(errorEvent)));
+                yield return StartCoroutine(Connect(openEvent, closeEvent, errorEvent));
             }
 
             yield return StartCoroutine(Process(packet, userCallbackEvent, false));
@@ -282,7 +282,7 @@ namespace Module
         {
             if (GetState() == WebSocketState.Closed)
             {
-                yield return StartCoroutine(Connect(new OpenedEvent(openEvent), new ClosedEvent(closeEvent), new ErrorEvent(errorEvent)));
+                yield return StartCoroutine(Connect(openEvent, closeEvent, errorEvent));
             }
 
             yield return StartCoroutine(Process(packet, userCallbackEvent, isWait));
@@ -321,7 +321,9 @@ namespace Module
 
             //응답시 처리할 Event 개체가 들어있는지 체크
             bool isFind = true;
-            while (isFind && isWait)
+            int limit = requestTimeoutSecond * 100;
+            int i = 0;
+            while (isFind && isWait && transferState != TransferState.ERROR && socket.State == WebSocketState.Open && i++ <= limit)
             {
                 lock (eventDicLock)
                 {
@@ -379,7 +381,7 @@ namespace Module
 
 
             //요청에 따른 응답을 받아야만 완료 상태로 처리
-            if (packetData.e)
+            if (packetData.e && eventData != null)
             {
                 //콜백 호출 요청
                 if (eventData.recvCallbackEvent != null)

@@ -89,7 +89,7 @@ public class LibraryJobTests
         int user = JsonReader.Deserialize<Packet2.UserInfo>(info).data.user_index;
 
         bool opened = false, closed = false;
-        Run(socket, socket.Connect((s, e) => opened = true, (s, e) => closed = true, (s, e) => { }));
+        Run(socket, socket.Connect((s, e) => opened = true, (s, e) => closed = true, null));
         Harness.Until(() => opened, 300);
         Assert.Equal(WebSocket4Net.WebSocketState.Open, socket.GetState());
 
@@ -117,6 +117,49 @@ public class LibraryJobTests
         Run(socket, socket.Disconnect(), 300);
         Harness.Until(() => closed, 300);
         Assert.Equal(WebSocket4Net.WebSocketState.Closed, socket.GetState());
+
+        // A send on the closed socket connects again with the connect's handlers (it named no error handler).
+        data = null;
+        Run(socket, socket.Send(new PacketData { r = "/UserData" }, json => data = json), 300);
+        Harness.Until(() => data != null, 5);
+        Assert.True(JsonReader.Deserialize<Packet2.Result>(data).success);
+        Run(socket, socket.Disconnect(), 300);
+    }
+
+    [Fact]
+    public void DownloaderFailsOnARefusedConnectionAnErrorReplyAndAnEarlyEndThenDownloadsAgain()
+    {
+        Harness.NewDevice();
+        string patchHost = Harness.Server.Settings.PatchHost, file = Path.Combine(Application.persistentDataPath, "file");
+        string freeHost = patchHost == "127.0.0.250" ? "127.0.0.251" : "127.0.0.250";
+        var downloader = new Downloader.NetworkStreamDownloader();
+        Assert.False(downloader.FileDownloadStart("http://" + freeHost + "/Patch/Android/Item_1.unity3d", file));
+        Assert.NotEmpty(downloader.Error);
+
+        // The next download connects again; a reply that is not 200 fails and is not saved.
+        Assert.False(downloader.FileDownloadStart("http://" + patchHost + "/Patch/Android/None.unity3d", file));
+        Assert.StartsWith("HTTP/1.1 404", downloader.Error);
+        Assert.False(File.Exists(file) || downloader.IsSuccess);
+        Assert.True(downloader.FileDownloadStart("http://" + patchHost + "/Patch/Android/Item_1.unity3d", file));
+        Harness.Until(() => downloader.IsSuccess, 300);
+        Assert.Equal(File.ReadAllBytes(Path.Combine(Harness.Data, "Patch/Item_1.png")), File.ReadAllBytes(file));
+
+        // A server that ends the connection before the body's announced length.
+        var listener = new System.Net.Sockets.TcpListener(IPAddress.Parse(freeHost), 80);
+        listener.Start();
+        try
+        {
+            var ending = listener.AcceptSocketAsync();
+            downloader = new Downloader.NetworkStreamDownloader();
+            var send = System.Threading.Tasks.Task.Run(() => { using var s = ending.Result; s.Receive(new byte[1024]); s.Send(System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 10\r\n\r\nabc")); });
+            Assert.True(downloader.FileDownloadStart("http://" + freeHost + "/Patch/Android/Item_1.unity3d", file));
+            Harness.Until(() => downloader.Error != string.Empty, 300);
+            Assert.False(downloader.IsSuccess);
+        }
+        finally
+        {
+            listener.Stop();
+        }
     }
 
     // The persistent "Client" object of CiScene (ClientManager, Module.Http, Client).

@@ -68,7 +68,7 @@ namespace Toast.LogNCrash.Implementation
 			if ( args == null || args.ExceptionObject == null )
 				return;
 
-			if (args.ExceptionObject.GetType () != typeof(Exception))
+			if (!(args.ExceptionObject is Exception))
 				return;
 
 			Exception e = (Exception)args.ExceptionObject;
@@ -267,8 +267,8 @@ namespace Toast.LogNCrash.Implementation
 				header.Add ("Content-Type", "application/json");
 
 				// URL Check
-				string http = LogNCrashSettings.GetterUri.Substring (0, 7);
-				if (http != "http://")
+				string http = LogNCrashSettings.GetterUri;
+				if (!http.StartsWith ("http://") && !http.StartsWith ("https://"))
 					http = "http://";
 				else
 					http = string.Empty;
