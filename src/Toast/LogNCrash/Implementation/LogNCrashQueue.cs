@@ -49,18 +49,12 @@ namespace Toast.LogNCrash.Implementation
 			if(stacktrace != null)
 				stacktrace = stacktrace.Replace ("\n","<br>");
 			
-			string content = "{\"type\":\"" + EscapeJson(type) + "\",\"condition\":\"" + EscapeJson(condition) +  "\",\"stacktrace\":\"" + EscapeJson(stacktrace) +  "\"}";
+			string content = "{\"type\":\"" + JSONObject.EncodeJsString(type) + "\",\"condition\":\"" + JSONObject.EncodeJsString(condition) +  "\",\"stacktrace\":\"" + JSONObject.EncodeJsString(stacktrace) +  "\"}";
 			streamWriter.WriteLine(content);
 
 			streamWriter.Flush();
 			streamWriter.Close();
 			fileStream.Close();
-		}
-		private static string EscapeJson(string s)
-		{
-			if (s == null)
-				return string.Empty;
-			return s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t");
 		}
 		public void Dequeue()
 		{
