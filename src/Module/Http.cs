@@ -194,9 +194,7 @@ namespace Module
             }
           }
 
-          Packet2.Result rst = null;
-          try { rst = JsonReader.Deserialize<Packet2.Result>(www.text); }
-          catch (Exception e) { Debug.Log(e.Message); }
+          Packet2.Result rst = ReadResult(www.text);
 
           if (rst == null)
           {
@@ -254,6 +252,13 @@ namespace Module
       }
 
       www.Dispose();
+    }
+
+    // The reply's envelope; null for a reply that is not JSON.
+    static Packet2.Result ReadResult(string text)
+    {
+      try { return JsonReader.Deserialize<Packet2.Result>(text); }
+      catch (Exception e) { Debug.Log(e.Message); return null; }
     }
 
     public static string LowercaseFirst(string s)
@@ -383,9 +388,7 @@ namespace Module
             }
           }
 
-          Packet2.Result rst = null;
-          try { rst = JsonReader.Deserialize<Packet2.Result>(www.text); }
-          catch (Exception e) { Debug.Log(e.Message); }
+          Packet2.Result rst = ReadResult(www.text);
 
           if (rst == null)
           {
