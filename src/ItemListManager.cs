@@ -993,6 +993,23 @@ public class ItemListManager : MonoBehaviour
         SetObjList(equipmentDataList, isReposition);
     }
 
+    // The rows of a list that is made again, larger.
+    private void DestroyRows(GameObject[] rows)
+    {
+        if (rows == null)
+        {
+            return;
+        }
+
+        foreach (GameObject row in rows)
+        {
+            if (row != null)
+            {
+                Destroy(row);
+            }
+        }
+    }
+
     private void SetObjList(List<ListItemData> itemDataList, bool isResetPosition)
     {
         objList.Clear();
@@ -1003,7 +1020,7 @@ public class ItemListManager : MonoBehaviour
             {
                 if (listItemObj == null || listItemObj.Length < itemDataList.Count)
                 {
-                    if (listItemObj != null) { foreach (GameObject oldObj in listItemObj) { if (oldObj != null) Destroy(oldObj); } }
+                    DestroyRows(listItemObj);
                     listItemObj = new GameObject[itemDataList.Count];
 
                     GameObject obj = null;
@@ -1020,7 +1037,7 @@ public class ItemListManager : MonoBehaviour
             {
                 if (multiListItemObj == null || multiListItemObj.Length < itemDataList.Count)
                 {
-                    if (multiListItemObj != null) { foreach (GameObject oldObj in multiListItemObj) { if (oldObj != null) Destroy(oldObj); } }
+                    DestroyRows(multiListItemObj);
                     multiListItemObj = new GameObject[itemDataList.Count];
 
                     GameObject obj = null;
@@ -1038,7 +1055,7 @@ public class ItemListManager : MonoBehaviour
         {
             if (listItemObj == null || listItemObj.Length < itemDataList.Count)
             {
-                if (listItemObj != null) { foreach (GameObject oldObj in listItemObj) { if (oldObj != null) Destroy(oldObj); } }
+                DestroyRows(listItemObj);
                 listItemObj = new GameObject[itemDataList.Count];
 
                 GameObject obj = null;
